@@ -1,0 +1,7 @@
+using UnityEngine;
+
+/// <summary>
+/// Empty component; it adds no behaviour to its GameObject.
+/// </summary>
+public class AtfTwitterEventListener : MonoBehaviour {
+}

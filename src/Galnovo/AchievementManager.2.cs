@@ -1,0 +1,42 @@
+using UnityEngine;
+using Galnovo.Relays;
+
+namespace Galnovo
+{
+    /// <summary>
+    /// Base for per-platform achievement managers; Init, progress and unlock must be provided by
+    /// each platform.
+    /// </summary>
+    public abstract class AchievementManager : Singleton<AchievementManager>
+    {
+        public AchievementManager()
+        {
+        }
+
+        #region abstract functions
+
+        public abstract void Init();
+
+        public abstract void ReportProgresse(string achievementId, float progress, BasePlayerHandle.PlayerId ident);
+
+        public abstract void UnlockAchievement(string achievementId, BasePlayerHandle.PlayerId ident);
+
+        #endregion
+
+
+        #region platformStore functions
+
+        /// <summary>
+        /// Empty by default; only platforms with a store override these.
+        /// </summary>
+        public virtual void UnloadAchievements()
+        {
+        }
+
+        public virtual void LoadAchievements()
+        {
+        }
+
+        #endregion
+    }
+};

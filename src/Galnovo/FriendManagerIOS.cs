@@ -1,0 +1,9 @@
+namespace Galnovo
+{
+    /// <summary>
+    /// Friend manager IOS.
+    /// </summary>
+    public class FriendManagerIOS : FriendManager
+    {
+    }
+};

@@ -1,0 +1,9 @@
+namespace Galnovo
+{
+    /// <summary>
+    /// Adds nothing; all behaviour comes from FriendManager as it stands.
+    /// </summary>
+    public class FriendManagerSwitch : FriendManager
+    {
+    }
+}

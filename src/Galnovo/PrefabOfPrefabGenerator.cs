@@ -1,0 +1,11 @@
+using UnityEngine;
+
+namespace Galnovo
+{
+    /// <summary>
+    /// Has no members.
+    /// </summary>
+    public class PrefabOfPrefabGenerator : MonoBehaviour
+    {
+    }
+}
