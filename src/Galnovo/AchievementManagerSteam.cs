@@ -99,7 +99,6 @@ namespace Galnovo
                 m_UserStatsReceived = Callback<UserStatsReceived_t>.Create(OnUserStatsReceived);
                 m_bStatsValid = false;
                 m_bRequestedStats = false;
-                m_bStoreStats = false;
             }
             if (!m_bRequestedStats)
             {

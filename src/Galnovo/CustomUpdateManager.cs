@@ -48,9 +48,9 @@ namespace Galnovo
             {
                 // HasCustomUpdate must give the same answers here as at unregistration, or the
                 // node is removed from the wrong lists.
-                if (updater.m_node.Value.m_callable.HasCustomUpdate((UpdateMode)i))
+                if (updater.m_updatable.m_callable.HasCustomUpdate((UpdateMode)i))
                 {
-                    m_customUpdates[i].AddLast(updater.m_node);
+                    m_customUpdates[i].AddLast(updater.m_nodes[i]);
                 }
             }
 
@@ -63,11 +63,11 @@ namespace Galnovo
 
             for (int i = 0; i < m_customUpdates.Length; i++)
             {
-                if (updater.m_node.Value.m_callable.HasCustomUpdate((UpdateMode)i))
+                if (updater.m_updatable.m_callable.HasCustomUpdate((UpdateMode)i))
                 {
                     // Removing a node that is not in this list throws, so only registered handles
                     // may be unregistered.
-                    m_customUpdates[i].Remove(updater.m_node);
+                    m_customUpdates[i].Remove(updater.m_nodes[i]);
                 }
             }
 
@@ -76,9 +76,11 @@ namespace Galnovo
 
         public void CallCustomUpdates(UpdateMode mode)
         {
-            // Callbacks run in registration order, since registration appends.
-            for (var it = m_customUpdates[(int)mode].First; it != null; it = it.Next)
+            // Callbacks run in registration order, since registration appends. The next node is
+            // read before the call, so a callback may unregister itself.
+            for (LinkedListNode<CustomUpdatable> it = m_customUpdates[(int)mode].First, next; it != null; it = next)
             {
+                next = it.Next;
                 switch (mode)
                 {
                     case UpdateMode.FIXED:
@@ -122,11 +124,18 @@ namespace Galnovo
         {
             public CustomUpdateHandle(CustomUpdatable updatable)
             {
-                m_node = new LinkedListNode<CustomUpdatable>(updatable);
+                // One node per update mode, since a node can sit in only one list.
+                m_updatable = updatable;
+                m_nodes = new LinkedListNode<CustomUpdatable>[System.Enum.GetValues(typeof(UpdateMode)).Length];
+                for (int i = 0; i < m_nodes.Length; i++)
+                {
+                    m_nodes[i] = new LinkedListNode<CustomUpdatable>(updatable);
+                }
                 m_isRegistered = false;
             }
 
-            public LinkedListNode<CustomUpdatable> m_node;
+            public CustomUpdatable m_updatable;
+            public LinkedListNode<CustomUpdatable>[] m_nodes;
             public bool m_isRegistered;
         }
     }

@@ -18,7 +18,7 @@ namespace Galnovo
     {
       // Maps a single-bit flag to its bit index, for example 8 to 3. A value that is not a power
       // of two truncates, so 6 gives 2.
-      return (int)Math.Log(Convert.ToInt32(a_enum), 2);
+      return (int)System.Math.Log(Convert.ToInt32(a_enum), 2);
     }
   }
 }

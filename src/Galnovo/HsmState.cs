@@ -5,7 +5,7 @@ using System.Diagnostics;
 using System.Linq;
 using Galnovo.Relays;
 using UnityEngine;
-using Log = BuildingBlocks.Logger;
+using Log = Galnovo.Log;
 
 namespace Galnovo
 {
@@ -440,8 +440,13 @@ namespace Galnovo
           m_busy = false;
 
           // A null parent gives index 0, and the loop starts at Count - 2, so this releases every
-          // state below the top. The exited top state stays in the list.
+          // state below the top. The exited top state is then taken off, reported and released.
           ReleaseChildren(null, false);
+          m_busy = true;
+          m_stackedStates.RemoveAt(m_stackedStates.Count - 1);
+          CallStateListener(state, null);
+          ReleaseState(state);
+          m_busy = false;
           // Requests queued during Exit are dropped, so nothing reruns on the cleared stack.
           m_queuedEvent.Clear();
         }
@@ -514,9 +519,9 @@ namespace Galnovo
       private void ReleaseChildren(HsmState parent, bool keepParent)
       {
         m_busy = true;
-        // An index of -1 when the parent is not found makes the loop release every state below the
-        // top.
-        var index = parent == null ? 0 : -1;
+        // An index of 0 when the parent is null or not found makes the loop release every state
+        // below the top.
+        var index = 0;
         if (parent != null)
         {
           for (var i = 0; i < m_stackedStates.Count; ++i)

@@ -117,7 +117,7 @@ namespace Galnovo
 		/// Events fire in this order during Load; each waits for every controller to return true
 		/// before listeners hear it.
 		/// </summary>
-		[UnityEngine.Serializable]
+		[System.Serializable]
 		public enum Event
 		{
 			STARTED,

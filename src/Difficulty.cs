@@ -1,0 +1,6 @@
+public enum Difficulty
+{
+    EASY,
+    NORMAL,
+    HARD
+}

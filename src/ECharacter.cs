@@ -1,0 +1,6 @@
+public enum ECharacter
+{
+    GARFIELD,
+    JON,
+    NONE
+}

@@ -1,0 +1,12 @@
+using System;
+
+namespace Galnovo.Relays
+{
+    /// <summary>
+    /// The listening side of a relay, handed out so holders can listen but not dispatch.
+    /// </summary>
+    public interface IRelayLink
+    {
+        void RegisterListener(Action listener, bool register);
+    }
+}

@@ -1,0 +1,6 @@
+public enum HumanPlayersPlacement
+{
+    FRONT,
+    MIXED,
+    BACK
+}

@@ -1,0 +1,7 @@
+// Stand-in for the namespace Sony.NP.Core of the PS4 SDK (NP Toolkit): the console files only name it in a using line, and a namespace needs a type to be seen from another assembly.
+namespace Sony.NP.Core
+{
+    internal static class Placeholder
+    {
+    }
+}

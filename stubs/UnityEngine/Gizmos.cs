@@ -1,0 +1,24 @@
+// Stand-in for UnityEngine's Gizmos: editor drawing, of which nothing is drawn here.
+namespace UnityEngine
+{
+    public static class Gizmos
+    {
+        public static Color color = Color.white;
+
+        public static void DrawLine(Vector3 from, Vector3 to)
+        {
+        }
+
+        public static void DrawSphere(Vector3 center, float radius)
+        {
+        }
+
+        public static void DrawCube(Vector3 center, Vector3 size)
+        {
+        }
+
+        public static void DrawWireCube(Vector3 center, Vector3 size)
+        {
+        }
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine's MeshTopology: how a mesh's indices are read.
+namespace UnityEngine
+{
+    public enum MeshTopology
+    {
+        Triangles = 0,
+        Points = 5,
+    }
+}

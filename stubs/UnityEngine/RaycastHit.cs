@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine's RaycastHit: where a ray met a collider.
+namespace UnityEngine
+{
+    public struct RaycastHit
+    {
+        public Vector3 point;
+    }
+}
