@@ -3,7 +3,7 @@ using System.Collections;
 using UnityEngine;
 using Galnovo;
 
-public class BaseSaveManager<T> : Singleton<T>
+public class BaseSaveManager<T> : Singleton<T> where T : MonoBehaviour
 {
     bool m_saveLocked = false;
     bool m_needToSave = false;

@@ -1,5 +1,6 @@
 using UnityEngine;
 using Photon.Pun;
+using Galnovo;
 
 public class CarPresentationGameState : GameState, IGkNetRpc
 {
@@ -29,7 +30,7 @@ public class CarPresentationGameState : GameState, IGkNetRpc
         {
             Kart currentKart = item.Kart;
             currentKart.KartSound.StartMotorSound();
-            if (currentKart.GetControlType() == E_ControlType.Human)
+            if (currentKart.GetControlType() == RcVehicle.ControlType.Human)
                 currentKart.AttachedCamera.GetComponent<CameraBase>().SwitchCamera(ECamState.CarPres, ECamState.TransCut);
         }
 

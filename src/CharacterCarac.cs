@@ -1,4 +1,5 @@
 using UnityEngine;
+using Galnovo;
 
 using System.Collections.Generic;
 

@@ -1,8 +1,7 @@
 using UnityEngine;
-using FMODUnity;
-using Rewired;
 using System.Collections.Generic;
 using System;
+using Galnovo;
 
 /// <summary>
 /// Race mode that places drivers on an 8-slot start grid and scores drivers who have not finished

@@ -56,6 +56,9 @@ public class GameSave
 
     public static void Delete(string gameSaveName, Action<SaveManager.BaseResponse.ReturnCodeEnum> deleteCallback)
     {
+        File.Delete(GetFilePath(gameSaveName));
+        m_gameSaveInstance = null;
+        deleteCallback(SaveManager.BaseResponse.ReturnCodeEnum.Ok);
     }
 
     public static void Load(string gameSaveName, Action<SaveManager.BaseResponse.ReturnCodeEnum, GameSave> loadCallback)

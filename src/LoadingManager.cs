@@ -61,7 +61,7 @@ public class LoadingManager : MonoBehaviour
 		s_mustWait = true;
 		s_levelToLoad = levelName;
 
-		coroutineLauncher.StartCoroutine(sceneLoading.LoadSceneAsync());
+		coroutineLauncher.StartCoroutine(sceneLoading.LoadSceneAsync(LoadSceneMode.Additive));
 
 		AudioListener.volume = 0f;
 		GC.Collect();
@@ -218,7 +218,7 @@ public class LoadingManager : MonoBehaviour
 		// A part with no scene entry is skipped, so the load still finishes.
 		if(sceneField != null)
 		{
-			yield return sceneField.LoadSceneAsync();
+			yield return sceneField.LoadSceneAsync(LoadSceneMode.Additive);
 			if(setActive)
 			{
 				Scene scene = SceneManager.GetSceneByName(sceneName);

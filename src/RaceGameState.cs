@@ -1,4 +1,5 @@
 using UnityEngine;
+using Galnovo;
 
 /// <summary>
 /// Corresponds to the actual race
@@ -50,7 +51,7 @@ public class RaceGameState : GameState
         foreach (var driver in m_pGameMode.Drivers.Values)
         {
             var kart = driver.Kart;
-            if (kart.m_eControlType == RcVehicle.ControlType.HUMAN)
+            if (kart.m_eControlType == RcVehicle.ControlType.Human)
             {
                 // Only human-controlled karts subscribe, so the counter below counts the human
                 // drivers on this device.

@@ -1,3 +1,5 @@
+using Galnovo;
+
 /// <summary>
 /// Results state for Singleplayer/Multiplayer
 /// Tells the manager that a race has been

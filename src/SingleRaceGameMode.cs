@@ -1,5 +1,5 @@
 using UnityEngine;
-using DG.Tweening;
+using Galnovo;
 
 public class SingleRaceGameMode : CommonRaceGameMode
 {

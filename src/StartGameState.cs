@@ -1,4 +1,5 @@
 using UnityEngine;
+using Galnovo;
 
 /// <summary>
 /// State of the game that corresponds to the countdown before the race

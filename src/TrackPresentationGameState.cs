@@ -1,4 +1,5 @@
 using System;
+using Galnovo;
 
 /// <summary>
 /// State of the game that corresponds to the track and car presentation when a raced is loaded.

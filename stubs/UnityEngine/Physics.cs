@@ -8,5 +8,11 @@ namespace UnityEngine
             hitInfo = new RaycastHit();
             return false;
         }
+
+        public static bool Raycast(Vector3 origin, Vector3 direction, out RaycastHit hitInfo)
+        {
+            hitInfo = new RaycastHit();
+            return false;
+        }
     }
 }

@@ -4,5 +4,6 @@ namespace UnityEngine
     public struct RaycastHit
     {
         public Vector3 point;
+        public Vector3 normal;
     }
 }

@@ -1,0 +1,6 @@
+/// <summary>
+/// An item that drives: a character or a kart.
+/// </summary>
+public class DrivingCarac : IconCarac
+{
+}

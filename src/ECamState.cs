@@ -1,0 +1,10 @@
+public enum ECamState
+{
+    Follow,
+    Path,
+    CarPres,
+    TransCut,
+    End,
+    Respawn,
+    Rear
+}

@@ -1,0 +1,5 @@
+public enum EChampionshipPassState
+{
+    NONE,
+    UNLOCKED
+}

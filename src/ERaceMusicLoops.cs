@@ -1,0 +1,5 @@
+public enum ERaceMusicLoops
+{
+    TrackPresentation,
+    InterRace
+}

@@ -1,0 +1,5 @@
+public enum EVehiclePlacementState
+{
+    Moving,
+    ReadyToStart
+}

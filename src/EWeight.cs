@@ -1,0 +1,6 @@
+public enum EWeight
+{
+    LIGHT,
+    MEDIUM,
+    HEAVY
+}

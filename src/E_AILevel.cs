@@ -1,0 +1,6 @@
+public enum E_AILevel
+{
+    GOOD,
+    AVERAGE,
+    BAD
+}

@@ -1,0 +1,5 @@
+public enum E_ConditionOperator
+{
+    AND,
+    OR
+}

@@ -1,0 +1,7 @@
+public enum E_GameModeType
+{
+    SINGLE,
+    CHAMPIONSHIP,
+    TIME_TRIAL,
+    TUTORIAL
+}

@@ -1,0 +1,10 @@
+public enum E_GameState
+{
+    TrackPresentation,
+    CarPresentation,
+    Start,
+    Race,
+    End,
+    Result,
+    Podium
+}

@@ -1,0 +1,14 @@
+/// <summary>
+/// An AI's driving, numbered in the race's AI manager.
+/// </summary>
+public class RcVirtualController : RcController
+{
+    public int AIIndex { get; set; }
+
+    public bool IsDrivingEnabled { get; private set; }
+
+    public void SetDrivingEnabled(bool enabled)
+    {
+        IsDrivingEnabled = enabled;
+    }
+}

@@ -1,0 +1,288 @@
+using System.Collections.Generic;
+using System.Reflection;
+using Galnovo;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using Xunit;
+
+public class RaceTests : EngineTest
+{
+    private static void Set(object target, string field, object value)
+    {
+        for (System.Type type = target.GetType(); type != null; type = type.BaseType)
+        {
+            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
+            if (info != null)
+            {
+                info.SetValue(target, value);
+                return;
+            }
+        }
+        throw new System.MissingFieldException(field);
+    }
+
+    private static SceneField Scene(string name)
+    {
+        SceneField scene = new SceneField();
+        object pointer = typeof(SceneField).GetField("m_asset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
+        Set(pointer, "m_path", "Assets/Scenes/" + name + ".unity");
+        return scene;
+    }
+
+    private static EntryPoint AddEntryPoint(GameObject managers)
+    {
+        EntryPoint entryPoint = managers.AddComponent<EntryPoint>();
+        entryPoint.LevelsConfig.Scenes.Add(Scene("LoadingScreen"));
+        entryPoint.LevelsConfig.Scenes.Add(Scene("MenuRoot"));
+        return entryPoint;
+    }
+
+    private static void SetPlacement(HumanPlayersPlacement placement)
+    {
+        Set(GamePreferences.PlayersPlacementOnStartLine, "m_value", placement);
+    }
+
+    // The persistent managers, the HUD, and a track: "Start" with its eight slots, "Race", and
+    // the game mode with its states.
+    private static T BuildTrack<T>(int nbLocalPlayers = 1) where T : GameMode
+    {
+        GameObject managers = new GameObject("Managers");
+        managers.AddComponent<SoundManager>();
+        managers.AddComponent<GameManager>();
+        managers.AddComponent<GameSettings>();
+        managers.AddComponent<GameConfigurator>().NbLocalPlayers = nbLocalPlayers;
+        managers.AddComponent<RandomManager>();
+        managers.AddComponent<GkNetMgr>();
+        managers.AddComponent<GkInputModule>();
+        managers.AddComponent<SaveManagerSteam>();
+        managers.AddComponent<GameSaveManager>().Load(save => { });
+        managers.AddComponent<RewardManager>();
+        // The inspector's achievement list, one entry per achievement.
+        object achievements = typeof(GkAchievementChecker).GetField("m_achievements", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(managers.AddComponent<GkAchievementChecker>());
+        for (int i = 0; i < System.Enum.GetValues(typeof(AllAchievements)).Length; i++)
+        {
+            achievements.GetType().GetProperty("Item", new[] { typeof(int) }).SetValue(achievements, new Achievement(), new object[] { i });
+        }
+
+        GameObject hud = new GameObject("HUD");
+        hud.AddComponent<HUDInGameHD>();
+        HUDInGameHD.CommonHUD = hud.AddComponent<MenuHDCommonRaceHUD>();
+        HUDInGameHD.TrackPresentation = hud.AddComponent<MenuHDTrackPresentation>();
+        for (int i = 0; i < nbLocalPlayers; i++)
+        {
+            MenuHDPlayerRaceHUD playerHud = new GameObject("PlayerHUD" + i).AddComponent<MenuHDPlayerRaceHUD>();
+            playerHud.Countdown = playerHud.gameObject.AddComponent<HUDCountdownHD>();
+            playerHud.Radar = playerHud.gameObject.AddComponent<HUDRadarHD>();
+            HUDInGameHD.PlayersHUD_split[i] = playerHud;
+        }
+
+        GameObject start = new GameObject("Start");
+        for (int i = 0; i < 8; i++)
+        {
+            new GameObject("Slot" + i).transform.SetParent(start.transform);
+            start.transform.GetChild(i).position = new Vector3(i, 0f, 0f);
+        }
+        new GameObject("Race").AddComponent<RcRace>();
+
+        GameObject modeObject = new GameObject("GameMode");
+        T mode = modeObject.AddComponent<T>();
+        modeObject.AddComponent<TrackPresentationGameState>();
+        modeObject.AddComponent<CarPresentationGameState>();
+        modeObject.AddComponent<StartGameState>();
+        modeObject.AddComponent<RaceGameState>();
+        modeObject.AddComponent<EndRaceGameState>();
+        modeObject.AddComponent<ResultGameState>();
+        return mode;
+    }
+
+    private static void EndRace(RcRace race, RcVehicle vehicle)
+    {
+        for (int lap = 0; lap < race.NbLaps; lap++)
+        {
+            race.CrossStartLine(vehicle);
+        }
+    }
+
+    private static int Slot(GameMode mode, Driver driver)
+    {
+        return mode.StartPositions[driver.Id].GetSiblingIndex();
+    }
+
+    [Fact]
+    public void ARaceGoesFromTrackPresentationToResultsWhenEveryKartHasFinished()
+    {
+        SetPlacement(HumanPlayersPlacement.BACK);
+        SingleRaceGameMode mode = BuildTrack<SingleRaceGameMode>();
+        RcRace race = GameObject.Find("Race").GetComponent<RcRace>();
+
+        Engine.RunFrames(2);
+        Assert.Equal(E_GameState.TrackPresentation, mode.GameState);
+        Assert.Equal(8, mode.Drivers.Count);
+        Assert.True(Engine.RunUntil(() => HUDInGameHD.TrackPresentation.IsStartRaceButtonShown, 10));
+
+        HUDInGameHD.TrackPresentation.OnStartRaceButtonClick();
+        Assert.Equal(E_GameState.CarPresentation, mode.GameState);
+        Assert.True(Engine.RunUntil(() => mode.GameState == E_GameState.Race, 600));
+        Assert.False(mode.GetLocalHumanDriver(0).Kart.IsLocked);
+        Assert.False(mode.GetComponent<StartGameState>().enabled);
+        Assert.True(mode.GetComponent<RaceGameState>().enabled);
+
+        foreach (Driver driver in mode.Drivers.Values)
+        {
+            if (driver.IsAi)
+            {
+                EndRace(race, driver.Kart);
+            }
+        }
+        Assert.Equal(E_GameState.Race, mode.GameState);
+        Driver human = mode.GetLocalHumanDriver(0);
+        EndRace(race, human.Kart);
+        Assert.Equal(E_GameState.End, mode.GameState);
+
+        HUDInGameHD.CommonHUD.OnResultsButtonPressed();
+        Assert.Equal(E_GameState.Result, mode.GameState);
+        Assert.Equal(PAGE.RACE_RESULTS, MenuManager.NextPage);
+        RaceScoreData humanScore = Singleton<GameConfigurator>.Instance.RankingManager.GetScoreData(human.Id);
+        Assert.Equal(7, humanScore.Rank);
+        Assert.Equal(1, humanScore.RaceScore);
+    }
+
+    [Theory]
+    [InlineData(HumanPlayersPlacement.BACK, 2, 6, 7)]
+    [InlineData(HumanPlayersPlacement.FRONT, 2, 0, 1)]
+    [InlineData(HumanPlayersPlacement.MIXED, 1, 0, 7)]
+    public void TheStartGridPlacesHumansAsThePreferenceSaysAndGivesEachDriverItsOwnSlot(HumanPlayersPlacement placement, int nbHumans, int fromRank, int toRank)
+    {
+        SetPlacement(placement);
+        SingleRaceGameMode mode = BuildTrack<SingleRaceGameMode>(nbHumans);
+        Engine.RunFrames(1);
+
+        HashSet<int> slots = new HashSet<int>();
+        foreach (Driver driver in mode.Drivers.Values)
+        {
+            Assert.True(slots.Add(Slot(mode, driver)));
+            int rank = Singleton<GameConfigurator>.Instance.RankingManager.GetScoreData(driver.Id).Rank;
+            // Rank 0 starts on the last slot.
+            Assert.Equal(7 - rank, Slot(mode, driver));
+            if (driver.IsHuman)
+            {
+                Assert.InRange(rank, fromRank, toRank);
+            }
+        }
+        Assert.Equal(8, slots.Count);
+    }
+
+    [Fact]
+    public void UnfinishedDriversAreScoredAfterTheFinishedOnesByDistanceToTheEnd()
+    {
+        SetPlacement(HumanPlayersPlacement.BACK);
+        SingleRaceGameMode mode = BuildTrack<SingleRaceGameMode>();
+        Engine.RunFrames(1);
+        RcRace race = GameObject.Find("Race").GetComponent<RcRace>();
+        race.StartRace();
+
+        List<Driver> drivers = new List<Driver>(mode.Drivers.Values);
+        EndRace(race, drivers[3].Kart);
+        EndRace(race, drivers[5].Kart);
+        for (int i = 0; i < drivers.Count; i++)
+        {
+            drivers[i].Kart.RaceStats.SetDistToEndOfRace(100f * (8 - i));
+        }
+        mode.UpdateScores();
+        mode.FillResults();
+
+        RankingManager ranking = Singleton<GameConfigurator>.Instance.RankingManager;
+        int[] expectedOrder = { 3, 5, 7, 6, 4, 2, 1, 0 };
+        for (int place = 0; place < 8; place++)
+        {
+            Assert.Equal(drivers[expectedOrder[place]].Id, ranking.GetRaceScoreData(place).DriverId);
+            Assert.Equal(Singleton<GameConfigurator>.Instance.GameSettings.ChampionShipScores[place], ranking.GetRaceScoreData(place).RaceScore);
+        }
+    }
+
+    [Fact]
+    public void TheChampionshipMovesToItsNextRaceAndRanksByTotalScore()
+    {
+        ChampionShipGameMode mode = BuildTrack<ChampionShipGameMode>();
+        GameConfigurator configurator = Singleton<GameConfigurator>.Instance;
+        configurator.GameModeType = E_GameModeType.CHAMPIONSHIP;
+        configurator.ChampionShipData = new GameObject("Championship").AddComponent<ChampionShipData>();
+        configurator.ChampionShipData.Tracks = new[] { "Track1", "Track2", "Track3", "Track4" };
+        Engine.RunFrames(1);
+        RankingManager ranking = configurator.RankingManager;
+        List<Driver> drivers = new List<Driver>(mode.Drivers.Values);
+
+        // First race: driver 0 wins. Second race: driver 1 wins, driver 0 is fourth.
+        ranking.SetRaceScore(drivers[0].Id, 16);
+        ranking.SetRaceScore(drivers[1].Id, 8);
+        ranking.StartRace();
+        ranking.SetRaceScore(drivers[1].Id, 16);
+        ranking.SetRaceScore(drivers[0].Id, 6);
+        ranking.SetRaceScore(drivers[2].Id, 12);
+        mode.FillResults();
+
+        Assert.Equal(drivers[1].Id, ranking.GetChampionshipScoreData(0).DriverId);
+        Assert.Equal(24, ranking.GetChampionshipScoreData(0).ChampionshipScore);
+        Assert.Equal(drivers[0].Id, ranking.GetChampionshipScoreData(1).DriverId);
+        Assert.Equal(drivers[2].Id, ranking.GetChampionshipScoreData(2).DriverId);
+
+        ranking.RestartRace();
+        Assert.Equal(16, ((ChampionShipScoreData)ranking.GetScoreData(drivers[0].Id)).ChampionshipScore);
+
+        AddEntryPoint(new GameObject("EntryPoint"));
+        GameManager.StartNextChampionshipRace();
+        Assert.Equal(1, configurator.CurrentTrackIndex);
+        Assert.Equal("Track2", configurator.StartScene);
+        Assert.Equal("Track2", LoadingManager.LevelToLoad);
+    }
+
+    // The first scene as the host builds it: the persistent managers and the splash screen; the
+    // loading scene gets its LoadingManager and MenuRoot a camera when they load.
+    [Fact]
+    public void TheBootShowsTheLogosThenReachesMenuRootThroughTheLoadingScreen()
+    {
+        SceneManager.sceneLoaded += (scene, mode) =>
+        {
+            if (scene.name == "LoadingScreen")
+            {
+                GameObject loading = new GameObject("LoadingManager");
+                LoadingTips tips = new GameObject("Tips").AddComponent<LoadingTips>();
+                tips.transform.SetParent(loading.transform);
+                Set(tips, "m_counterLabel", tips.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
+                Set(tips, "m_additionalImages", new UnityEngine.UI.Image[0]);
+                LoadingManager manager = loading.AddComponent<LoadingManager>();
+                Set(manager, "m_tipsManager", tips);
+                Set(manager, "m_label", loading.AddComponent<TMPro.TextMeshProUGUI>());
+                Set(manager, "m_sprites", new UISprite[0]);
+            }
+            else if (scene.name == "MenuRoot")
+            {
+                new GameObject("Camera").AddComponent<Camera>();
+            }
+        };
+        GameObject managers = new GameObject("Managers");
+        managers.AddComponent<ResourceManager>();
+        managers.AddComponent<SoundManager>();
+        managers.AddComponent<GameManager>();
+        managers.AddComponent<GameConfigurator>();
+        managers.AddComponent<GkNetMgr>();
+        AddEntryPoint(managers);
+
+        GameObject splashObject = new GameObject("Splash");
+        splashObject.AddComponent<Canvas>();
+        UnityEngine.UI.Image logo = new GameObject("Logo").AddComponent<UnityEngine.UI.Image>();
+        logo.transform.SetParent(splashObject.transform);
+        splashObject.SetActive(false);
+        SplashScreen splash = splashObject.AddComponent<SplashScreen>();
+        Set(splash, "m_logoList", new[] { logo });
+        Set(splash, "m_loadingScene", Scene("LoadingScreen"));
+        Set(splash, "m_rootScene", Scene("Root"));
+        splashObject.SetActive(true);
+
+        Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("LoadingScreen").isLoaded, 600));
+        Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("MenuRoot").isLoaded, 600));
+        Engine.RunFrames(1);
+        Assert.Equal("MenuRoot", SceneManager.GetActiveScene().name);
+        Assert.True(splash == null);
+    }
+}
