@@ -1,15 +1,13 @@
-// Stand-in for UnityEngine.UI's Text: a label's string, colour and material; nothing is drawn.
+// Stand-in for UnityEngine.UI's Text: a label's string and material (colour from Graphic); nothing is drawn.
 using UnityEngine.Events;
 
 namespace UnityEngine.UI
 {
-    public class Text : MonoBehaviour
+    public class Text : MaskableGraphic
     {
         private string m_text = "";
         private Material m_material;
         private UnityAction m_dirtyLayoutCallback;
-
-        public Color color = Color.white;
 
         public string text
         {

@@ -1,0 +1,11 @@
+// Stand-in for Photon.Realtime.ILobbyCallbacks: lobby callbacks (the room list).
+using System.Collections.Generic;
+
+namespace Photon.Realtime
+{
+    public interface ILobbyCallbacks
+    {
+        void OnJoinedLobby();
+        void OnRoomListUpdate(List<RoomInfo> roomList);
+    }
+}

@@ -1,0 +1,14 @@
+// Stand-in for Photon.Pun.RpcTarget: the receivers of an RPC.
+namespace Photon.Pun
+{
+    public enum RpcTarget
+    {
+        All,
+        Others,
+        MasterClient,
+        AllBuffered,
+        OthersBuffered,
+        AllViaServer,
+        AllBufferedViaServer
+    }
+}

@@ -1,0 +1,147 @@
+// Stand-in for Rewired's Player: one player's actions and devices. No device is attached: every button is up, every axis 0, and no input event is sent.
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+namespace Rewired
+{
+    public class Player
+    {
+        private readonly List<Action<InputActionEventData>> m_inputEventDelegates = new List<Action<InputActionEventData>>();
+
+        internal Player(int id)
+        {
+            this.id = id;
+            controllers = new ControllerHelper(this);
+        }
+
+        public int id { get; }
+
+        public ControllerHelper controllers { get; }
+
+        public bool GetButtonDown(string actionName)
+        {
+            return false;
+        }
+
+        public bool GetNegativeButtonDown(string actionName)
+        {
+            return false;
+        }
+
+        public Vector2 GetAxis2D(string xAxisActionName, string yAxisActionName)
+        {
+            return Vector2.zero;
+        }
+
+        public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName)
+        {
+            m_inputEventDelegates.Add(callback);
+        }
+
+        public sealed class ControllerHelper
+        {
+            private readonly Player m_player;
+            private readonly List<Controller> m_controllers = new List<Controller>();
+            private readonly List<Action<Player, Controller>> m_lastActiveChanged = new List<Action<Player, Controller>>();
+
+            internal ControllerHelper(Player player)
+            {
+                m_player = player;
+                maps = new MapHelper(this);
+            }
+
+            public bool excludeFromControllerAutoAssignment { get; set; }
+
+            public MapHelper maps { get; }
+
+            // No device ever sends input, so none has been active.
+            public Controller GetLastActiveController()
+            {
+                return null;
+            }
+
+            public Controller GetLastActiveController(ControllerType controllerType)
+            {
+                return null;
+            }
+
+            public void ClearAllControllers()
+            {
+                m_controllers.Clear();
+            }
+
+            public void AddController(Controller controller, bool removeFromOtherPlayers)
+            {
+                if (controller == null || m_controllers.Contains(controller))
+                {
+                    return;
+                }
+                if (removeFromOtherPlayers)
+                {
+                    for (int i = 0; i < 4; i++)
+                    {
+                        if (i != m_player.id)
+                        {
+                            ReInput.players.GetPlayer(i).controllers.m_controllers.Remove(controller);
+                        }
+                    }
+                }
+                m_controllers.Add(controller);
+            }
+
+            public void AddLastActiveControllerChangedDelegate(Action<Player, Controller> callback)
+            {
+                m_lastActiveChanged.Add(callback);
+            }
+
+            public void RemoveLastActiveControllerChangedDelegate(Action<Player, Controller> callback)
+            {
+                m_lastActiveChanged.Remove(callback);
+            }
+
+            internal bool Has(ControllerType controllerType, int controllerId)
+            {
+                return m_controllers.Exists(c => c.type == controllerType && c.id == controllerId);
+            }
+
+            internal bool Has(Controller controller)
+            {
+                return m_controllers.Contains(controller);
+            }
+        }
+
+        // The player's maps are those of the mapping setup for each device the player holds.
+        public sealed class MapHelper
+        {
+            private readonly ControllerHelper m_controllers;
+
+            internal MapHelper(ControllerHelper controllers)
+            {
+                m_controllers = controllers;
+            }
+
+            public IEnumerable<ActionElementMap> ElementMapsWithAction(Controller controller, int actionId, bool skipDisabledMaps)
+            {
+                List<ActionElementMap> result = new List<ActionElementMap>();
+                if (controller != null && m_controllers.Has(controller))
+                {
+                    foreach (ControllerMap map in ReInput.mapping.MapsFor(controller))
+                    {
+                        result.AddRange(map.GetElementMapsWithAction(actionId));
+                    }
+                }
+                return result;
+            }
+
+            public ActionElementMap GetFirstElementMapWithAction(Controller controller, int actionId, bool skipDisabledMaps)
+            {
+                foreach (ActionElementMap elementMap in ElementMapsWithAction(controller, actionId, skipDisabledMaps))
+                {
+                    return elementMap;
+                }
+                return null;
+            }
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Rewired's UpdateLoopType: the Unity loop an input event is sent in.
+namespace Rewired
+{
+    public enum UpdateLoopType
+    {
+        Update,
+        FixedUpdate,
+        OnGUI
+    }
+}

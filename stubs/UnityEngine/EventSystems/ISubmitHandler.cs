@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.EventSystems' ISubmitHandler: called when the object is submitted.
+namespace UnityEngine.EventSystems
+{
+    public interface ISubmitHandler : IEventSystemHandler
+    {
+        void OnSubmit(BaseEventData eventData);
+    }
+}
