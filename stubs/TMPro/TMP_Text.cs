@@ -13,5 +13,7 @@ namespace TMPro
             get { return m_text; }
             set { m_text = value; }
         }
+
+        public virtual UnityEngine.Material fontMaterial { get; set; }
     }
 }

@@ -13,15 +13,6 @@ namespace UnityEngine.EventSystems
         public static EventSystem current
         {
             get { return s_eventSystems.Count > 0 ? s_eventSystems[0] : null; }
-            set
-            {
-                int index = s_eventSystems.IndexOf(value);
-                if (index > 0)
-                {
-                    s_eventSystems.RemoveAt(index);
-                    s_eventSystems.Insert(0, value);
-                }
-            }
         }
 
         public GameObject currentSelectedGameObject
