@@ -2,6 +2,7 @@ using System;
 
 using System.Collections.Generic;
 
+using Galnovo;
 using UnityEngine;
 
 /// <summary>

@@ -1,5 +1,4 @@
 using Galnovo;
-using Galnovo.Extensions;
 using Rewired;
 using TMPro;
 using UnityEngine;

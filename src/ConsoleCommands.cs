@@ -9,6 +9,15 @@ public static class ConsoleCommands
 {
     public static void RegisterCommands(bool register)
     {
+        if (!Galnovo.Singleton<ConsoleCommand>.IsInstanced)
+        {
+            return;
+        }
+        ConsoleCommand console = Galnovo.Singleton<ConsoleCommand>.Instance;
+        console.RegisterCommand("giveitem", GiveItem, "gives the first local kart an item", "giveitem pie 2", register);
+        console.RegisterCommand("setlaps", SetLaps, "sets the race's number of laps", "setlaps 5", register);
+        console.RegisterCommand("readyplayers", ReadyPlayers, "sets every player ready in the kart selection", "readyplayers", register);
+        console.RegisterCommand("resetachievements", ResetAchievements, "clears the Steam achievements", "resetachievements", register);
     }
 
     /// <summary>

@@ -6,7 +6,6 @@ using Photon.Pun;
 using UnityEngine;
 
 using Galnovo;
-using Galnovo.Extensions;
 using Galnovo.Relays;
 
 /// <summary>

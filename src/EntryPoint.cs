@@ -12,6 +12,11 @@ public class EntryPoint : Singleton<EntryPoint>
 
     public bool IsReady { get; private set; }
 
+    /// <summary>
+    /// The online region with the best ping ("eu", "us" or "asia"), once the network has found it.
+    /// </summary>
+    public string BestRegionPhoton { get; set; }
+
     public LevelsConfig LevelsConfig
     {
         get { return m_levelsConfig; }

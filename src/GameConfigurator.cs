@@ -51,6 +51,22 @@ public class GameConfigurator : Singleton<GameConfigurator>
         }
     }
 
+    /// <summary>
+    /// The championship the next races are taken from; isRandom tells it was drawn at random.
+    /// </summary>
+    public void SetChampionshipData(ChampionShipData championShipData, bool isRandom)
+    {
+        ChampionShipData = championShipData;
+    }
+
+    /// <summary>
+    /// The same, by the championship's index in PlayerGameEntities.ChampionShipDataList.
+    /// </summary>
+    public void SetChampionshipData(bool isRandom, int championshipIndex)
+    {
+        SetChampionshipData(PlayerGameEntities.ChampionShipDataList[championshipIndex], isRandom);
+    }
+
     public PlayerConfig GetPlayerConfig(int index)
     {
         return m_playerConfigs[index];

@@ -26,6 +26,18 @@ public class GameManager : Singleton<GameManager>
         }
     }
 
+    // The developer console's game commands live as long as the game.
+    private void Start()
+    {
+        ConsoleCommands.RegisterCommands(true);
+    }
+
+    protected override void OnDestroy()
+    {
+        ConsoleCommands.RegisterCommands(false);
+        base.OnDestroy();
+    }
+
     /// <summary>
     /// Called before a level loads: the game mode of the old level goes with it.
     /// </summary>
@@ -51,6 +63,19 @@ public class GameManager : Singleton<GameManager>
         GameConfigurator configurator = Singleton<GameConfigurator>.Instance;
         configurator.RankingManager.Reset();
         configurator.PlayerDataList.Clear();
+        // The race HUD page of the number of local players.
+        if (configurator.NbLocalPlayers == 1)
+        {
+            HUDInGameHD.SoloHUDContainer.SelectHUD();
+        }
+        else if (configurator.NbLocalPlayers == 2)
+        {
+            HUDInGameHD.DuoHUDContainer.SelectHUD();
+        }
+        else
+        {
+            HUDInGameHD.MultiHUDContainer.SelectHUD();
+        }
         if (configurator.GameModeType == E_GameModeType.CHAMPIONSHIP)
         {
             configurator.StartScene = configurator.ChampionShipData.Tracks[configurator.CurrentTrackIndex];
@@ -59,13 +84,44 @@ public class GameManager : Singleton<GameManager>
     }
 
     /// <summary>
-    /// Loads the championship's next track; the championship scores are kept.
+    /// Loads the championship's next track; the championship scores are kept. After its last
+    /// track, the championship ends on the podium.
     /// </summary>
     public static void StartNextChampionshipRace()
     {
         GameConfigurator configurator = Singleton<GameConfigurator>.Instance;
+        if (configurator.CurrentTrackIndex == configurator.ChampionShipData.Tracks.Length - 1)
+        {
+            Instance.EnterPodium();
+            return;
+        }
         configurator.CurrentTrackIndex++;
         configurator.StartScene = configurator.ChampionShipData.Tracks[configurator.CurrentTrackIndex];
         LoadingManager.LoadLevel(configurator.StartScene, true);
+    }
+
+    /// <summary>
+    /// The championship's first three on the track's podium spots, and its page; its Next button
+    /// opens the pause page, which offers the next grand prix or the way out.
+    /// </summary>
+    private void EnterPodium()
+    {
+        GameMode.SetGameState(E_GameState.Podium);
+        PodiumSpots podium = FindObjectOfType<PodiumSpots>();
+        RankingManager ranking = Singleton<GameConfigurator>.Instance.RankingManager;
+        for (int i = 0; podium != null && i < podium.Spots.Count && i < GameMode.Drivers.Count; i++)
+        {
+            Transform kart = GameMode.GetKart(ranking.GetChampionshipScoreData(i).DriverId).transform;
+            kart.position = podium.Spots[i].transform.position;
+            kart.rotation = podium.Spots[i].transform.rotation;
+        }
+        HUDInGameHD.GrandPrixCongrats.RegisterNextPressed(OnPodiumNextPressed, true);
+        MenuManager.OrderNextMenu(PAGE.RACE_VICTORY_DETAILS);
+    }
+
+    private void OnPodiumNextPressed()
+    {
+        HUDInGameHD.GrandPrixCongrats.RegisterNextPressed(OnPodiumNextPressed, false);
+        MenuManager.OrderNextMenu(PAGE.PAUSE);
     }
 }

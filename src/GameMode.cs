@@ -91,7 +91,7 @@ public class GameMode : MonoBehaviour
         }
     }
 
-    private global::GameState GetStateComponent(E_GameState gameState)
+    protected virtual global::GameState GetStateComponent(E_GameState gameState)
     {
         switch (gameState)
         {
@@ -128,14 +128,19 @@ public class GameMode : MonoBehaviour
     }
 
     /// <summary>
-    /// The local player index of that driver, or -1 when no local player drives it.
+    /// The index of that driver among the drivers of this game (0 to 7), which the radar's and the
+    /// minimap's slots follow; -1 for an unknown driver.
     /// </summary>
     public int GetLocalDriverIndexFromDriverId(int driverId)
     {
-        Driver driver;
-        if (m_drivers.TryGetValue(driverId, out driver) && driver.IsHuman && driver.IsLocal)
+        int index = 0;
+        foreach (int id in m_drivers.Keys)
         {
-            return driver.LocalHumanId;
+            if (id == driverId)
+            {
+                return index;
+            }
+            index++;
         }
         return -1;
     }
@@ -166,51 +171,37 @@ public class GameMode : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds a driver and its kart: a local human gets the camera, the input and the HUD of its
-    /// player index, an AI its virtual controller.
+    /// Builds a driver and its kart as the player prefab holds them, then makes of it a local
+    /// human (camera, input, HUD of its player index) or an AI (virtual controller).
     /// </summary>
     public Driver CreatePlayer(ECharacter character, ECharacter kartCharacter, string custom, string hat, int nbStars, int driverId, int localHumanId, bool locked, bool isAi, E_AILevel aiLevel)
     {
         GameObject driverObject = new GameObject("Driver" + driverId);
+        driverObject.layer = LayerMask.NameToLayer("Vehicle");
         Driver driver = driverObject.AddComponent<Driver>();
-        driver.Id = driverId;
-        driver.LocalHumanId = localHumanId;
-        driver.IsAi = isAi;
-        driver.IsLocal = true;
-        driver.AiLevel = aiLevel;
+        driverObject.AddComponent<KartHumanController>();
+        driverObject.AddComponent<GkVirtualController>();
 
         GameObject kartObject = new GameObject("Kart");
         kartObject.transform.SetParent(driverObject.transform);
+        kartObject.AddComponent<Rigidbody>();
         kartObject.AddComponent<RcKinematicPhysic>();
         kartObject.AddComponent<KartSound>();
+        kartObject.AddComponent<KartSoundEmitter>();
+        kartObject.AddComponent<KartFxMgr>();
+        kartObject.AddComponent<KartAnim>();
         kartObject.AddComponent<KartBonusMgr>();
         kartObject.AddComponent<BonusEffectMgr>();
         Kart kart = kartObject.AddComponent<Kart>();
-        kart.DriverId = driverId;
-        kart.Driver = driver;
-        kart.SetVehicleId(driverId);
-        kart.SetLocked(locked);
-        kart.SetControlType(isAi ? RcVehicle.ControlType.AI : RcVehicle.ControlType.Human);
-        driver.Kart = kart;
 
-        if (isAi)
-        {
-            driverObject.AddComponent<RcVirtualController>();
-        }
-        else
-        {
-            driverObject.AddComponent<KartHumanController>();
-            GameObject cameraObject = new GameObject("Camera");
-            cameraObject.transform.SetParent(driverObject.transform);
-            cameraObject.AddComponent<CameraBase>();
-            kart.AttachedCamera = cameraObject;
-            if (HUDInGameHD.Instance != null)
-            {
-                driver.Hud = HUDInGameHD.PlayersHUD_split[localHumanId];
-            }
-        }
+        GameObject cameraObject = new GameObject("Camera");
+        cameraObject.transform.SetParent(driverObject.transform);
+        cameraObject.AddComponent<CameraBase>();
+        cameraObject.AddComponent<CameraShaker>();
+        kart.AttachedCamera = cameraObject;
 
         string pseudo = isAi ? character.ToString() : Singleton<GameConfigurator>.Instance.GetPlayerConfig(localHumanId).PlayerHandle.GetOnlineId();
+        driverObject.AddComponent<PlayerBuilder>().Build((int)character, (int)kartCharacter, custom, hat, nbStars, driverId, localHumanId, locked, isAi, true, aiLevel, pseudo, Vector3.one, pseudo);
         OnCreatePlayer(driver, new PlayerData(driverId, character, kartCharacter, custom, hat, nbStars, pseudo, Color.white));
         return driver;
     }

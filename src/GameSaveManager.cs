@@ -29,6 +29,8 @@ public class GameSaveManager : BaseSaveManager<GameSaveManager>
     private const string LAST_KART = "last_kart";
     private const string LAST_CUSTOM = "last_custom";
     private const string LAST_HAT = "last_hat";
+    private const string PREMIUM = "premium";
+    private const string COINS = "coins";
 
     protected override void Awake()
     {
@@ -183,6 +185,20 @@ public class GameSaveManager : BaseSaveManager<GameSaveManager>
         }
     }
 
+    /// <summary>
+    /// The best time on a track as the race HUD writes it; left as it is when the track has no
+    /// record.
+    /// </summary>
+    public void GetTimeTrialRecord(string track, ref string time)
+    {
+        int timeMs = -1;
+        GetTimeTrialRecord(track, ref timeMs);
+        if (timeMs >= 0)
+        {
+            time = System.TimeSpan.FromMilliseconds(timeMs).FormatRaceTime();
+        }
+    }
+
     public void SetTimeTrialRecord(string track, int timeMs, bool save)
     {
         m_gameSave.SetInt(RECORD + track, timeMs);
@@ -249,6 +265,23 @@ public class GameSaveManager : BaseSaveManager<GameSaveManager>
     public void SetShowTutorial(bool show, bool save)
     {
         m_gameSave.SetBool(SHOW_TUTORIAL, show);
+        SaveIf(save);
+    }
+
+    public bool GetIsPremium()
+    {
+        return m_gameSave.GetBool(PREMIUM);
+    }
+
+    public void SetPremium(bool premium, bool save)
+    {
+        m_gameSave.SetBool(PREMIUM, premium);
+        SaveIf(save);
+    }
+
+    public void EarnCoins(int coins, bool spend, bool save)
+    {
+        m_gameSave.SetInt(COINS, GetInt(COINS, 0) + (spend ? -coins : coins));
         SaveIf(save);
     }
 

@@ -227,7 +227,7 @@ public class GkInputModule : BaseInputModule
         {
             // While held, the first repeat waits m_repeatDelay (0.5 s); after that it waits 1 /
             // m_inputActionsPerSecond (0.1 s at 10).
-            if (sameAxisAsLast && m_consecutiveMoveCount[id] >= 1)
+            if (sameAxisAsLast && m_consecutiveMoveCount[id] == 1)
             {
                 okayToMove = time > m_prevActionTime[id] + m_repeatDelay;
             }

@@ -240,10 +240,10 @@ public class GkNetMgr : MonoBehaviour
     private List<Friend> m_friendList = new List<Friend>();
     private Room m_currentRoom;
 
-    private Relays.Relay<int, bool> m_roomPlayersChangedRelay = new Relays.Relay<int, bool>();
-    private Relays.Relay<ConnectionState> m_connectionStateChangedRelay = new Relays.Relay<ConnectionState>();
-    private Relays.Relay<Event> m_eventRelay = new Relays.Relay<Event>();
-    private Relays.Relay<SynchroPoint> m_synchronizationRelay = new Relays.Relay<SynchroPoint>();
+    private Galnovo.Relays.Relay<int, bool> m_roomPlayersChangedRelay = new Galnovo.Relays.Relay<int, bool>();
+    private Galnovo.Relays.Relay<ConnectionState> m_connectionStateChangedRelay = new Galnovo.Relays.Relay<ConnectionState>();
+    private Galnovo.Relays.Relay<Event> m_eventRelay = new Galnovo.Relays.Relay<Event>();
+    private Galnovo.Relays.Relay<SynchroPoint> m_synchronizationRelay = new Galnovo.Relays.Relay<SynchroPoint>();
 
     private Dictionary<int, GkNetView> m_views = new Dictionary<int, GkNetView>();
     private List<ObjectToInstantiate> m_objectsToInstantiate = new List<ObjectToInstantiate>();
@@ -1038,6 +1038,7 @@ public class GkNetMgr : MonoBehaviour
 			}
         }
 		sb.Append(")");
+		Log.Info(sb.ToString(), LogTag.Net);
 	}
 
 	[Conditional("DEVELOPMENT_BUILD"), Conditional("UNITY_EDITOR")]
@@ -1049,11 +1050,13 @@ public class GkNetMgr : MonoBehaviour
         sb.Append(".");
         sb.Append(stackTrace.GetFrame(1).GetMethod().Name);
         sb.Append("() is not implemented.");
+        Log.Warning(sb.ToString(), LogTag.Net);
     }
 
 	[Conditional("DEVELOPMENT_BUILD"), Conditional("UNITY_EDITOR")]
     public static void LogInfo(string msg)
     {
+		Log.Info("[" + DateTime.UtcNow.ToString() + "] " + msg, LogTag.Net);
 	}
 
     [Conditional("DEVELOPMENT_BUILD"), Conditional("UNITY_EDITOR")]

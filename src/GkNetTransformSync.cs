@@ -88,6 +88,8 @@ public class GkNetTransformSync : MonoBehaviour, IPunObservable, IGkNetRpc
     private static int m_sceneryLayerMask;
     // Delay to wait between 2 synchronization
     private const float DELAY_BETWEEN_SYNCHRO_MESSAGES = 0.1f;
+    // Called once, after the next received position has been applied
+    private System.Action m_positionUpdateOnceCallback;
 
     /// <summary>
     /// When this script is attached, a component can be synchronized.
@@ -158,6 +160,7 @@ public class GkNetTransformSync : MonoBehaviour, IPunObservable, IGkNetRpc
 
     public void RegisterPositionUpdateOnce(System.Action callback)
     {
+        m_positionUpdateOnceCallback += callback;
     }
 
     private void Awake()
@@ -187,7 +190,7 @@ public class GkNetTransformSync : MonoBehaviour, IPunObservable, IGkNetRpc
         //or show the last received position of others players
         switch (GkNetMgr.Instance.Network)
         {
-            case GkNetMgr.NetworkType.ONLINE:
+            case GkNetMgr.NetworkType.PHOTON_CLOUD:
                 FixedUpdatePhoton();
                 break;
 
@@ -320,6 +323,10 @@ public class GkNetTransformSync : MonoBehaviour, IPunObservable, IGkNetRpc
         }
 
         SetCoordinates(nextPosition, nextRotation, nextVelocity);
+
+        System.Action positionUpdateOnceCallback = m_positionUpdateOnceCallback;
+        m_positionUpdateOnceCallback = null;
+        positionUpdateOnceCallback?.Invoke();
 
         // The smoothed velocity is kept so the next step lerps from it instead of from the physics
         // velocity.

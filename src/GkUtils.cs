@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using UnityEngine;
 
 /// <summary>
 /// Helpers over the game's data lists (PlayerGameEntities).
@@ -57,5 +58,29 @@ public static class GkUtils
     {
         championshipIndex = (int)trackId / TracksPerChampionship;
         trackIndex = (int)trackId % TracksPerChampionship;
+    }
+
+    public static OSPlatform GetOSPlatform()
+    {
+        switch (Application.platform)
+        {
+            case RuntimePlatform.XboxOne:
+                return OSPlatform.XBoxOne;
+            case RuntimePlatform.PS4:
+                return OSPlatform.PS4;
+            case RuntimePlatform.Switch:
+                return OSPlatform.Switch;
+            default:
+                return OSPlatform.Windows;
+        }
+    }
+
+    /// <summary>
+    /// A perfect combination is a character with its own kart, hat and paint.
+    /// </summary>
+    public static bool IsPerfectCombination(CharacterCarac character, KartCarac kart, BonusCustom hat, KartCustom custom)
+    {
+        ECharacter owner = character.Owner;
+        return kart.Owner == owner && hat.Owner == owner && custom.Owner == owner;
     }
 }

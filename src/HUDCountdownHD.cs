@@ -1,3 +1,4 @@
+using Galnovo;
 using Galnovo.Relays;
 using System.Collections;
 using UnityEngine;

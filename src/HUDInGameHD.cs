@@ -1,3 +1,4 @@
+using Galnovo;
 using UnityEngine;
 using UnityEngine.UI;
 using TMPro;

@@ -1,4 +1,4 @@
-using Galnovo.Math;
+using Galnovo;
 using System.Collections.Generic;
 using UnityEngine;
 using UnityEngine.EventSystems;
@@ -118,7 +118,7 @@ public class HUDMiniMapHD : MonoBehaviour
 
 		if (GkNetMgr.Instance.IsConnected)
 		{
-			GkInputModule.Instance.TertiaryAction -= OnSecondaryAction;
+			GkInputModule.Instance.SecondaryAction -= OnSecondaryAction;
 		}
 	}
 

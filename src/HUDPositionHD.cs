@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Galnovo;
 using System.Globalization;
 using UnityEngine;
 using UnityEngine.UI;
@@ -166,9 +167,9 @@ public class HUDPositionHD : MonoBehaviour
 		if (iIndex >= 0 && iIndex < m_puzzleGO.Count)
 		{
 			bool bTakePuzzles = true;
-			// This loop only checks pieces 0 and 1. If every other piece is already unlocked, all
-			// pieces flip together; otherwise only the taken piece flips.
-			for (int iOtherPiece = 0; iOtherPiece < 2; ++iOtherPiece)
+			// If every other piece is already unlocked, all pieces flip together; otherwise only
+			// the taken piece flips.
+			for (int iOtherPiece = 0; iOtherPiece < 3; ++iOtherPiece)
 			{
                 if (iOtherPiece != iIndex)
                 {

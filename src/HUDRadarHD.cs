@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using Galnovo;
 using UnityEngine;
 using UnityEngine.UI;
 

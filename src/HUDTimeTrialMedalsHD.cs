@@ -70,8 +70,8 @@ public class HUDTimeTrialMedalsHD : MonoBehaviour
             m_playerBestTime.medal.enabled = false;
             return;
         }
-        // If the medal is ENUM_NONE but its sprite is not null, enabled is left as it was.
-        if (medal > E_TimeTrialMedal.ENUM_NONE)
+        // If the medal is None but its sprite is not null, enabled is left as it was.
+        if (medal > E_TimeTrialMedal.None)
         {
             m_playerBestTime.medal.enabled = true;
         }
@@ -97,14 +97,14 @@ public class HUDTimeTrialMedalsHD : MonoBehaviour
         {
             GkLeaderboardManager.GetWorldRecord(m_grandPrixId, m_trackId, GetWorldRecordCallback);
         }
-        m_medalTimes[E_TimeTrialMedal.PLATINUM].timeLabel.text = System.TimeSpan.FromMilliseconds(timeTrialConfig.Platinium).FormatRaceTime();
-        m_medalTimes[E_TimeTrialMedal.GOLD].timeLabel.text = System.TimeSpan.FromMilliseconds(timeTrialConfig.Gold).FormatRaceTime();
-        m_medalTimes[E_TimeTrialMedal.SILVER].timeLabel.text = System.TimeSpan.FromMilliseconds(timeTrialConfig.Silver).FormatRaceTime();
-        m_medalTimes[E_TimeTrialMedal.BRONZE].timeLabel.text = System.TimeSpan.FromMilliseconds(timeTrialConfig.Bronze).FormatRaceTime();
-        m_medalTimes[E_TimeTrialMedal.PLATINUM].medal.sprite = UISprites.MedalIcons[(int)E_TimeTrialMedal.PLATINUM];
-        m_medalTimes[E_TimeTrialMedal.GOLD].medal.sprite = UISprites.MedalIcons[(int)E_TimeTrialMedal.GOLD];
-        m_medalTimes[E_TimeTrialMedal.SILVER].medal.sprite = UISprites.MedalIcons[(int)E_TimeTrialMedal.SILVER];
-        m_medalTimes[E_TimeTrialMedal.BRONZE].medal.sprite = UISprites.MedalIcons[(int)E_TimeTrialMedal.BRONZE];
+        m_medalTimes[E_TimeTrialMedal.Platinium].timeLabel.text = System.TimeSpan.FromMilliseconds(timeTrialConfig.Platinium).FormatRaceTime();
+        m_medalTimes[E_TimeTrialMedal.Gold].timeLabel.text = System.TimeSpan.FromMilliseconds(timeTrialConfig.Gold).FormatRaceTime();
+        m_medalTimes[E_TimeTrialMedal.Silver].timeLabel.text = System.TimeSpan.FromMilliseconds(timeTrialConfig.Silver).FormatRaceTime();
+        m_medalTimes[E_TimeTrialMedal.Bronze].timeLabel.text = System.TimeSpan.FromMilliseconds(timeTrialConfig.Bronze).FormatRaceTime();
+        m_medalTimes[E_TimeTrialMedal.Platinium].medal.sprite = UISprites.MedalIcons[(int)E_TimeTrialMedal.Platinium];
+        m_medalTimes[E_TimeTrialMedal.Gold].medal.sprite = UISprites.MedalIcons[(int)E_TimeTrialMedal.Gold];
+        m_medalTimes[E_TimeTrialMedal.Silver].medal.sprite = UISprites.MedalIcons[(int)E_TimeTrialMedal.Silver];
+        m_medalTimes[E_TimeTrialMedal.Bronze].medal.sprite = UISprites.MedalIcons[(int)E_TimeTrialMedal.Bronze];
     }
 
     /// <summary>

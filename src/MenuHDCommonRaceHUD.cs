@@ -1,4 +1,5 @@
 using System;
+using Galnovo;
 using Galnovo.Relays;
 using TMPro;
 using UnityEngine;

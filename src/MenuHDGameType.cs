@@ -39,7 +39,7 @@ public class MenuHDGameType : AbstractMenuHD
     /// <summary>
     /// Fired to close the "connecting" loading popup once a connection attempt succeeds or fails.
     /// </summary>
-    private Relays.Relay m_closeConnectionPopupRelay = new Relays.Relay(1);
+    private Galnovo.Relays.Relay m_closeConnectionPopupRelay = new Galnovo.Relays.Relay(1);
 
     /// <summary>
     /// Display names, kept index-aligned with m_selectorRegionID: index 1 is "America" shown and
@@ -244,7 +244,7 @@ public class MenuHDGameType : AbstractMenuHD
     /// </summary>
     private void OnPopupRegionClosed(PopupHD.CLOSE_REASON closeReason)
     {
-        Relays.Relay closeRelay = m_closeConnectionPopupRelay;
+        Galnovo.Relays.Relay closeRelay = m_closeConnectionPopupRelay;
         PopupManager.OpenPopup(Localization.instance.Get("POPUP_CONNECTING"), PopupHD.POPUP_TYPE.LOADING,
             PopupHD.POPUP_PRIORITY.NETWORK, closeRelay);
 
@@ -263,7 +263,7 @@ public class MenuHDGameType : AbstractMenuHD
         Singleton<GameConfigurator>.Instance.NbLocalPlayers = 1;
         Singleton<GameConfigurator>.Instance.IsNetworkGame = true;
 
-        Relays.Relay closeRelay = m_closeConnectionPopupRelay;
+        Galnovo.Relays.Relay closeRelay = m_closeConnectionPopupRelay;
         PopupManager.OpenPopup(Localization.instance.Get("POPUP_CONNECTING"), PopupHD.POPUP_TYPE.LOADING,
             PopupHD.POPUP_PRIORITY.NETWORK, closeRelay);
 

@@ -84,7 +84,7 @@ public class MenuHDMultiplayerGameList : AbstractMenuHD
         m_selectedItem = item;
 
         // Get the new window index
-        m_centeredIndex = m_selectedItem.Index.GetNewCenteredIndex(m_centeredIndex, WINDOW_SIZE);
+        m_centeredIndex = ScrollRectExtensions.GetNewCenteredIndex(m_selectedItem.Index, m_centeredIndex, WINDOW_SIZE);
 
         // Moving the viewport
         if (m_centeredIndex < m_roomItems.Count)
@@ -141,7 +141,7 @@ public class MenuHDMultiplayerGameList : AbstractMenuHD
             case GkNetMgr.Event.ROOM_LIST_UPDATED:
                 m_refreshButton.gameObject.SetActive(m_isLocalSwitchNetwork);
                 // FriendList and RoomList don't update at the same time so we relaunch it if Friend list updated since we are using it
-                if (Singleton<FriendManager>.Instance && GkNetMgr.Instance.Network == GkNetMgr.NetworkType.STEAM)
+                if (Singleton<FriendManager>.Instance && GkNetMgr.Instance.Network == GkNetMgr.NetworkType.PHOTON_CLOUD)
                 {
                     GkNetMgr.Instance.FindFriends();
                 }
@@ -189,7 +189,7 @@ public class MenuHDMultiplayerGameList : AbstractMenuHD
     {
         foreach (GkNetMgr.Room room in GkNetMgr.Instance.RoomsList)
         {
-            if (room.Id == m_roomIdToJoinAfterRoomListUpdate && room.IsJoinable())
+            if (room.Id == m_roomIdToJoinAfterRoomListUpdate && room.IsJoinable(true))
             {
                 m_roomIdToJoinAfterRoomListUpdate = null;
                 GkNetMgr.Instance.JoinRoom(room);

@@ -244,7 +244,7 @@ public class MenuHDMultiplayerGameMode : AbstractMenuHD
         int availablePlayer = 0;
         for (int i = 0; i < rooms.Count; i++)
         {
-            if (rooms[i].IsJoinable() && m_chosenGameMode == rooms[i].GameModeType)
+            if (rooms[i].IsJoinable(false) && m_chosenGameMode == rooms[i].GameModeType)
             {
                 m_availableRooms.Add(rooms[i]);
                 availablePlayer += rooms[i].NbPlayers;

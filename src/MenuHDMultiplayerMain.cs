@@ -79,7 +79,7 @@ public class MenuHDMultiplayerMain : AbstractMenuHD
             case GkNetMgr.Event.CONNECTION_FAILED:
                 // Shows the room page before going back. The popup then reports the failure and
                 // the menu returns to the game type menu.
-                MenuManager.ShowPage(PAGE.MULTIPLAYER_ROOM);
+                MenuManager.ShowPage(PAGE.MULTIPLAYER_ROOM, true);
                 PopupManager.OpenPopup(Localization.instance.Get("MENU_POPUP_ERROR_FAIL_CONNECTION"),
                         PopupHD.POPUP_TYPE.ERROR, PopupHD.POPUP_PRIORITY.NETWORK);
                 MenuManager.OrderPreviousMenu(PAGE.GAMETYPE_MENU);

@@ -40,15 +40,15 @@ public class MenuHDMultiplayerRoom : AbstractMenuHD
             SetPlayerAsAi(m_players[i]);
         }
 
-        MenuManager.RegisterOnChangeMenu(OnChangeMenu);
+        MenuManager.RegisterOnChangeMenu(OnChangeMenu, true);
         // Listens for network events from Init instead of Enter (RegisterNetworkEvents is false),
         // so room joins are seen even while the menu is hidden.
-        GkNetMgr.Instance.RegisterEventListener(OnNetworkEvent);
+        GkNetMgr.Instance.RegisterEventListener(OnNetworkEvent, true);
     }
 
     public override void Enter(bool useLastSelection)
     {
-        GkNetMgr.Instance.RegisterRoomPlayersListener(OnRoomEvent);
+        GkNetMgr.Instance.RegisterRoomPlayersListener(OnRoomEvent, true);
 
         if (m_needToInitializePlayers)
         {

@@ -1,3 +1,4 @@
+using Galnovo;
 using TMPro;
 using UnityEngine;
 using UnityEngine.Events;
@@ -58,7 +59,7 @@ public class MenuHDPause : AbstractMenuHD
 		string sceneName = SceneManager.GetActiveScene().name.Split('_')[0];
 		LoadingManager.LoadLevel(sceneName);
 		// Runs after the reload request so the menu stack drops the pause page.
-		MenuManager.OrderPreviousMenu();
+		MenuManager.OrderPreviousMenu(PAGE.NONE);
 	}
 
 	public void OnSubmitChangeTrack()
@@ -171,11 +172,11 @@ public class MenuHDPause : AbstractMenuHD
 
 		if (!useLastSelection)
 		{
-			EnterDefaultSelection(m_buttons.RawArray);
+			EnterDefaultSelection(m_buttons.RawArray, null);
 		}
 		else
 		{
-			SelectButtonOnEnter();
+			SelectButtonOnEnter(m_buttons[(int)BUTTON.RESUME], true);
 		}
 	}
 

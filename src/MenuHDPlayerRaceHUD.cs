@@ -45,14 +45,14 @@ public class MenuHDPlayerRaceHUD : AbstractMenuHD
         m_hudLapCounter = null;
         m_hudRadar = null;
 
-        // GetComponentInChildren skips inactive children unless told otherwise, so every HUD part
-        // must be active under this menu when Init runs, or its field stays null.
-        m_hudCountdown = GetComponentInChildren<HUDCountdownHD>();
-        m_hudBonus = GetComponentInChildren<HUDBonusHD>();
-        m_hudPosition = GetComponentInChildren<HUDPositionHD>();
-        m_hudLapCounter = GetComponentInChildren<HUDLapCounterHD>();
-        m_hudRadar = GetComponentInChildren<HUDRadarHD>();
-        m_hudFade = GetComponentInChildren<HUDFadeHD>();
+        // Inactive parts are found too: the container has hidden its page before this runs, and
+        // parts such as the lap counter start hidden.
+        m_hudCountdown = GetComponentInChildren<HUDCountdownHD>(true);
+        m_hudBonus = GetComponentInChildren<HUDBonusHD>(true);
+        m_hudPosition = GetComponentInChildren<HUDPositionHD>(true);
+        m_hudLapCounter = GetComponentInChildren<HUDLapCounterHD>(true);
+        m_hudRadar = GetComponentInChildren<HUDRadarHD>(true);
+        m_hudFade = GetComponentInChildren<HUDFadeHD>(true);
     }
 
     public override void Enter(bool useLastSelection)

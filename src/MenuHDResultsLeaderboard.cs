@@ -405,7 +405,7 @@ public class MenuHDResultsLeaderboard : AbstractMenuHD
         {
             playerName = playerData.Pseudo;
         }
-        else if(kart.GetControlType() == RcVehicle.ControlType.Player)
+        else if(kart.GetControlType() == RcVehicle.ControlType.Human)
         {
             if(Singleton<GameConfigurator>.Instance.NbLocalPlayers == 1)
             {
@@ -428,7 +428,7 @@ public class MenuHDResultsLeaderboard : AbstractMenuHD
 
         // The online id is left empty for AI, local games and non-online network modes.
         if (Singleton<GameConfigurator>.Instance.IsNetworkGame && 
-            GkNetMgr.Instance.Network == NetworkMode.online && driver.IsHuman)
+            GkNetMgr.Instance.Network == GkNetMgr.NetworkType.PHOTON_CLOUD && driver.IsHuman)
         {
             playerUniqueId = playerData.PlayerOnlineId;
         }
@@ -469,7 +469,7 @@ public class MenuHDResultsLeaderboard : AbstractMenuHD
 
     private PLAYER_TYPE GetPlayerType(int rank, int localHumanId, RcVehicle.ControlType controlType)
     {
-        if (controlType == RcVehicle.ControlType.Player)
+        if (controlType == RcVehicle.ControlType.Human)
         {
             if (Singleton<GameConfigurator>.Instance.NbLocalPlayers == 1)
             {

@@ -1,4 +1,5 @@
 using System;
+using Galnovo;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -1,3 +1,4 @@
+using Galnovo;
 using TMPro;
 using UnityEngine;
 using UnityEngine.UI;

@@ -640,7 +640,7 @@ public class MenuHDTrackSelection : AbstractMenuHD
                 // current one.
                 if(Singleton<GameConfigurator>.Instance.ChampionshipPass != null && 
                     Singleton<GameConfigurator>.Instance.ChampionshipPass.ChampionshipSelectionned == PlayerGameEntities.ChampionShipDataList[index]
-                    && Singleton<GameConfigurator>.Instance.ChampionshipPass.State != default(UnlockableItemSate))
+                    && Singleton<GameConfigurator>.Instance.ChampionshipPass.State != default(EChampionshipPassState))
                 {
                     state = UnlockableItemSate.UNLOCKED;
                 }
@@ -661,7 +661,7 @@ public class MenuHDTrackSelection : AbstractMenuHD
             {
                 if (Singleton<GameConfigurator>.Instance.ChampionshipPass != null &&
                     Singleton<GameConfigurator>.Instance.ChampionshipPass.ChampionshipSelectionned == PlayerGameEntities.ChampionShipDataList[index]
-                    && Singleton<GameConfigurator>.Instance.ChampionshipPass.State != default(UnlockableItemSate) &&
+                    && Singleton<GameConfigurator>.Instance.ChampionshipPass.State != default(EChampionshipPassState) &&
                     Singleton<GameConfigurator>.Instance.ChampionshipPass.Difficulty == Singleton<GameConfigurator>.Instance.Difficulty)
                 {
                     state = UnlockableItemSate.UNLOCKED;

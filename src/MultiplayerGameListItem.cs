@@ -53,7 +53,7 @@ public class MultiplayerGameListItem : MonoBehaviour, IComparable<MultiplayerGam
         m_gameState.text = Localization.instance.Get("JOIN_FRIEND_ACTION");
         m_connectionState.sprite = m_connectionState.sprite;
 
-        bool isJoinable = room.IsJoinable();
+        bool isJoinable = room.IsJoinable(true);
 
         // The last assignment decides the button's state: it is interactable exactly when the room
         // is joinable.

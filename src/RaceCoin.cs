@@ -1,3 +1,4 @@
+using Galnovo;
 using UnityEngine;
 
 public class RaceCoin : RaceItem
@@ -31,7 +32,7 @@ public class RaceCoin : RaceItem
         {
             // Recomputed on each trigger, so only a player vehicle during the Race state plays the
             // pickup sound.
-            _sendEvent = (vehicle.GetControlType() == Rcc.CONTROL_TYPE.PLAYER && Singleton<GameManager>.Instance.GameMode.GameState == E_GameState.Race);
+            _sendEvent = (vehicle.GetControlType() == RcVehicle.ControlType.Human && Singleton<GameManager>.Instance.GameMode.GameState == E_GameState.Race);
             DoTrigger(vehicle);
         }
     }

@@ -1,3 +1,4 @@
+using Galnovo;
 using UnityEngine;
 
 public class RacePuzzlePiece : RaceItem
@@ -47,7 +48,7 @@ public class RacePuzzlePiece : RaceItem
 
         base.DoTrigger(pVehicle);
 
-        if (pVehicle && pVehicle.GetControlType() == Rcc.CONTROL_TYPE.PLAYER)
+        if (pVehicle && pVehicle.GetControlType() == RcVehicle.ControlType.Human)
         {
             Kart kart = (Kart)pVehicle;
             kart.TakePuzzlePiece(Index);
@@ -55,9 +56,9 @@ public class RacePuzzlePiece : RaceItem
         }
 
         bool bFull = true;
-        // Checks pieces 0 and 1 other than this one. This piece is not saved yet, so it counts as
-        // complete through the trigger itself.
-        for (int i = 0; i < 2; ++i)
+        // Checks the track's three pieces other than this one. This piece is not saved yet, so it
+        // counts as complete through the trigger itself.
+        for (int i = 0; i < 3; ++i)
         {
             if (i != Index)
             {

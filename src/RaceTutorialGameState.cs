@@ -1,3 +1,4 @@
+using Galnovo;
 using UnityEngine;
 
 /// <summary>
@@ -30,7 +31,7 @@ public class RaceTutorialGameState : GameState
 			var kart = driver.Kart;
 			if (kart)
 			{
-				if (kart.GetControlType() == RcVehicle.ControlType.HUMAN)
+				if (kart.GetControlType() == RcVehicle.ControlType.Human)
 				{
 					// Set the good camera for the local player
 					kart.AttachedCamera?.GetComponent<CameraBase>().SwitchCamera(ECamState.Respawn, ECamState.TransCut);

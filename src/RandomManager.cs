@@ -5,13 +5,11 @@ using Galnovo;
 /// </summary>
 public class RandomManager : Singleton<RandomManager>
 {
-    private readonly System.Random m_random = new System.Random();
-
     /// <summary>
     /// A number from 0 to max, both included.
     /// </summary>
     public int Next(int max)
     {
-        return m_random.Next(max + 1);
+        return UnityEngine.Random.Range(0, max + 1);
     }
 }

@@ -1,8 +1,11 @@
 /// <summary>
-/// An AI's driving, numbered in the race's AI manager.
+/// An AI's driving, numbered in the race's AI manager: while driving is on, it steers its vehicle
+/// each frame by the steer it wants.
 /// </summary>
 public class RcVirtualController : RcController
 {
+    protected float m_fWantedSteer;
+
     public int AIIndex { get; set; }
 
     public bool IsDrivingEnabled { get; private set; }
@@ -10,5 +13,18 @@ public class RcVirtualController : RcController
     public void SetDrivingEnabled(bool enabled)
     {
         IsDrivingEnabled = enabled;
+    }
+
+    public virtual void Turn()
+    {
+        GetVehicle().Turn(m_fWantedSteer, false);
+    }
+
+    private void Update()
+    {
+        if (IsDrivingEnabled)
+        {
+            Turn();
+        }
     }
 }

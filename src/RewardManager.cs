@@ -183,6 +183,36 @@ public class RewardManager : Singleton<RewardManager>
         Queue(ERewardType.PUZZLE_PIECE, index.ToString(), ERarity.Common, true);
     }
 
+    /// <summary>
+    /// Takes the next queued reward for the rewards screen; false when none is left.
+    /// </summary>
+    public bool NextRewardToShow(out MenuHDRewards.RewardUIElement reward)
+    {
+        reward = new MenuHDRewards.RewardUIElement();
+        if (m_rewardsToShow.Count == 0)
+        {
+            return false;
+        }
+        RewardToShow next = m_rewardsToShow[0];
+        m_rewardsToShow.RemoveAt(0);
+        reward.name = next.Item;
+        reward.description = next.Type.ToString();
+        reward.congratsMessage = Localization.instance.Get(next.Unlocked ? "HUD_REWARD_UNLOCKED" : "HUD_REWARD_NEW");
+        if (next.Type == ERewardType.PUZZLE_PIECE)
+        {
+            reward.sprite = UISprites.PuzzlePieceIcon;
+        }
+        else if (next.Type == ERewardType.HAT)
+        {
+            reward.raritySprite = UISprites.HatRarityIcons[(int)next.Rarity];
+        }
+        else if (next.Type == ERewardType.CUSTOM)
+        {
+            reward.raritySprite = UISprites.CustomRarityIcons[(int)next.Rarity];
+        }
+        return true;
+    }
+
     private void Queue(ERewardType type, string item, ERarity rarity, bool unlocked)
     {
         m_rewardsToShow.Add(new RewardToShow { Type = type, Item = item, Rarity = rarity, Unlocked = unlocked });

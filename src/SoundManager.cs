@@ -12,9 +12,16 @@ public class SoundManager : MonoBehaviour
     [SerializeField]
     private AudioSource m_music;
     [SerializeField]
+    private UnityEngine.Audio.AudioMixer m_audioMixer;
+    [SerializeField]
     private AudioClip[] m_musicLoops = new AudioClip[0];
 
     private ERaceMusicLoops m_currentLoop;
+
+    public UnityEngine.Audio.AudioMixer AudioMixer
+    {
+        get { return m_audioMixer; }
+    }
 
     public List<AudioSource> SoundsList
     {

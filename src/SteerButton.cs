@@ -1,3 +1,4 @@
+using Galnovo;
 using UnityEngine;
 
 /// <summary>
@@ -13,9 +14,9 @@ public class SteerButton : MonoBehaviour
 	{
 		// Requires a BoxCollider; its centre and size are read directly as screen-space pixels.
 		BoxCollider col = GetComponent<Collider>() as BoxCollider;
-		m_pBounds.center = col.center;
 		m_pBounds.width = col.size.x;
 		m_pBounds.height = col.size.y;
+		m_pBounds.center = col.center;
 	}
 
 	public void Update()

@@ -1,3 +1,4 @@
+using Galnovo;
 using UnityEngine;
 
 public class TutorialGameState : GameState

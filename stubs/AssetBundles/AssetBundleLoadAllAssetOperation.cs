@@ -1,8 +1,15 @@
-// Stand-in for the AssetBundle Manager's AssetBundleLoadAllAssetOperation: no bundle exists, so it is done at once and finds no assets.
+// Stand-in for the AssetBundle Manager's AssetBundleLoadAllAssetOperation: done at once, with the assets found under data/bundles or none.
 namespace AssetBundles
 {
     public class AssetBundleLoadAllAssetOperation : AssetBundleLoadOperation
     {
+        private readonly UnityEngine.Object[] m_assets;
+
+        public AssetBundleLoadAllAssetOperation(UnityEngine.Object[] assets = null)
+        {
+            m_assets = assets ?? new UnityEngine.Object[0];
+        }
+
         public override bool Update()
         {
             return false;
@@ -15,7 +22,7 @@ namespace AssetBundles
 
         public UnityEngine.Object[] GetAssets()
         {
-            return new UnityEngine.Object[0];
+            return m_assets;
         }
     }
 }

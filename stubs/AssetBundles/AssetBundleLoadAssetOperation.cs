@@ -1,8 +1,15 @@
-// Stand-in for the AssetBundle Manager sample's AssetBundleLoadAssetOperation: no bundle exists, so it is done at once and finds no asset.
+// Stand-in for the AssetBundle Manager sample's AssetBundleLoadAssetOperation: done at once, with the asset found under data/bundles or none.
 namespace AssetBundles
 {
     public class AssetBundleLoadAssetOperation : AssetBundleLoadOperation
     {
+        private readonly UnityEngine.Object m_asset;
+
+        public AssetBundleLoadAssetOperation(UnityEngine.Object asset = null)
+        {
+            m_asset = asset;
+        }
+
         public override bool Update()
         {
             return false;
@@ -15,7 +22,7 @@ namespace AssetBundles
 
         public T GetAsset<T>() where T : UnityEngine.Object
         {
-            return null;
+            return m_asset as T;
         }
     }
 }

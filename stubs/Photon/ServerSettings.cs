@@ -24,8 +24,14 @@ namespace Photon.Pun
         private static List<string> CollectRpcNames()
         {
             SortedSet<string> names = new SortedSet<string>(StringComparer.Ordinal);
+            string stubs = typeof(PunRPC).Assembly.GetName().Name;
             foreach (Assembly assembly in AppDomain.CurrentDomain.GetAssemblies())
             {
+                // Only an assembly that references this one can mark a method [PunRPC].
+                if (!Array.Exists(assembly.GetReferencedAssemblies(), name => name.Name == stubs))
+                {
+                    continue;
+                }
                 Type[] types;
                 try
                 {

@@ -1,4 +1,5 @@
 // Stand-in for Rewired's Player: one player's actions and devices. No device is attached: every button is up, every axis 0, and no input event is sent.
+// SetButtonDown and SetAxis are not part of Rewired's API: they let a test or the host give the input a device would.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -8,6 +9,9 @@ namespace Rewired
     public class Player
     {
         private readonly List<Action<InputActionEventData>> m_inputEventDelegates = new List<Action<InputActionEventData>>();
+        private readonly Dictionary<string, int> m_pressedFrames = new Dictionary<string, int>();
+        private readonly Dictionary<string, int> m_negativePressedFrames = new Dictionary<string, int>();
+        private readonly Dictionary<string, float> m_axes = new Dictionary<string, float>();
 
         internal Player(int id)
         {
@@ -21,17 +25,53 @@ namespace Rewired
 
         public bool GetButtonDown(string actionName)
         {
-            return false;
+            int frame;
+            return m_pressedFrames.TryGetValue(actionName, out frame) && frame == Time.frameCount;
         }
 
         public bool GetNegativeButtonDown(string actionName)
         {
-            return false;
+            int frame;
+            return m_negativePressedFrames.TryGetValue(actionName, out frame) && frame == Time.frameCount;
         }
 
         public Vector2 GetAxis2D(string xAxisActionName, string yAxisActionName)
         {
-            return Vector2.zero;
+            return new Vector2(GetAxis(xAxisActionName), GetAxis(yAxisActionName));
+        }
+
+        // Input given now is read in the next frame, as a device is read at the start of a frame.
+        public void SetButtonDown(string actionName)
+        {
+            m_pressedFrames[actionName] = Time.frameCount + 1;
+        }
+
+        // An axis leaving 0 counts as a press of its positive or negative side.
+        public void SetAxis(string actionName, float value)
+        {
+            float previous = GetAxis(actionName);
+            m_axes[actionName] = value;
+            if (value > 0f && previous <= 0f)
+            {
+                m_pressedFrames[actionName] = Time.frameCount + 1;
+            }
+            else if (value < 0f && previous >= 0f)
+            {
+                m_negativePressedFrames[actionName] = Time.frameCount + 1;
+            }
+        }
+
+        internal void ResetInput()
+        {
+            m_pressedFrames.Clear();
+            m_negativePressedFrames.Clear();
+            m_axes.Clear();
+        }
+
+        private float GetAxis(string actionName)
+        {
+            float value;
+            return m_axes.TryGetValue(actionName, out value) ? value : 0f;
         }
 
         public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName)

@@ -33,6 +33,14 @@ namespace Rewired
             {
             }
 
+            internal void ResetInput()
+            {
+                foreach (Player player in m_players.Values)
+                {
+                    player.ResetInput();
+                }
+            }
+
             public Player GetPlayer(int playerId)
             {
                 Player player;

@@ -7,6 +7,7 @@ namespace Steamworks
     public static class SteamAPI
     {
         private static readonly Queue<Action> s_pending = new Queue<Action>();
+        private static ulong s_lastCall;
 
         public static bool Init()
         {
@@ -28,6 +29,13 @@ namespace Steamworks
         internal static void Post<T>(T param)
         {
             s_pending.Enqueue(() => Callback<T>.Dispatch(param));
+        }
+
+        internal static SteamAPICall_t PostCallResult<T>(T param)
+        {
+            SteamAPICall_t call = new SteamAPICall_t(++s_lastCall);
+            s_pending.Enqueue(() => CallResult<T>.Dispatch(call, param));
+            return call;
         }
     }
 }

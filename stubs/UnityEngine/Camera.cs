@@ -8,6 +8,11 @@ namespace UnityEngine
         public float farClipPlane = 1000.0f;
         public float[] layerCullDistances = new float[32];
 
+        // The part of the screen drawn to, in screen fractions.
+        public Rect rect { get; set; } = new Rect(0f, 0f, 1f, 1f);
+
+        public int cullingMask { get; set; } = -1;
+
         public float aspect
         {
             get

@@ -88,7 +88,8 @@ namespace UnityEngine
         }
 
         // Clears the world (every object is destroyed now, with OnDisable/OnDestroy), the clocks, the scenes,
-        // the sceneLoaded handlers, the PlayerPrefs cache and QuitRequested. Settings above are kept.
+        // the sceneLoaded handlers, the PlayerPrefs cache, QuitRequested and the input given to the Rewired
+        // players, and seeds Random with 0. Settings above are kept.
         public static void Reset()
         {
             for (int pass = 0; pass < 10 && GameObjects.Exists(g => !g.m_destroyed); pass++)
@@ -110,6 +111,8 @@ namespace UnityEngine
             SceneManager.Reset();
             SceneManager.ClearHandlers();
             PlayerPrefs.Reset();
+            Random.InitState(0);
+            Rewired.ReInput.players.ResetInput();
             QuitRequested = false;
         }
 

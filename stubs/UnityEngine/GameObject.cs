@@ -48,6 +48,11 @@ namespace UnityEngine
             get { return m_transform; }
         }
 
+        public GameObject gameObject
+        {
+            get { return this; }
+        }
+
         public string tag { get; set; } = "Untagged";
 
         public int layer { get; set; }
@@ -261,6 +266,7 @@ namespace UnityEngine
                 Component.s_pendingOwner = null;
             }
             component.m_gameObject = this;
+            FillSerializedFields(component);
             m_components.Add(component);
             MonoBehaviour behaviour = component as MonoBehaviour;
             if (behaviour != null)

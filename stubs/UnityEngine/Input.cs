@@ -3,6 +3,14 @@ namespace UnityEngine
 {
     public static class Input
     {
+        public static Touch[] touches
+        {
+            get
+            {
+                return new Touch[0];
+            }
+        }
+
         public static Vector3 mousePosition
         {
             get

@@ -161,6 +161,15 @@ namespace UnityEngine
             return new Vector3(px * pw, py * pw, pz * pw);
         }
 
+        // Affine transforms only: the projective row is ignored.
+        public Vector3 MultiplyPoint3x4(Vector3 point)
+        {
+            return new Vector3(
+                m00 * point.x + m01 * point.y + m02 * point.z + m03,
+                m10 * point.x + m11 * point.y + m12 * point.z + m13,
+                m20 * point.x + m21 * point.y + m22 * point.z + m23);
+        }
+
         public static Matrix4x4 operator *(Matrix4x4 lhs, Matrix4x4 rhs)
         {
             Matrix4x4 result = new Matrix4x4();

@@ -338,6 +338,38 @@ namespace UnityEngine
             }
         }
 
+        // As Unity's serializer: a serialized field of a script is never null: strings are empty,
+        // arrays and lists are empty, and [Serializable] classes get an instance, to a depth of 10.
+        internal static void FillSerializedFields(object target, int depth = 0)
+        {
+            Assembly engineAssembly = typeof(Object).Assembly;
+            for (Type type = target.GetType(); type != null && type.Assembly != engineAssembly; type = type.BaseType)
+            {
+                foreach (FieldInfo field in type.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+                {
+                    if (field.IsInitOnly || field.IsNotSerialized || !IsSerializedField(field) || field.GetValue(target) != null || typeof(Object).IsAssignableFrom(field.FieldType))
+                    {
+                        continue;
+                    }
+                    Type fieldType = field.FieldType;
+                    if (fieldType == typeof(string))
+                    {
+                        field.SetValue(target, "");
+                    }
+                    else if (fieldType.IsArray)
+                    {
+                        field.SetValue(target, Array.CreateInstance(fieldType.GetElementType(), 0));
+                    }
+                    else if (depth < 10 && ((fieldType.IsGenericType && fieldType.GetGenericTypeDefinition() == typeof(List<>)) || fieldType.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null))
+                    {
+                        object value = Activator.CreateInstance(fieldType, true);
+                        FillSerializedFields(value, depth + 1);
+                        field.SetValue(target, value);
+                    }
+                }
+            }
+        }
+
         private static bool IsCoreType(Type type)
         {
             return type == typeof(MonoBehaviour) || type == typeof(Behaviour) || type == typeof(Component)
@@ -381,9 +413,22 @@ namespace UnityEngine
         // [Serializable] classes are copied, as Unity's serialization would.
         private static object CopyValue(object value, Dictionary<object, object> map)
         {
-            if (value == null || value is string || value.GetType().IsValueType || value is Delegate)
+            if (value == null || value is string || value is Delegate || value.GetType().IsPrimitive || value.GetType().IsEnum)
             {
                 return value;
+            }
+            if (value.GetType().IsValueType)
+            {
+                // A struct's references (as a Navigation's neighbours) are mapped too.
+                object box = s_memberwiseClone.Invoke(value, null);
+                foreach (FieldInfo field in value.GetType().GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic))
+                {
+                    if (!field.FieldType.IsPrimitive && !field.FieldType.IsEnum)
+                    {
+                        field.SetValue(box, CopyValue(field.GetValue(box), map));
+                    }
+                }
+                return box;
             }
             object mapped;
             if (map.TryGetValue(value, out mapped))
@@ -419,13 +464,16 @@ namespace UnityEngine
             }
             if (IsCopiedClass(type))
             {
-                object copy = s_memberwiseClone.Invoke(value, null);
+                // A new instance keeps what its constructor gives the fields Unity does not
+                // serialize (as an event's runtime listeners); the others are copied.
+                ConstructorInfo constructor = type.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null);
+                object copy = constructor != null ? constructor.Invoke(null) : s_memberwiseClone.Invoke(value, null);
                 map[value] = copy;
                 for (Type t = type; t != null && t != typeof(object); t = t.BaseType)
                 {
                     foreach (FieldInfo field in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
                     {
-                        if (!field.IsInitOnly)
+                        if (!field.IsInitOnly && !field.IsNotSerialized)
                         {
                             field.SetValue(copy, CopyValue(field.GetValue(value), map));
                         }

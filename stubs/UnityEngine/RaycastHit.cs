@@ -5,5 +5,6 @@ namespace UnityEngine
     {
         public Vector3 point;
         public Vector3 normal;
+        public Collider collider;
     }
 }

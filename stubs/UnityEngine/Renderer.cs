@@ -45,6 +45,13 @@ namespace UnityEngine
         }
 
         // The world box around the mesh of the MeshFilter beside this renderer.
+        // Renderers here hold one material: the array is a copy, as in Unity.
+        public Material[] materials
+        {
+            get { return m_material != null ? new Material[] { material } : new Material[0]; }
+            set { material = value.Length > 0 ? value[0] : null; }
+        }
+
         public Bounds bounds
         {
             get

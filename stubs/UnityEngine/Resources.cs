@@ -1,5 +1,6 @@
 // Stand-in for UnityEngine's Resources: no assets exist here, except text files shipped under data/ (found as TextAssets).
 using System;
+using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -37,23 +38,39 @@ namespace UnityEngine
 
         private static string FindDataFile(string path)
         {
-            for (DirectoryInfo folder = new DirectoryInfo(AppContext.BaseDirectory); folder != null; folder = folder.Parent)
+            foreach (string root in DataRoots())
             {
-                string found = FindIn(folder.FullName, path);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            for (DirectoryInfo folder = new DirectoryInfo(Directory.GetCurrentDirectory()); folder != null; folder = folder.Parent)
-            {
-                string found = FindIn(folder.FullName, path);
+                string found = FindIn(root, path);
                 if (found != null)
                 {
                     return found;
                 }
             }
             return null;
+        }
+
+        internal static string FindDataFolder(string path)
+        {
+            foreach (string root in DataRoots())
+            {
+                string folder = Path.Combine(root, "data", path);
+                if (Directory.Exists(folder))
+                {
+                    return folder;
+                }
+            }
+            return null;
+        }
+
+        private static IEnumerable<string> DataRoots()
+        {
+            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
+            {
+                for (DirectoryInfo folder = new DirectoryInfo(start); folder != null; folder = folder.Parent)
+                {
+                    yield return folder.FullName;
+                }
+            }
         }
 
         private static string FindIn(string folder, string path)

@@ -13,6 +13,7 @@ namespace UnityEngine
         public static ScriptableObject CreateInstance(Type type)
         {
             ScriptableObject instance = (ScriptableObject)Activator.CreateInstance(type, true);
+            FillSerializedFields(instance);
             Engine.SendMessageTo(instance, "Awake");
             Engine.SendMessageTo(instance, "OnEnable");
             return instance;

@@ -29,7 +29,7 @@ public class RaceTests : EngineTest
         return scene;
     }
 
-    private static EntryPoint AddEntryPoint(GameObject managers)
+    public static EntryPoint AddEntryPoint(GameObject managers)
     {
         EntryPoint entryPoint = managers.AddComponent<EntryPoint>();
         entryPoint.LevelsConfig.Scenes.Add(Scene("LoadingScreen"));
@@ -44,7 +44,7 @@ public class RaceTests : EngineTest
 
     // The persistent managers, the HUD, and a track: "Start" with its eight slots, "Race", and
     // the game mode with its states.
-    private static T BuildTrack<T>(int nbLocalPlayers = 1) where T : GameMode
+    public static T BuildTrack<T>(int nbLocalPlayers = 1, params MenuHDContainer[] pages) where T : GameMode
     {
         GameObject managers = new GameObject("Managers");
         managers.AddComponent<SoundManager>();
@@ -53,10 +53,11 @@ public class RaceTests : EngineTest
         managers.AddComponent<GameConfigurator>().NbLocalPlayers = nbLocalPlayers;
         managers.AddComponent<RandomManager>();
         managers.AddComponent<GkNetMgr>();
-        managers.AddComponent<GkInputModule>();
         managers.AddComponent<SaveManagerSteam>();
         managers.AddComponent<GameSaveManager>().Load(save => { });
         managers.AddComponent<RewardManager>();
+        managers.AddComponent<LocalizationManager>();
+        managers.AddComponent<InputManager>();
         // The inspector's achievement list, one entry per achievement.
         object achievements = typeof(GkAchievementChecker).GetField("m_achievements", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(managers.AddComponent<GkAchievementChecker>());
         for (int i = 0; i < System.Enum.GetValues(typeof(AllAchievements)).Length; i++)
@@ -64,17 +65,22 @@ public class RaceTests : EngineTest
             achievements.GetType().GetProperty("Item", new[] { typeof(int) }).SetValue(achievements, new Achievement(), new object[] { i });
         }
 
-        GameObject hud = new GameObject("HUD");
-        hud.AddComponent<HUDInGameHD>();
-        HUDInGameHD.CommonHUD = hud.AddComponent<MenuHDCommonRaceHUD>();
-        HUDInGameHD.TrackPresentation = hud.AddComponent<MenuHDTrackPresentation>();
-        for (int i = 0; i < nbLocalPlayers; i++)
+        // The HUD and the pages of a race; the HUD of the players is chosen as StartFirstRace does.
+        new GameObject("HUD").AddComponent<HUDInGameHD>();
+        HudTests.Sprites();
+        List<MenuHDContainer> allPages = new List<MenuHDContainer> { HudTests.Page<EmptyMenuHDContainer>(PAGE.MAIN_MENU), HudTests.TrackPresentationPage(), HudTests.RaceHudPage(nbLocalPlayers) };
+        allPages.AddRange(pages);
+        MenuTests.BuildMenus(allPages.ToArray());
+        (nbLocalPlayers == 1 ? HUDInGameHD.SoloHUDContainer : HUDInGameHD.DuoHUDContainer).SelectHUD();
+        // The track's ideal line, which the minimap follows.
+        GameObject path = new GameObject("Path");
+        path.transform.SetParent(new GameObject("IdealPath").AddComponent<RcMultiPath>().transform);
+        for (int i = 0; i < 2; i++)
         {
-            MenuHDPlayerRaceHUD playerHud = new GameObject("PlayerHUD" + i).AddComponent<MenuHDPlayerRaceHUD>();
-            playerHud.Countdown = playerHud.gameObject.AddComponent<HUDCountdownHD>();
-            playerHud.Radar = playerHud.gameObject.AddComponent<HUDRadarHD>();
-            HUDInGameHD.PlayersHUD_split[i] = playerHud;
+            new GameObject("Point").transform.SetParent(path.transform);
+            path.transform.GetChild(i).position = new Vector3(0f, 0f, 100f * i);
         }
+        path.AddComponent<RcFastPathComp>();
 
         GameObject start = new GameObject("Start");
         for (int i = 0; i < 8; i++)
@@ -103,6 +109,12 @@ public class RaceTests : EngineTest
         }
     }
 
+    public static void Press(string button = "Submit")
+    {
+        Rewired.ReInput.players.GetPlayer(0).SetButtonDown(button);
+        Engine.Frame();
+    }
+
     private static int Slot(GameMode mode, Driver driver)
     {
         return mode.StartPositions[driver.Id].GetSiblingIndex();
@@ -118,11 +130,25 @@ public class RaceTests : EngineTest
         Engine.RunFrames(2);
         Assert.Equal(E_GameState.TrackPresentation, mode.GameState);
         Assert.Equal(8, mode.Drivers.Count);
-        Assert.True(Engine.RunUntil(() => HUDInGameHD.TrackPresentation.IsStartRaceButtonShown, 10));
+        GameObject startButton = (GameObject)typeof(MenuHDTrackPresentation).GetField("m_startRaceButton", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(HUDInGameHD.TrackPresentation);
+        Assert.True(Engine.RunUntil(() => startButton.activeSelf, 10));
 
-        HUDInGameHD.TrackPresentation.OnStartRaceButtonClick();
+        // The player presses submit on the page.
+        Press();
         Assert.Equal(E_GameState.CarPresentation, mode.GameState);
-        Assert.True(Engine.RunUntil(() => mode.GameState == E_GameState.Race, 600));
+        // No clip plays here: each number's animation ends on the frame it shows.
+        HashSet<HUDCountdownNumber> ended = new HashSet<HUDCountdownNumber>();
+        Assert.True(Engine.RunUntil(() =>
+        {
+            foreach (HUDCountdownNumber number in Object.FindObjectsOfType<HUDCountdownNumber>())
+            {
+                if (ended.Add(number))
+                {
+                    number.OnFinishAnimation();
+                }
+            }
+            return mode.GameState == E_GameState.Race;
+        }, 600));
         Assert.False(mode.GetLocalHumanDriver(0).Kart.IsLocked);
         Assert.False(mode.GetComponent<StartGameState>().enabled);
         Assert.True(mode.GetComponent<RaceGameState>().enabled);
@@ -139,9 +165,9 @@ public class RaceTests : EngineTest
         EndRace(race, human.Kart);
         Assert.Equal(E_GameState.End, mode.GameState);
 
-        HUDInGameHD.CommonHUD.OnResultsButtonPressed();
+        Press();
         Assert.Equal(E_GameState.Result, mode.GameState);
-        Assert.Equal(PAGE.RACE_RESULTS, MenuManager.NextPage);
+        Assert.Equal(PAGE.RACE_RESULTS, MenuManager.CurrentPage);
         RaceScoreData humanScore = Singleton<GameConfigurator>.Instance.RankingManager.GetScoreData(human.Id);
         Assert.Equal(7, humanScore.Rank);
         Assert.Equal(1, humanScore.RaceScore);
@@ -208,6 +234,7 @@ public class RaceTests : EngineTest
         configurator.GameModeType = E_GameModeType.CHAMPIONSHIP;
         configurator.ChampionShipData = new GameObject("Championship").AddComponent<ChampionShipData>();
         configurator.ChampionShipData.Tracks = new[] { "Track1", "Track2", "Track3", "Track4" };
+        configurator.ChampionShipData.TracksName = configurator.ChampionShipData.Tracks;
         Engine.RunFrames(1);
         RankingManager ranking = configurator.RankingManager;
         List<Driver> drivers = new List<Driver>(mode.Drivers.Values);
@@ -236,48 +263,12 @@ public class RaceTests : EngineTest
         Assert.Equal("Track2", LoadingManager.LevelToLoad);
     }
 
-    // The first scene as the host builds it: the persistent managers and the splash screen; the
-    // loading scene gets its LoadingManager and MenuRoot a camera when they load.
+    // The start's own first scene: the persistent managers and the splash screen.
     [Fact]
     public void TheBootShowsTheLogosThenReachesMenuRootThroughTheLoadingScreen()
     {
-        SceneManager.sceneLoaded += (scene, mode) =>
-        {
-            if (scene.name == "LoadingScreen")
-            {
-                GameObject loading = new GameObject("LoadingManager");
-                LoadingTips tips = new GameObject("Tips").AddComponent<LoadingTips>();
-                tips.transform.SetParent(loading.transform);
-                Set(tips, "m_counterLabel", tips.gameObject.AddComponent<TMPro.TextMeshProUGUI>());
-                Set(tips, "m_additionalImages", new UnityEngine.UI.Image[0]);
-                LoadingManager manager = loading.AddComponent<LoadingManager>();
-                Set(manager, "m_tipsManager", tips);
-                Set(manager, "m_label", loading.AddComponent<TMPro.TextMeshProUGUI>());
-                Set(manager, "m_sprites", new UISprite[0]);
-            }
-            else if (scene.name == "MenuRoot")
-            {
-                new GameObject("Camera").AddComponent<Camera>();
-            }
-        };
-        GameObject managers = new GameObject("Managers");
-        managers.AddComponent<ResourceManager>();
-        managers.AddComponent<SoundManager>();
-        managers.AddComponent<GameManager>();
-        managers.AddComponent<GameConfigurator>();
-        managers.AddComponent<GkNetMgr>();
-        AddEntryPoint(managers);
-
-        GameObject splashObject = new GameObject("Splash");
-        splashObject.AddComponent<Canvas>();
-        UnityEngine.UI.Image logo = new GameObject("Logo").AddComponent<UnityEngine.UI.Image>();
-        logo.transform.SetParent(splashObject.transform);
-        splashObject.SetActive(false);
-        SplashScreen splash = splashObject.AddComponent<SplashScreen>();
-        Set(splash, "m_logoList", new[] { logo });
-        Set(splash, "m_loadingScene", Scene("LoadingScreen"));
-        Set(splash, "m_rootScene", Scene("Root"));
-        splashObject.SetActive(true);
+        Program.CreateFirstScene();
+        SplashScreen splash = Object.FindObjectOfType<SplashScreen>();
 
         Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("LoadingScreen").isLoaded, 600));
         Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("MenuRoot").isLoaded, 600));

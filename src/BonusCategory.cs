@@ -1,0 +1,15 @@
+/// <summary>
+/// The items a kart can hold.
+/// </summary>
+public enum BonusCategory
+{
+    PIE,
+    AUTOLOCK_PIE,
+    DIAMOND,
+    SPRING,
+    MAGIC,
+    UFO,
+    LASAGNA,
+    NAP,
+    PARFUME
+}

@@ -1,0 +1,4 @@
+public enum EMenus
+{
+    MENU_WELCOME
+}

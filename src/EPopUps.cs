@@ -1,0 +1,4 @@
+public enum EPopUps
+{
+    POPUP_PAYWALL
+}

@@ -1,0 +1,9 @@
+/// <summary>
+/// The side a kart drifts to.
+/// </summary>
+public enum E_DriftOrientation
+{
+    NONE,
+    LEFT,
+    RIGHT
+}

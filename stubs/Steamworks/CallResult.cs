@@ -1,0 +1,38 @@
+// Stand-in for Steamworks.NET's CallResult<T>: the answer of type T to one asynchronous call, run by SteamAPI.RunCallbacks.
+using System.Collections.Generic;
+
+namespace Steamworks
+{
+    public sealed class CallResult<T>
+    {
+        public delegate void APIDispatchDelegate(T param, bool bIOFailure);
+
+        private static readonly Dictionary<ulong, CallResult<T>> s_waiting = new Dictionary<ulong, CallResult<T>>();
+
+        private APIDispatchDelegate m_func;
+
+        private CallResult(APIDispatchDelegate func)
+        {
+            m_func = func;
+        }
+
+        public static CallResult<T> Create(APIDispatchDelegate func = null)
+        {
+            return new CallResult<T>(func);
+        }
+
+        public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
+        {
+            if (func != null)
+                m_func = func;
+            s_waiting[hAPICall.m_SteamAPICall] = this;
+        }
+
+        internal static void Dispatch(SteamAPICall_t hAPICall, T param)
+        {
+            CallResult<T> callResult;
+            if (s_waiting.Remove(hAPICall.m_SteamAPICall, out callResult) && callResult.m_func != null)
+                callResult.m_func(param, false);
+        }
+    }
+}

@@ -1,0 +1,10 @@
+// Stand-in for Steamworks.NET's LeaderboardScoresDownloaded_t: the answer to SteamUserStats.DownloadLeaderboardEntries.
+namespace Steamworks
+{
+    public struct LeaderboardScoresDownloaded_t
+    {
+        public SteamLeaderboard_t m_hSteamLeaderboard;
+        public SteamLeaderboardEntries_t m_hSteamLeaderboardEntries;
+        public int m_cEntryCount;
+    }
+}

@@ -1,0 +1,8 @@
+// Stand-in for UnityEngine.Audio's AudioMixerGroup: one group of a mixer.
+namespace UnityEngine.Audio
+{
+    public class AudioMixerGroup : Object
+    {
+        internal string m_path;
+    }
+}

@@ -1,0 +1,9 @@
+// Stand-in for UnityEngine's ContactPoint: where two colliders touch.
+namespace UnityEngine
+{
+    public struct ContactPoint
+    {
+        public Vector3 point;
+        public Vector3 normal;
+    }
+}
