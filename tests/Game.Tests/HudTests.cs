@@ -432,4 +432,115 @@ public class HudTests : EngineTest
         RaceTests.Press();
         Assert.Equal(PAGE.PAUSE, MenuManager.CurrentPage);
     }
+
+    // A time trial on "Track1" (medals at 20, 10, 7 and 3 seconds) whose save holds a bronze in
+    // 99 seconds, with the results page and the pages after it.
+    private static TimeTrialGameMode TimeTrial(params MenuHDContainer[] pages)
+    {
+        MenuHDContainer results = SinglePage<MenuHDResultsTimeTrial>(PAGE.TIME_TRIAL_RESULTS);
+        // The medals panel's rows: a medal and a time each.
+        HUDTimeTrialMedalsHD medals = results.GetComponentInChildren<HUDTimeTrialMedalsHD>(true);
+        Type rowType = typeof(HUDTimeTrialMedalsHD).GetNestedType("RaceTime", BindingFlags.NonPublic);
+        Func<object> row = () =>
+        {
+            object fields = Activator.CreateInstance(rowType);
+            rowType.GetField("medal").SetValue(fields, Part<Image>(medals.transform));
+            rowType.GetField("timeLabel").SetValue(fields, Part<TMPro.TextMeshProUGUI>(medals.transform));
+            return fields;
+        };
+        object[] rows = Raw<object>(medals, "m_medalTimes");
+        for (int i = 0; i < rows.Length; i++)
+        {
+            rows[i] = row();
+        }
+        Set(medals, "m_playerBestTime", row());
+        List<MenuHDContainer> allPages = new List<MenuHDContainer>(pages) { results };
+        TimeTrialGameMode mode = RaceTests.BuildTrack<TimeTrialGameMode>(1, allPages.ToArray());
+        ChampionShipData cup = new GameObject("Cup0").AddComponent<ChampionShipData>();
+        cup.Tracks = new[] { "Track1", "Track2", "Track3", "Track4" };
+        cup.TracksName = cup.Tracks;
+        typeof(PlayerGameEntities).GetProperty("ChampionShipDataList").SetValue(null, new List<ChampionShipData> { cup });
+        GameConfigurator configurator = Singleton<GameConfigurator>.Instance;
+        configurator.GameModeType = E_GameModeType.TIME_TRIAL;
+        configurator.ChampionShipData = cup;
+        configurator.StartScene = "Track1";
+        typeof(LoadingManager).GetField("s_levelToLoad", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, "Track1");
+        TimeTrialConfig config = new GameObject("Track1Times").AddComponent<TimeTrialConfig>();
+        config.Bronze = 20000;
+        config.Silver = 10000;
+        config.Gold = 7000;
+        config.Platinium = 3000;
+        TimeTrialConfigsContainer.TimeTrialDatas times = new TimeTrialConfigsContainer.TimeTrialDatas();
+        times[TrackId.TRACK_01] = config;
+        Set(new GameObject("TimeTrialConfigs").AddComponent<TimeTrialConfigsContainer>(), "m_timeTrialConfigs", times);
+        Singleton<GameSaveManager>.Instance.SetMedal("Track1", E_TimeTrialMedal.Bronze, false);
+        Singleton<GameSaveManager>.Instance.SetTimeTrialRecord("Track1", 99000, false);
+        return mode;
+    }
+
+    // The human drives each lap in two seconds, then submits on the end screen.
+    private static int Drive(TimeTrialGameMode mode)
+    {
+        Engine.RunFrames(1);
+        mode.SetGameState(E_GameState.Start);
+        // As the countdown's end does.
+        mode.SetGameState(E_GameState.Race);
+        RcRace race = UnityEngine.Object.FindObjectOfType<RcRace>();
+        Kart kart = mode.GetLocalHumanDriver(0).Kart;
+        for (int lap = 0; lap < race.NbLaps; lap++)
+        {
+            Engine.RunFrames(120);
+            race.CrossStartLine(kart);
+        }
+        RaceTests.Press();
+        return kart.RaceStats.GetRaceTime();
+    }
+
+    [Fact]
+    public void ATimeTrialGivesTheMedalTheTimeEarnsAndSavesTheNewRecord()
+    {
+        TimeTrialGameMode mode = TimeTrial();
+        int time = Drive(mode);
+        Assert.InRange(time, 3000, 7000);
+
+        Assert.Equal(PAGE.TIME_TRIAL_RESULTS, MenuManager.CurrentPage);
+        int record = 0;
+        Singleton<GameSaveManager>.Instance.GetTimeTrialRecord("Track1", ref record);
+        Assert.Equal(time, record);
+        Assert.Equal(E_TimeTrialMedal.Gold, Singleton<GameSaveManager>.Instance.GetMedal("Track1", false));
+        MenuHDResultsTimeTrial results = HUDInGameHD.TimeTrialResults;
+        Assert.Equal("m_medalIcons3", Get<Image>(results, "m_playerMedalImage").sprite.name);
+        Assert.Equal(TimeSpan.FromMilliseconds(time).FormatRaceTime(), Get<TMPro.TextMeshProUGUI>(results, "m_playerTimeLabel").text);
+        Assert.True(Get<GameObject>(results, "m_newHighscoreContainer").activeSelf);
+        // The panel beside them shows the new personal best.
+        object best = Get<object>(Get<HUDTimeTrialMedalsHD>(results, "m_timeTrialMedals"), "m_playerBestTime");
+        Assert.Equal(TimeSpan.FromMilliseconds(time).FormatRaceTime(), ((TMPro.TextMeshProUGUI)best.GetType().GetField("timeLabel").GetValue(best)).text);
+    }
+
+    [Fact]
+    public void TheRewardsScreenShowsEachRewardGivenThenOpensThePause()
+    {
+        MenuHDContainer page = SinglePage<MenuHDRewards>(PAGE.REWARDS);
+        page.GetComponentInChildren<MenuHDRewards>(true).gameObject.AddComponent<AudioSource>();
+        TimeTrialGameMode mode = TimeTrial(page, SinglePage<MenuHDPause>(PAGE.PAUSE));
+        RewardHat hat = new GameObject("GoldHat").AddComponent<RewardHat>();
+        hat.State = UnlockableItemSate.NEWUNLOCKED;
+        hat.Items.Add("Hat_Gold");
+        hat.Rarities.Add(ERarity.Rare);
+        RewardConditionTimeTrial condition = hat.gameObject.AddComponent<RewardConditionTimeTrial>();
+        condition.Track = "Track1";
+        condition.Medal = E_TimeTrialMedal.Gold;
+        typeof(PlayerGameEntities).GetProperty("RewardList").SetValue(null, new List<RewardBase> { hat });
+        Drive(mode);
+
+        RaceTests.Press();
+        Assert.Equal(PAGE.REWARDS, MenuManager.CurrentPage);
+        MenuHDRewards rewards = UnityEngine.Object.FindObjectOfType<MenuHDRewards>();
+        Assert.Equal("Hat_Gold", Get<TMPro.TextMeshProUGUI>(rewards, "m_rewardNameLabel").text);
+        Image rarity = Get<Image>(rewards, "m_rewardRarityImage");
+        Assert.True(rarity.gameObject.activeSelf);
+        Assert.Equal("m_hatRarityIcons" + (int)ERarity.Rare, rarity.sprite.name);
+        RaceTests.Press();
+        Assert.Equal(PAGE.PAUSE, MenuManager.CurrentPage);
+    }
 }
