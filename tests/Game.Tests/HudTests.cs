@@ -8,19 +8,6 @@ using Xunit;
 
 public class HudTests : EngineTest
 {
-    public static T Set<T>(T target, string field, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return target;
-            }
-        }
-        throw new MissingFieldException(field);
-    }
 
     // A component as its prefab holds it, on a new child of parent: each empty inspector reference
     // to an object or a component (also in arrays and enum arrays) gets a child of its own, filled

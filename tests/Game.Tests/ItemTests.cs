@@ -8,19 +8,6 @@ using Xunit;
 
 public class ItemTests : EngineTest
 {
-    private static void Set(object target, string field, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(field);
-    }
 
     // What an item prefab holds, under an inactive holder as a prefab is out of the scene.
     private static GKResourcesManager.ResourceToInitialize Prefab(GKResourcesManager.GKResources resource, Type entity, string child = null)

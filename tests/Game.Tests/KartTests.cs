@@ -6,19 +6,6 @@ using Xunit;
 
 public class KartTests : EngineTest
 {
-    private static void Set(object target, string field, object value)
-    {
-        for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.NonPublic | BindingFlags.Public | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new System.MissingFieldException(field);
-    }
 
     private static GameMode m_mode;
 

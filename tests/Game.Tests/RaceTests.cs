@@ -7,19 +7,6 @@ using Xunit;
 
 public class RaceTests : EngineTest
 {
-    private static void Set(object target, string field, object value)
-    {
-        for (System.Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new System.MissingFieldException(field);
-    }
 
     private static SceneField Scene(string name)
     {

@@ -9,19 +9,6 @@ using Xunit;
 
 public class TutorialTests : EngineTest
 {
-    private static void Set(object target, string field, object value)
-    {
-        for (Type type = target.GetType(); type != null; type = type.BaseType)
-        {
-            FieldInfo info = type.GetField(field, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-            if (info != null)
-            {
-                info.SetValue(target, value);
-                return;
-            }
-        }
-        throw new MissingFieldException(field);
-    }
 
     // An inspector EnumArray of the menu: its nested type, filled in enum order.
     private static void SetArray(object target, string field, Array values)
