@@ -60,7 +60,8 @@ public class ConsoleTests : EngineTest
         }, output);
     }
 
-    private static string[] Type(params string[] lines)
+    // The console's answer to typed lines, as standard output shows it.
+    internal static string[] Type(params string[] lines)
     {
         TextWriter previous = Console.Out;
         StringWriter writer = new StringWriter();

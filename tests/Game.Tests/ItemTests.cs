@@ -69,24 +69,6 @@ public class ItemTests : EngineTest
         return kart;
     }
 
-    private static string[] Type(params string[] lines)
-    {
-        TextWriter previous = Console.Out;
-        StringWriter writer = new StringWriter();
-        Console.SetOut(writer);
-        try
-        {
-            foreach (string line in lines)
-            {
-                ConsoleCommand.Instance.ExecuteLine(line);
-            }
-        }
-        finally
-        {
-            Console.SetOut(previous);
-        }
-        return writer.ToString().Split(Environment.NewLine, StringSplitOptions.RemoveEmptyEntries);
-    }
 
     [Fact]
     public void AnAutolockPieHitsTheKartAheadWhichLosesControlForTheEffectsDurationThenGetsItBack()
@@ -142,7 +124,7 @@ public class ItemTests : EngineTest
         second.GetBonusMgr().SetItem(BonusCategory.UFO, 1, 0, false);
         Assert.False(second.GetBonusMgr().LaunchItem(false));
         Assert.Equal(1, second.GetBonusMgr().ItemCount);
-        Assert.Empty(Type("giveitem ufo"));
+        Assert.Empty(ConsoleTests.Type("giveitem ufo"));
         Assert.Equal(BonusCategory.PARFUME, player.GetBonusMgr().Item);
 
         Assert.True(Engine.RunUntil(() => ufo.GetState() == BonusEntity.BONUS_STATE.BONUS_ONGROUND, 60));
@@ -229,16 +211,16 @@ public class ItemTests : EngineTest
         mode.GetLocalHumanDriver(0).Hud = hud;
         KartBonusMgr items = mode.GetLocalHumanDriver(0).Kart.GetBonusMgr();
 
-        Assert.Empty(Type("giveitem pie 2", "setlaps 5"));
+        Assert.Empty(ConsoleTests.Type("giveitem pie 2", "setlaps 5"));
         Assert.Equal(BonusCategory.PIE, items.Item);
         Assert.Equal(2, items.ItemCount);
         Assert.Equal(5, GameObject.Find("Race").GetComponent<RcRace>().NbLaps);
         Assert.EndsWith(" : 0 / 5", lapLabel.text);
 
-        Assert.Equal(new[] { "Item not found" }, Type("giveitem sword"));
+        Assert.Equal(new[] { "Item not found" }, ConsoleTests.Type("giveitem sword"));
         Assert.Equal(BonusCategory.PIE, items.Item);
 
         ConsoleCommands.RegisterCommands(false);
-        Assert.Single(Type("giveitem pie"));
+        Assert.Single(ConsoleTests.Type("giveitem pie"));
     }
 }

@@ -14,6 +14,7 @@ public class KartTests : EngineTest
     {
         GameObject managers = new GameObject("Managers");
         managers.AddComponent<GameManager>();
+        managers.AddComponent<GameConfigurator>();
         managers.AddComponent<GkNetMgr>();
         GameObject modeObject = new GameObject("GameMode");
         modeObject.SetActive(false);
@@ -22,41 +23,12 @@ public class KartTests : EngineTest
         Driver.ClearStoredCollisions();
     }
 
-    // The player prefab: the driver (its body on the Vehicle layer, builder, both controllers),
-    // the kart with its physics, sounds, effects and items, and the camera; then built.
+    // A driver as the game mode builds it from the player prefab, with a body to collide with.
     private static Driver BuildDriver(int id, bool isAi, Vector3 position)
     {
-        GameObject driverObject = new GameObject("Driver" + id);
-        driverObject.SetActive(false);
-        driverObject.layer = LayerMask.NameToLayer("Vehicle");
-        driverObject.AddComponent<Collider>();
-        Driver driver = driverObject.AddComponent<Driver>();
-        Set(driver, "m_CollisionAttack", new CollisionAttack());
-        Set(driver, "m_CollisionSameStrength", new CollisionSameStrength());
-        PlayerBuilder builder = driverObject.AddComponent<PlayerBuilder>();
-        driverObject.AddComponent<KartHumanController>();
-        driverObject.AddComponent<GkVirtualController>();
-
-        GameObject kartObject = new GameObject("Kart");
-        kartObject.transform.SetParent(driverObject.transform);
-        kartObject.AddComponent<Rigidbody>();
-        kartObject.AddComponent<RcKinematicPhysic>();
-        kartObject.AddComponent<KartSound>();
-        kartObject.AddComponent<KartSoundEmitter>();
-        kartObject.AddComponent<KartFxMgr>();
-        kartObject.AddComponent<KartAnim>();
-        kartObject.AddComponent<KartBonusMgr>();
-        kartObject.AddComponent<BonusEffectMgr>();
-        Kart kart = kartObject.AddComponent<Kart>();
-        GameObject cameraObject = new GameObject("Camera");
-        cameraObject.transform.SetParent(driverObject.transform);
-        cameraObject.AddComponent<CameraShaker>();
-        kart.AttachedCamera = cameraObject;
-        driverObject.SetActive(true);
-
-        builder.Build(0, 0, "", "", 0, id, isAi ? -1 : 0, false, isAi, true, E_AILevel.GOOD, "", Vector3.one, "");
-        ((RcKinematicPhysic)kart.GetVehiclePhysic()).Teleport(position, Quaternion.identity);
-        m_mode.AddDriver(driver);
+        Driver driver = m_mode.CreatePlayer(ECharacter.GARFIELD, ECharacter.GARFIELD, "", "", 0, id, isAi ? -1 : 0, false, isAi, E_AILevel.GOOD);
+        driver.gameObject.AddComponent<Collider>();
+        ((RcKinematicPhysic)driver.Kart.GetVehiclePhysic()).Teleport(position, Quaternion.identity);
         return driver;
     }
 
