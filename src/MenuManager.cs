@@ -203,6 +203,8 @@ public class MenuManager : UIManagerBase<PAGE, MenuArray>
     // missing.
     ChangeMenu(m_currentPage);
     CurrentMenu.Enter(false);
+    // The menu is ready: the first load's screen may go.
+    LoadingManager.MustWait(false);
   }
 
   private void Start()
