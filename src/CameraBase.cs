@@ -21,8 +21,6 @@ public class CameraBase : MonoBehaviour
         get { return m_currentState; }
     }
 
-    public Rect Viewport { get; private set; } = new Rect(0f, 0f, 1f, 1f);
-
     private void Awake()
     {
         m_states.AddRange(GetComponentsInChildren<CamState>(true));
@@ -57,23 +55,10 @@ public class CameraBase : MonoBehaviour
     }
 
     /// <summary>
-    /// One local player fills the screen, two share it top and bottom, more take a quarter each.
+    /// The split screen is not drawn here.
     /// </summary>
     public void SetViewportSize(int playerIndex)
     {
-        int nbPlayers = Galnovo.Singleton<GameConfigurator>.Instance.NbLocalPlayers;
-        if (nbPlayers <= 1)
-        {
-            Viewport = new Rect(0f, 0f, 1f, 1f);
-        }
-        else if (nbPlayers == 2)
-        {
-            Viewport = new Rect(0f, playerIndex == 0 ? 0.5f : 0f, 1f, 0.5f);
-        }
-        else
-        {
-            Viewport = new Rect((playerIndex % 2) * 0.5f, playerIndex < 2 ? 0.5f : 0f, 0.5f, 0.5f);
-        }
     }
 
     private void Update()

@@ -38,11 +38,6 @@ public class GameMode : MonoBehaviour
         get { return m_gameState; }
     }
 
-    public bool ReadyToStart
-    {
-        get { return m_bReadyToStart; }
-    }
-
     public virtual void Awake()
     {
         Singleton<GameManager>.Instance.GameMode = this;

@@ -43,12 +43,6 @@ public class KartFxMgr : MonoBehaviour
         PlayKartFx(fx, sendToOthers);
     }
 
-    public bool IsPlaying(eKartFx fx)
-    {
-        GameObject fxObject = m_fx[(int)fx];
-        return fxObject != null && fxObject.activeSelf;
-    }
-
     public void SetBlinkingFXActive(bool active)
     {
         IsBlinking = active;

@@ -8,11 +8,8 @@ public class KartPreviewBuilder : MonoBehaviour
 {
     private GameObject m_preview;
 
-    public int PlayerId { get; private set; }
-
     public void Init(int playerId)
     {
-        PlayerId = playerId;
         DestroyKartPreview();
     }
 

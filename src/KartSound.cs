@@ -30,8 +30,6 @@ public class KartSound : MonoBehaviour
     [SerializeField]
     private AudioSource m_wallCollision;
 
-    public bool IsMotorSoundOn { get; private set; }
-
     public bool AreVoicesOn { get; private set; }
 
     private void Awake()
@@ -56,7 +54,6 @@ public class KartSound : MonoBehaviour
 
     public void StartMotorSound()
     {
-        IsMotorSoundOn = true;
         m_motor.loop = true;
         m_motor.Play();
     }

@@ -19,11 +19,6 @@ public class RcRace : MonoBehaviour
     private int m_nbFinished;
     private bool m_started;
 
-    public bool IsStarted
-    {
-        get { return m_started; }
-    }
-
     public int NbLaps
     {
         get { return m_nbLaps; }

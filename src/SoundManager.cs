@@ -28,16 +28,6 @@ public class SoundManager : MonoBehaviour
         get { return m_sounds; }
     }
 
-    public ERaceMusicLoops CurrentMusic
-    {
-        get { return m_currentLoop; }
-    }
-
-    public bool IsMusicPlaying
-    {
-        get { return m_music.isPlaying; }
-    }
-
     private void Awake()
     {
         // One source per sound, so that SoundsList[(int)sound] is that sound's source.

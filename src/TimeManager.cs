@@ -8,11 +8,6 @@ public static class TimeManager
     private static float s_timeScaleBeforePause = 1f;
     private static bool s_paused;
 
-    public static bool IsPaused
-    {
-        get { return s_paused; }
-    }
-
     public static void Pause()
     {
         if (!s_paused)

@@ -10,11 +10,6 @@ namespace AssetBundles
             m_assets = assets ?? new UnityEngine.Object[0];
         }
 
-        public override bool Update()
-        {
-            return false;
-        }
-
         public override bool IsDone()
         {
             return true;

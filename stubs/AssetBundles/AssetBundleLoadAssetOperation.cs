@@ -10,11 +10,6 @@ namespace AssetBundles
             m_asset = asset;
         }
 
-        public override bool Update()
-        {
-            return false;
-        }
-
         public override bool IsDone()
         {
             return true;

@@ -12,11 +12,6 @@ namespace AssetBundles
             m_request = request;
         }
 
-        public override bool Update()
-        {
-            return !IsDone();
-        }
-
         public override bool IsDone()
         {
             return m_request == null || m_request.isDone;

@@ -3,7 +3,7 @@ namespace AssetBundles
 {
     public class AssetBundleLoadManifestOperation : AssetBundleLoadOperation
     {
-        public override bool Update()
+        public bool Update()
         {
             return false;
         }

@@ -22,8 +22,6 @@ namespace AssetBundles
         {
         }
 
-        public abstract bool Update();
-
         public abstract bool IsDone();
     }
 }

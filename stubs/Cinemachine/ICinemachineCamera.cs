@@ -1,12 +1,7 @@
-// Stand-in for Cinemachine's ICinemachineCamera: a virtual camera, with its priority and its targets.
-using UnityEngine;
-
+// Stand-in for Cinemachine's ICinemachineCamera: a virtual camera.
 namespace Cinemachine
 {
     public interface ICinemachineCamera
     {
-        int Priority { get; set; }
-        Transform Follow { get; set; }
-        Transform LookAt { get; set; }
     }
 }

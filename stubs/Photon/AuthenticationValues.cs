@@ -8,6 +8,6 @@ namespace Photon.Realtime
             UserId = userId;
         }
 
-        public string UserId { get; set; }
+        public string UserId { get; }
     }
 }

@@ -3,8 +3,6 @@ namespace Photon.Realtime
 {
     public enum DisconnectCause
     {
-        None,
-        DisconnectByClientLogic,
-        DisconnectByServerLogic
+        DisconnectByClientLogic
     }
 }

@@ -6,10 +6,5 @@ namespace Photon.Realtime
         public string UserId { get; internal set; }
         public bool IsOnline { get; internal set; }
         public string Room { get; internal set; }
-
-        public bool IsInRoom
-        {
-            get { return IsOnline && !string.IsNullOrEmpty(Room); }
-        }
     }
 }

@@ -3,7 +3,6 @@ namespace Photon.Realtime
 {
     public interface IConnectionCallbacks
     {
-        void OnConnected();
         void OnConnectedToMaster();
         void OnDisconnected(DisconnectCause cause);
     }

@@ -5,7 +5,6 @@ namespace Photon.Realtime
 {
     public interface ILobbyCallbacks
     {
-        void OnJoinedLobby();
         void OnRoomListUpdate(List<RoomInfo> roomList);
     }
 }

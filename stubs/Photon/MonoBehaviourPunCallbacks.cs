@@ -18,7 +18,6 @@ namespace Photon.Pun
             PhotonNetwork.RemoveCallbackTarget(this);
         }
 
-        public virtual void OnConnected() { }
         public virtual void OnConnectedToMaster() { }
         public virtual void OnDisconnected(DisconnectCause cause) { }
         public virtual void OnFriendListUpdate(List<FriendInfo> friendList) { }
@@ -27,7 +26,6 @@ namespace Photon.Pun
         public virtual void OnJoinedRoom() { }
         public virtual void OnJoinRoomFailed(short returnCode, string message) { }
         public virtual void OnLeftRoom() { }
-        public virtual void OnJoinedLobby() { }
         public virtual void OnRoomListUpdate(List<RoomInfo> roomList) { }
         public virtual void OnPlayerEnteredRoom(Player newPlayer) { }
         public virtual void OnPlayerLeftRoom(Player otherPlayer) { }

@@ -1,4 +1,4 @@
-// Stand-in for Photon.Pun.PhotonMessageInfo: who sent a message, from which view, at which server time.
+// Stand-in for Photon.Pun.PhotonMessageInfo: the server time a message was sent at.
 using Photon.Realtime;
 
 namespace Photon.Pun
@@ -9,13 +9,8 @@ namespace Photon.Pun
 
         public PhotonMessageInfo(Player player, int timestamp, PhotonView view)
         {
-            Sender = player;
             m_timestamp = timestamp;
-            photonView = view;
         }
-
-        public Player Sender { get; private set; }
-        public PhotonView photonView { get; private set; }
 
         public double SentServerTime
         {

@@ -1,10 +1,10 @@
 // Stand-in for Photon.Pun.PhotonNetwork and the Photon cloud, which is a game's server and is not rebuilt: one client and the
 // rooms it makes, all in this process.
 // Delivery: as in PUN, nothing is called back inside the call that caused it. The answers of the "server" (connected, room
-// created/joined/left, lobby list, property changes, raised events, AllViaServer RPCs) are queued and delivered on the main
+// created/joined/left, lobby list, property changes, raised events) are queued and delivered on the main
 // thread by the PhotonHandler that PhotonNetwork creates ("PhotonMono", DontDestroyOnLoad), in its next Update, in order,
-// while IsMessageQueueRunning. RPCs to All/AllBuffered/MasterClient run at once on this client, as PUN runs its own share.
-// No other client exists: Others, OthersBuffered and CloseConnection reach nobody, no one else enters a room, the master
+// while IsMessageQueueRunning.
+// No other client exists: events to Others and CloseConnection reach nobody, no one else enters a room, the master
 // never switches, and no view is serialized (PUN serializes only for other players). Regions are not kept apart.
 // A room lives while it has an active player, then EmptyRoomTtl ms (0: it goes at once). A player leaving with
 // becomeInactive (or disconnecting) stays in the room, holding its slot, for PlayerTtl ms (-1: for the room's life).
@@ -116,21 +116,17 @@ namespace Photon.Pun
             InLobby = true;
             Enqueue(() =>
             {
-                Call<ILobbyCallbacks>(t => t.OnJoinedLobby());
                 List<RoomInfo> rooms = new List<RoomInfo>();
                 foreach (Room room in s_rooms)
                 {
-                    if (room.IsVisible)
-                    {
-                        rooms.Add(room.ToLobbyInfo());
-                    }
+                    rooms.Add(room.ToLobbyInfo());
                 }
                 Call<ILobbyCallbacks>(t => t.OnRoomListUpdate(rooms));
             });
             return true;
         }
 
-        public static bool CreateRoom(string roomName, RoomOptions roomOptions = null)
+        public static bool CreateRoom(string roomName, RoomOptions roomOptions)
         {
             if (!IsConnected || InRoom)
             {
@@ -144,7 +140,7 @@ namespace Photon.Pun
                 Enqueue(() => Call<IMatchmakingCallbacks>(t => t.OnCreateRoomFailed(ErrorCode.GameIdAlreadyExists, "A game with the specified id already exists.")));
                 return true;
             }
-            Room room = new Room(name, roomOptions ?? new RoomOptions());
+            Room room = new Room(name, roomOptions);
             s_rooms.Add(room);
             EnterRoom(room);
             Enqueue(() =>
@@ -191,7 +187,7 @@ namespace Photon.Pun
             return true;
         }
 
-        public static bool LeaveRoom(bool becomeInactive = true)
+        public static bool LeaveRoom(bool becomeInactive)
         {
             if (!InRoom)
             {
@@ -238,7 +234,7 @@ namespace Photon.Pun
             return true;
         }
 
-        // Reaches this client's IOnEventCallback targets when it is among the receivers (default: Others).
+        // Reaches this client's IOnEventCallback targets when it is among the receivers.
         public static bool RaiseEvent(byte eventCode, object eventContent, RaiseEventOptions raiseEventOptions, SendOptions sendOptions)
         {
             if (!InRoom || eventCode >= 200)
@@ -246,17 +242,8 @@ namespace Photon.Pun
                 Debug.LogWarning("RaiseEvent(" + eventCode + ") failed: not in a room, or a reserved code.");
                 return false;
             }
-            bool toLocal;
-            if (raiseEventOptions != null && raiseEventOptions.TargetActors != null)
-            {
-                toLocal = Array.IndexOf(raiseEventOptions.TargetActors, s_localPlayer.ActorNumber) >= 0;
-            }
-            else
-            {
-                ReceiverGroup receivers = raiseEventOptions != null ? raiseEventOptions.Receivers : ReceiverGroup.Others;
-                toLocal = receivers == ReceiverGroup.All || (receivers == ReceiverGroup.MasterClient && IsMasterClient);
-            }
-            if (toLocal)
+            ReceiverGroup receivers = raiseEventOptions.Receivers;
+            if (receivers == ReceiverGroup.All || (receivers == ReceiverGroup.MasterClient && IsMasterClient))
             {
                 EventData data = new EventData { Code = eventCode, CustomData = eventContent, Sender = s_localPlayer.ActorNumber };
                 Enqueue(() => Call<IOnEventCallback>(t => t.OnEvent(data)));
@@ -301,13 +288,6 @@ namespace Photon.Pun
                 }
             }
             throw new InvalidOperationException("AllocateViewID: no view id left for actor " + block + ".");
-        }
-
-        public static PhotonView GetPhotonView(int viewID)
-        {
-            PhotonView view;
-            s_views.TryGetValue(viewID, out view);
-            return view;
         }
 
         internal static void RegisterView(PhotonView view)
@@ -413,11 +393,7 @@ namespace Photon.Pun
             }
             IsConnected = true;
             s_localPlayer.UserId = AuthValues != null && !string.IsNullOrEmpty(AuthValues.UserId) ? AuthValues.UserId : Guid.NewGuid().ToString();
-            Enqueue(() =>
-            {
-                Call<IConnectionCallbacks>(t => t.OnConnected());
-                Call<IConnectionCallbacks>(t => t.OnConnectedToMaster());
-            });
+            Enqueue(() => Call<IConnectionCallbacks>(t => t.OnConnectedToMaster()));
             return true;
         }
 
@@ -496,16 +472,13 @@ namespace Photon.Pun
                     if (now - room.m_emptySince >= room.m_options.EmptyRoomTtl)
                     {
                         s_rooms.RemoveAt(i);
-                        if (room.IsVisible)
-                        {
-                            RoomInfo removed = room.ToLobbyInfo();
-                            removed.RemovedFromList = true;
-                            changes.Add(removed);
-                        }
+                        RoomInfo removed = room.ToLobbyInfo();
+                        removed.RemovedFromList = true;
+                        changes.Add(removed);
                         continue;
                     }
                 }
-                if (changed && room.IsVisible)
+                if (changed)
                 {
                     changes.Add(room.ToLobbyInfo());
                 }

@@ -25,10 +25,5 @@ namespace Photon.Pun
         {
             return m_data[m_readIndex++];
         }
-
-        public object[] ToArray()
-        {
-            return m_data.ToArray();
-        }
     }
 }

@@ -24,11 +24,6 @@ namespace Photon.Realtime
         public bool IsInactive { get; internal set; }
         public Hashtable CustomProperties { get; internal set; } = new Hashtable();
 
-        public bool IsMasterClient
-        {
-            get { return m_room != null && m_room.MasterClientId == ActorNumber; }
-        }
-
         // Merges the values (a null value removes its key); in a room the change reaches OnPlayerPropertiesUpdate.
         public bool SetCustomProperties(Hashtable propertiesToSet)
         {

@@ -1,4 +1,4 @@
-// Stand-in for Photon.Pun.PunRPC: marks a method that PhotonView.RPC may call.
+// Stand-in for Photon.Pun.PunRPC: marks a method as an RPC (ServerSettings lists their names).
 using System;
 
 namespace Photon.Pun

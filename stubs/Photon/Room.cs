@@ -11,14 +11,12 @@ namespace Photon.Realtime
         internal int m_nextActorNumber = 1;
         internal int m_emptySince = -1;
         private bool m_isOpen;
-        private bool m_isVisible;
 
         internal Room(string name, RoomOptions options) : base(name)
         {
             m_options = options;
             MaxPlayers = options.MaxPlayers;
             m_isOpen = options.IsOpen;
-            m_isVisible = options.IsVisible;
             if (options.CustomRoomProperties != null)
             {
                 PhotonNetwork.Merge(CustomProperties, options.CustomRoomProperties);
@@ -37,12 +35,6 @@ namespace Photon.Realtime
         {
             get { return m_isOpen; }
             set { m_isOpen = value; }
-        }
-
-        public override bool IsVisible
-        {
-            get { return m_isVisible; }
-            set { m_isVisible = value; }
         }
 
         // Merges the values (a null value removes its key) and reports the change to OnRoomPropertiesUpdate.
@@ -75,7 +67,6 @@ namespace Photon.Realtime
             info.PlayerCount = PlayerCount;
             info.MaxPlayers = MaxPlayers;
             info.IsOpen = IsOpen;
-            info.IsVisible = IsVisible;
             if (m_options.CustomRoomPropertiesForLobby != null)
             {
                 foreach (string key in m_options.CustomRoomPropertiesForLobby)

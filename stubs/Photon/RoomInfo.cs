@@ -14,7 +14,6 @@ namespace Photon.Realtime
         public virtual int PlayerCount { get; internal set; }
         public int MaxPlayers { get; internal set; }
         public virtual bool IsOpen { get; set; }
-        public virtual bool IsVisible { get; set; }
         public Hashtable CustomProperties { get; internal set; } = new Hashtable();
         public bool RemovedFromList { get; internal set; }
     }

@@ -7,7 +7,6 @@ namespace Photon.Realtime
     {
         public byte MaxPlayers;
         public bool IsOpen = true;
-        public bool IsVisible = true;
         public int PlayerTtl;
         public int EmptyRoomTtl;
         public Hashtable CustomRoomProperties;

@@ -7,7 +7,6 @@ namespace Photon.Pun
         Others,
         MasterClient,
         AllBuffered,
-        OthersBuffered,
         AllViaServer,
         AllBufferedViaServer
     }

@@ -3,11 +3,6 @@ namespace Rewired
 {
     public class ControllerStatusChangedEventArgs
     {
-        public ControllerStatusChangedEventArgs(Controller controller)
-        {
-            this.controller = controller;
-        }
-
         public Controller controller { get; }
 
         public ControllerType controllerType

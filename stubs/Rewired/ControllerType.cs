@@ -5,7 +5,6 @@ namespace Rewired
     {
         Keyboard,
         Mouse,
-        Joystick,
-        Custom
+        Joystick
     }
 }

@@ -3,7 +3,5 @@ namespace Rewired
 {
     public struct InputActionEventData
     {
-        public int playerId;
-        public int actionId;
     }
 }

@@ -8,7 +8,6 @@ namespace Rewired
 {
     public class Player
     {
-        private readonly List<Action<InputActionEventData>> m_inputEventDelegates = new List<Action<InputActionEventData>>();
         private readonly Dictionary<string, int> m_pressedFrames = new Dictionary<string, int>();
         private readonly Dictionary<string, int> m_negativePressedFrames = new Dictionary<string, int>();
         private readonly Dictionary<string, float> m_axes = new Dictionary<string, float>();
@@ -16,7 +15,7 @@ namespace Rewired
         internal Player(int id)
         {
             this.id = id;
-            controllers = new ControllerHelper(this);
+            controllers = new ControllerHelper();
         }
 
         public int id { get; }
@@ -76,18 +75,14 @@ namespace Rewired
 
         public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName)
         {
-            m_inputEventDelegates.Add(callback);
         }
 
         public sealed class ControllerHelper
         {
-            private readonly Player m_player;
             private readonly List<Controller> m_controllers = new List<Controller>();
-            private readonly List<Action<Player, Controller>> m_lastActiveChanged = new List<Action<Player, Controller>>();
 
-            internal ControllerHelper(Player player)
+            internal ControllerHelper()
             {
-                m_player = player;
                 maps = new MapHelper(this);
             }
 
@@ -117,27 +112,16 @@ namespace Rewired
                 {
                     return;
                 }
-                if (removeFromOtherPlayers)
-                {
-                    for (int i = 0; i < 4; i++)
-                    {
-                        if (i != m_player.id)
-                        {
-                            ReInput.players.GetPlayer(i).controllers.m_controllers.Remove(controller);
-                        }
-                    }
-                }
                 m_controllers.Add(controller);
             }
 
+            // No device is ever active, so no handler is kept.
             public void AddLastActiveControllerChangedDelegate(Action<Player, Controller> callback)
             {
-                m_lastActiveChanged.Add(callback);
             }
 
             public void RemoveLastActiveControllerChangedDelegate(Action<Player, Controller> callback)
             {
-                m_lastActiveChanged.Remove(callback);
             }
 
             internal bool Has(ControllerType controllerType, int controllerId)

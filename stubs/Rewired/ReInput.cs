@@ -6,8 +6,6 @@ namespace Rewired
 {
     public static class ReInput
     {
-        private static Action<ControllerStatusChangedEventArgs> s_controllerConnected;
-
         public static bool isReady
         {
             get { return true; }
@@ -19,10 +17,11 @@ namespace Rewired
 
         public static MappingHelper mapping { get; } = new MappingHelper();
 
+        // No pad ever connects, so no handler is kept.
         public static event Action<ControllerStatusChangedEventArgs> ControllerConnectedEvent
         {
-            add { s_controllerConnected += value; }
-            remove { s_controllerConnected -= value; }
+            add { }
+            remove { }
         }
 
         public sealed class PlayerHelper

@@ -3,8 +3,6 @@ namespace Rewired
 {
     public enum UpdateLoopType
     {
-        Update,
-        FixedUpdate,
-        OnGUI
+        Update
     }
 }

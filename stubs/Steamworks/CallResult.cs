@@ -11,27 +11,21 @@ namespace Steamworks
 
         private APIDispatchDelegate m_func;
 
-        private CallResult(APIDispatchDelegate func)
+        public static CallResult<T> Create()
+        {
+            return new CallResult<T>();
+        }
+
+        public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func)
         {
             m_func = func;
-        }
-
-        public static CallResult<T> Create(APIDispatchDelegate func = null)
-        {
-            return new CallResult<T>(func);
-        }
-
-        public void Set(SteamAPICall_t hAPICall, APIDispatchDelegate func = null)
-        {
-            if (func != null)
-                m_func = func;
             s_waiting[hAPICall.m_SteamAPICall] = this;
         }
 
         internal static void Dispatch(SteamAPICall_t hAPICall, T param)
         {
             CallResult<T> callResult;
-            if (s_waiting.Remove(hAPICall.m_SteamAPICall, out callResult) && callResult.m_func != null)
+            if (s_waiting.Remove(hAPICall.m_SteamAPICall, out callResult))
                 callResult.m_func(param, false);
         }
     }

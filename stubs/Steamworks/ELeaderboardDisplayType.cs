@@ -3,9 +3,6 @@ namespace Steamworks
 {
     public enum ELeaderboardDisplayType
     {
-        k_ELeaderboardDisplayTypeNone = 0,
-        k_ELeaderboardDisplayTypeNumeric = 1,
-        k_ELeaderboardDisplayTypeTimeSeconds = 2,
         k_ELeaderboardDisplayTypeTimeMilliSeconds = 3,
     }
 }

@@ -3,7 +3,6 @@ namespace Steamworks
 {
     public enum ELeaderboardSortMethod
     {
-        k_ELeaderboardSortMethodNone = 0,
         k_ELeaderboardSortMethodAscending = 1,
         k_ELeaderboardSortMethodDescending = 2,
     }

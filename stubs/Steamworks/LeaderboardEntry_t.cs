@@ -6,6 +6,5 @@ namespace Steamworks
         public CSteamID m_steamIDUser;
         public int m_nGlobalRank;
         public int m_nScore;
-        public int m_cDetails;
     }
 }

@@ -48,7 +48,6 @@ namespace Steamworks
             UserStatsReceived_t result = new UserStatsReceived_t();
             result.m_nGameID = (ulong)new CGameID(SteamUtils.GetAppID());
             result.m_eResult = EResult.k_EResultOK;
-            result.m_steamIDUser = SteamUser.GetSteamID();
             SteamAPI.Post(result);
             return true;
         }
@@ -123,10 +122,6 @@ namespace Steamworks
             }
             LeaderboardScoreUploaded_t result = new LeaderboardScoreUploaded_t();
             result.m_bSuccess = 1;
-            result.m_hSteamLeaderboard = hSteamLeaderboard;
-            result.m_nScore = nScore;
-            result.m_bScoreChanged = (byte)(changed ? 1 : 0);
-            result.m_nGlobalRankNew = entry.Rank;
             return SteamAPI.PostCallResult(result);
         }
 
@@ -163,7 +158,6 @@ namespace Steamworks
             }
             s_downloads.Add(entries.ConvertAll(e => new Entry { User = e.User, Rank = e.Rank, Score = e.Score, Details = e.Details }));
             LeaderboardScoresDownloaded_t result = new LeaderboardScoresDownloaded_t();
-            result.m_hSteamLeaderboard = hSteamLeaderboard;
             result.m_hSteamLeaderboardEntries = new SteamLeaderboardEntries_t((ulong)s_downloads.Count);
             result.m_cEntryCount = entries.Count;
             return SteamAPI.PostCallResult(result);
@@ -179,7 +173,6 @@ namespace Steamworks
             pLeaderboardEntry.m_steamIDUser = entry.User;
             pLeaderboardEntry.m_nGlobalRank = entry.Rank;
             pLeaderboardEntry.m_nScore = entry.Score;
-            pLeaderboardEntry.m_cDetails = entry.Details.Length;
             if (pDetails != null)
                 System.Array.Copy(entry.Details, pDetails, System.Math.Min(System.Math.Min(cDetailsMax, pDetails.Length), entry.Details.Length));
             return true;

@@ -5,6 +5,5 @@ namespace Steamworks
     {
         public ulong m_nGameID;
         public EResult m_eResult;
-        public CSteamID m_steamIDUser;
     }
 }

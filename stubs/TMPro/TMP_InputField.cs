@@ -11,7 +11,6 @@ namespace TMPro
         public string text
         {
             get { return m_Text; }
-            set { m_Text = value ?? ""; }
         }
     }
 }

@@ -1,13 +1,10 @@
-// Stand-in for UnityEngine's legacy Animation: it keeps whether a clip was asked to play until Stop; no clip exists, so nothing moves.
+// Stand-in for UnityEngine's legacy Animation: no clip exists, so nothing moves.
 namespace UnityEngine
 {
     public class Animation : Behaviour
     {
-        public bool isPlaying { get; private set; }
-
         public bool Play()
         {
-            isPlaying = true;
             return true;
         }
 
@@ -18,7 +15,6 @@ namespace UnityEngine
 
         public void Stop()
         {
-            isPlaying = false;
         }
     }
 }

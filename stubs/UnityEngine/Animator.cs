@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's Animator: keeps its parameters and current state; no clips are played, so no state or animation event fires.
+// Stand-in for UnityEngine's Animator: keeps its parameters; no clips are played, so no state is entered and no animation event fires.
 using System.Collections.Generic;
 using System.Text;
 
@@ -9,13 +9,12 @@ namespace UnityEngine
         private readonly Dictionary<int, float> m_floats = new Dictionary<int, float>();
         private readonly Dictionary<int, int> m_integers = new Dictionary<int, int>();
         private readonly Dictionary<int, bool> m_bools = new Dictionary<int, bool>();
-        private AnimatorStateInfo m_currentState;
 
         public float speed = 1.0f;
         public AnimatorUpdateMode updateMode = AnimatorUpdateMode.Normal;
         public RuntimeAnimatorController runtimeAnimatorController;
 
-        // The base layer, whose current state is kept; no controller adds others.
+        // The base layer only; no controller adds others.
         public int layerCount
         {
             get
@@ -43,19 +42,9 @@ namespace UnityEngine
             return value;
         }
 
-        public float GetFloat(string name)
-        {
-            return GetFloat(StringToHash(name));
-        }
-
         public void SetFloat(int id, float value)
         {
             m_floats[id] = value;
-        }
-
-        public void SetFloat(string name, float value)
-        {
-            SetFloat(StringToHash(name), value);
         }
 
         public int GetInteger(int id)
@@ -65,19 +54,9 @@ namespace UnityEngine
             return value;
         }
 
-        public int GetInteger(string name)
-        {
-            return GetInteger(StringToHash(name));
-        }
-
         public void SetInteger(int id, int value)
         {
             m_integers[id] = value;
-        }
-
-        public void SetInteger(string name, int value)
-        {
-            SetInteger(StringToHash(name), value);
         }
 
         public bool GetBool(int id)
@@ -85,11 +64,6 @@ namespace UnityEngine
             bool value;
             m_bools.TryGetValue(id, out value);
             return value;
-        }
-
-        public bool GetBool(string name)
-        {
-            return GetBool(StringToHash(name));
         }
 
         public void SetBool(int id, bool value)
@@ -123,14 +97,9 @@ namespace UnityEngine
             ResetTrigger(StringToHash(name));
         }
 
-        public void Play(string stateName)
-        {
-            m_currentState = new AnimatorStateInfo(StringToHash(stateName));
-        }
-
         public AnimatorStateInfo GetCurrentAnimatorStateInfo(int layerIndex)
         {
-            return m_currentState;
+            return new AnimatorStateInfo();
         }
 
         public AnimatorClipInfo[] GetCurrentAnimatorClipInfo(int layerIndex)

@@ -54,11 +54,6 @@ namespace UnityEngine
             return m_gameObject.GetComponent<T>();
         }
 
-        public Component GetComponent(Type type)
-        {
-            return m_gameObject.GetComponent(type);
-        }
-
         public T GetComponentInChildren<T>(bool includeInactive = false)
         {
             return m_gameObject.GetComponentInChildren<T>(includeInactive);

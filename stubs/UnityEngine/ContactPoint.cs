@@ -4,6 +4,5 @@ namespace UnityEngine
     public struct ContactPoint
     {
         public Vector3 point;
-        public Vector3 normal;
     }
 }

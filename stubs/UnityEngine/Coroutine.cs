@@ -18,7 +18,6 @@ namespace UnityEngine
         }
 
         internal readonly MonoBehaviour m_owner;
-        internal readonly IEnumerator m_routine;
         private readonly Stack<IEnumerator> m_stack = new Stack<IEnumerator>();
         private Wait m_wait;
         private int m_frame;
@@ -29,7 +28,6 @@ namespace UnityEngine
         internal Coroutine(MonoBehaviour owner, IEnumerator routine)
         {
             m_owner = owner;
-            m_routine = routine;
             m_stack.Push(routine);
         }
 

@@ -11,6 +11,5 @@ namespace UnityEngine
         KeyUp,
         ScrollWheel,
         Repaint,
-        Layout,
     }
 }

@@ -13,20 +13,8 @@ namespace UnityEngine
         internal bool m_activeSelf = true;
         internal int m_scene;
 
-        public GameObject() : this("New Game Object")
-        {
-        }
-
         public GameObject(string name) : this(null, name, typeof(Transform))
         {
-        }
-
-        public GameObject(string name, params Type[] components) : this(name)
-        {
-            foreach (Type type in components)
-            {
-                AddComponent(type);
-            }
         }
 
         // A bare object with its transform, placed under parent (or at the root of the active scene).
@@ -113,12 +101,9 @@ namespace UnityEngine
             }
             foreach (RequireComponent require in componentType.GetCustomAttributes(typeof(RequireComponent), true))
             {
-                foreach (Type required in new Type[] { require.m_Type0, require.m_Type1, require.m_Type2 })
+                if (GetComponent(require.m_Type0) == null)
                 {
-                    if (required != null && GetComponent(required) == null)
-                    {
-                        AddComponent(required);
-                    }
+                    AddComponent(require.m_Type0);
                 }
             }
             Component component = CreateComponent(componentType);

@@ -10,19 +10,6 @@ namespace UnityEngine
         public float m02, m12, m22, m32;
         public float m03, m13, m23, m33;
 
-        public static Matrix4x4 identity
-        {
-            get
-            {
-                Matrix4x4 m = new Matrix4x4();
-                m.m00 = 1f;
-                m.m11 = 1f;
-                m.m22 = 1f;
-                m.m33 = 1f;
-                return m;
-            }
-        }
-
         public float this[int row, int column]
         {
             get
@@ -86,69 +73,6 @@ namespace UnityEngine
             m.m03 = pos.x; m.m13 = pos.y; m.m23 = pos.z;
             m.m33 = 1f;
             return m;
-        }
-
-        // The zero matrix when this one cannot be inverted.
-        public Matrix4x4 inverse
-        {
-            get
-            {
-                float[,] a = new float[4, 8];
-                for (int r = 0; r < 4; r++)
-                {
-                    for (int c = 0; c < 4; c++)
-                    {
-                        a[r, c] = this[r, c];
-                    }
-                    a[r, r + 4] = 1f;
-                }
-                for (int c = 0; c < 4; c++)
-                {
-                    int pivot = c;
-                    for (int r = c + 1; r < 4; r++)
-                    {
-                        if (Math.Abs(a[r, c]) > Math.Abs(a[pivot, c]))
-                        {
-                            pivot = r;
-                        }
-                    }
-                    if (Math.Abs(a[pivot, c]) < 1e-12f)
-                    {
-                        return new Matrix4x4();
-                    }
-                    for (int k = 0; k < 8; k++)
-                    {
-                        float tmp = a[c, k];
-                        a[c, k] = a[pivot, k];
-                        a[pivot, k] = tmp;
-                    }
-                    float div = a[c, c];
-                    for (int k = 0; k < 8; k++)
-                    {
-                        a[c, k] /= div;
-                    }
-                    for (int r = 0; r < 4; r++)
-                    {
-                        if (r != c && a[r, c] != 0f)
-                        {
-                            float f = a[r, c];
-                            for (int k = 0; k < 8; k++)
-                            {
-                                a[r, k] -= f * a[c, k];
-                            }
-                        }
-                    }
-                }
-                Matrix4x4 result = new Matrix4x4();
-                for (int r = 0; r < 4; r++)
-                {
-                    for (int c = 0; c < 4; c++)
-                    {
-                        result[r, c] = a[r, c + 4];
-                    }
-                }
-                return result;
-            }
         }
 
         public Vector3 MultiplyPoint(Vector3 point)

@@ -6,7 +6,6 @@ namespace UnityEngine
     public class Mesh : Object
     {
         private int[] m_indices = new int[0];
-        private MeshTopology m_topology = MeshTopology.Triangles;
 
         public Vector3[] vertices = new Vector3[0];
         public Color[] colors = new Color[0];
@@ -24,7 +23,6 @@ namespace UnityEngine
         public void SetIndices(int[] indices, MeshTopology topology, int submesh)
         {
             m_indices = (int[])indices.Clone();
-            m_topology = topology;
         }
 
         public int[] GetIndices(int submesh)

@@ -59,17 +59,6 @@ namespace UnityEngine
             }
         }
 
-        public void StopCoroutine(IEnumerator routine)
-        {
-            foreach (Coroutine coroutine in m_coroutines.ToArray())
-            {
-                if (coroutine.m_routine == routine)
-                {
-                    coroutine.Stop();
-                }
-            }
-        }
-
         public void StopAllCoroutines()
         {
             foreach (Coroutine coroutine in m_coroutines.ToArray())

@@ -4,7 +4,6 @@ namespace UnityEngine
     public enum QueryTriggerInteraction
     {
         UseGlobal,
-        Ignore,
-        Collide
+        Ignore
     }
 }

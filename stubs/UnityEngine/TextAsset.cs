@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine's TextAsset: the text (and bytes) of a data file.
+// Stand-in for UnityEngine's TextAsset: the text of a data file.
 using System.Text;
 
 namespace UnityEngine
@@ -6,15 +6,6 @@ namespace UnityEngine
     public class TextAsset : Object
     {
         private readonly byte[] m_bytes;
-
-        public TextAsset() : this("")
-        {
-        }
-
-        public TextAsset(string text)
-        {
-            m_bytes = Encoding.UTF8.GetBytes(text);
-        }
 
         internal TextAsset(byte[] bytes)
         {
@@ -28,11 +19,6 @@ namespace UnityEngine
                 bool bom = m_bytes.Length >= 3 && m_bytes[0] == 0xEF && m_bytes[1] == 0xBB && m_bytes[2] == 0xBF;
                 return bom ? Encoding.UTF8.GetString(m_bytes, 3, m_bytes.Length - 3) : Encoding.UTF8.GetString(m_bytes);
             }
-        }
-
-        public byte[] bytes
-        {
-            get { return m_bytes; }
         }
 
         public override string ToString()

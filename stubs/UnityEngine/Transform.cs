@@ -13,10 +13,6 @@ namespace UnityEngine
         private Quaternion m_localRotation = Quaternion.identity;
         private Vector3 m_localScale = Vector3.one;
 
-        protected Transform()
-        {
-        }
-
         public Transform parent
         {
             get { return m_parent; }

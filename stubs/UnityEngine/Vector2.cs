@@ -20,8 +20,6 @@ namespace UnityEngine
         public static Vector2 zero { get { return new Vector2(0f, 0f); } }
 
         public float sqrMagnitude { get { return x * x + y * y; } }
-        public float magnitude { get { return (float)Math.Sqrt(x * x + y * y); } }
-
         public static float Dot(Vector2 lhs, Vector2 rhs)
         {
             return lhs.x * rhs.x + lhs.y * rhs.y;

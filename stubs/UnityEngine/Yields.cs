@@ -45,35 +45,6 @@ namespace UnityEngine
         }
     }
 
-    public class WaitForSecondsRealtime : CustomYieldInstruction
-    {
-        private double m_until = -1;
-
-        public WaitForSecondsRealtime(float time)
-        {
-            waitTime = time;
-        }
-
-        public float waitTime { get; set; }
-
-        public override bool keepWaiting
-        {
-            get
-            {
-                if (m_until < 0)
-                {
-                    m_until = Time.s_realtime + waitTime;
-                }
-                bool wait = Time.s_realtime < m_until;
-                if (!wait)
-                {
-                    m_until = -1;
-                }
-                return wait;
-            }
-        }
-    }
-
     public sealed class WaitUntil : CustomYieldInstruction
     {
         private readonly Func<bool> m_predicate;

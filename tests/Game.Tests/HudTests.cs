@@ -12,7 +12,7 @@ public class HudTests : EngineTest
     // A component as its prefab holds it, on a new child of parent: each empty inspector reference
     // to an object or a component (also in arrays and enum arrays) gets a child of its own, filled
     // the same way.
-    public static T Part<T>(Transform parent, int depth = 3) where T : Component
+    internal static T Part<T>(Transform parent, int depth = 3) where T : Component
     {
         return (T)Part(typeof(T), parent, depth);
     }
@@ -74,7 +74,7 @@ public class HudTests : EngineTest
     }
 
     // The menu colours, and the menu sprites each one named after its slot (e.g. "m_playersRanks2").
-    public static void Sprites()
+    internal static void Sprites()
     {
         UISprites sprites = new GameObject("Sprites").AddComponent<UISprites>();
         sprites.gameObject.AddComponent<UIColors>();
@@ -104,7 +104,7 @@ public class HudTests : EngineTest
 
     // A page as its prefab holds it: an inactive object with its container; its menus each on a
     // child with a canvas.
-    public static C Page<C>(PAGE page) where C : MenuHDContainer
+    internal static C Page<C>(PAGE page) where C : MenuHDContainer
     {
         GameObject root = new GameObject(page.ToString());
         root.SetActive(false);
@@ -112,7 +112,7 @@ public class HudTests : EngineTest
         return root.AddComponent<C>();
     }
 
-    public static M Menu<M>(MenuHDContainer page) where M : AbstractMenuHD
+    internal static M Menu<M>(MenuHDContainer page) where M : AbstractMenuHD
     {
         M menu = Part<M>(page.transform);
         menu.gameObject.AddComponent<Canvas>();
@@ -125,7 +125,7 @@ public class HudTests : EngineTest
 
     // The race HUD page of nbPlayers local players: the common HUD with its minimap, and one
     // player HUD each with its parts.
-    public static HUDMenuHDContainer RaceHudPage(int nbPlayers)
+    internal static HUDMenuHDContainer RaceHudPage(int nbPlayers)
     {
         HUDMenuHDContainer page = Page<HUDMenuHDContainer>(nbPlayers == 1 ? PAGE.RACE_HUD_SOLO : nbPlayers == 2 ? PAGE.RACE_HUD_SPLIT_DUO : PAGE.RACE_HUD_SPLIT_MULTI);
         MenuHDCommonRaceHUD common = Menu<MenuHDCommonRaceHUD>(page);
@@ -152,7 +152,7 @@ public class HudTests : EngineTest
         return page;
     }
 
-    public static SingleMenuHDContainer TrackPresentationPage()
+    internal static SingleMenuHDContainer TrackPresentationPage()
     {
         SingleMenuHDContainer page = Page<SingleMenuHDContainer>(PAGE.TRACK_PRESENTATION);
         Menu<MenuHDTrackPresentation>(page);
@@ -256,7 +256,7 @@ public class HudTests : EngineTest
         Assert.Equal((ECharacter)1, info.kart);
     }
 
-    public static T Get<T>(object target, string field)
+    internal static T Get<T>(object target, string field)
     {
         for (Type type = target.GetType(); type != null; type = type.BaseType)
         {

@@ -16,7 +16,7 @@ public class RaceTests : EngineTest
         return scene;
     }
 
-    public static EntryPoint AddEntryPoint(GameObject managers)
+    internal static EntryPoint AddEntryPoint(GameObject managers)
     {
         EntryPoint entryPoint = managers.AddComponent<EntryPoint>();
         entryPoint.LevelsConfig.Scenes.Add(Scene("LoadingScreen"));
@@ -31,7 +31,7 @@ public class RaceTests : EngineTest
 
     // The persistent managers, the HUD, and a track: "Start" with its eight slots, "Race", and
     // the game mode with its states.
-    public static T BuildTrack<T>(int nbLocalPlayers = 1, params MenuHDContainer[] pages) where T : GameMode
+    internal static T BuildTrack<T>(int nbLocalPlayers = 1, params MenuHDContainer[] pages) where T : GameMode
     {
         GameObject managers = new GameObject("Managers");
         managers.AddComponent<SoundManager>();
@@ -96,7 +96,7 @@ public class RaceTests : EngineTest
         }
     }
 
-    public static void Press(string button = "Submit")
+    internal static void Press(string button = "Submit")
     {
         Rewired.ReInput.players.GetPlayer(0).SetButtonDown(button);
         Engine.Frame();

@@ -1,5 +1,3 @@
-using System;
-
 namespace Galnovo.Relays
 {
     /// <summary>
@@ -7,6 +5,5 @@ namespace Galnovo.Relays
     /// </summary>
     public interface IRelayLink<T1, T2>
     {
-        void RegisterListener(Action<T1, T2> listener, bool register);
     }
 }

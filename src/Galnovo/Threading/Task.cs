@@ -25,11 +25,6 @@ namespace Galnovo.Threading
             return new Task(action);
         }
 
-        public bool IsFinished
-        {
-            get { return m_finished.IsSet; }
-        }
-
         public void Wait()
         {
             m_finished.Wait();

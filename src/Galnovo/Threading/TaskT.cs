@@ -3,30 +3,20 @@ using System;
 namespace Galnovo.Threading
 {
     /// <summary>
-    /// A task that produces a value; Result waits for it.
+    /// A task that runs a function returning a value.
     /// </summary>
     public class Task<T> : Task
     {
         private Func<T> m_function;
-        private T m_result;
 
         public Task(Func<T> function)
         {
             m_function = function;
         }
 
-        public T Result
-        {
-            get
-            {
-                Wait();
-                return m_result;
-            }
-        }
-
         protected override void Execute()
         {
-            m_result = m_function();
+            m_function();
         }
     }
 }

@@ -3,6 +3,5 @@ namespace UnityEngine.Audio
 {
     public class AudioMixerGroup : Object
     {
-        internal string m_path;
     }
 }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.EventSystems' AxisEventData: a navigation move with its vector and direction.
+// Stand-in for UnityEngine.EventSystems' AxisEventData: a navigation move with its direction.
 namespace UnityEngine.EventSystems
 {
     public class AxisEventData : BaseEventData
@@ -6,8 +6,6 @@ namespace UnityEngine.EventSystems
         public AxisEventData(EventSystem eventSystem) : base(eventSystem)
         {
         }
-
-        public Vector2 moveVector { get; set; }
 
         public MoveDirection moveDir { get; set; }
     }

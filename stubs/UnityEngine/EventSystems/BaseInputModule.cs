@@ -19,7 +19,6 @@ namespace UnityEngine.EventSystems
         protected virtual AxisEventData GetAxisEventData(float x, float y, float moveDeadZone)
         {
             AxisEventData eventData = new AxisEventData(eventSystem);
-            eventData.moveVector = new Vector2(x, y);
             eventData.moveDir = DetermineMoveDirection(x, y, moveDeadZone);
             return eventData;
         }

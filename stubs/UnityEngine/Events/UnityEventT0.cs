@@ -19,11 +19,6 @@ namespace UnityEngine.Events
             m_listeners.Remove(call);
         }
 
-        public void RemoveAllListeners()
-        {
-            m_listeners.Clear();
-        }
-
         public void Invoke(T0 arg0)
         {
             foreach (UnityAction<T0> listener in m_listeners.ToArray())

@@ -27,11 +27,6 @@ namespace UnityEngine.SceneManagement
             get { return SceneManager.IsLoaded(m_handle); }
         }
 
-        public int buildIndex
-        {
-            get { return Engine.BuildScenes.IndexOf(name); }
-        }
-
         public int rootCount
         {
             get { return GetRootGameObjects().Length; }

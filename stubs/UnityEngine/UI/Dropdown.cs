@@ -5,10 +5,6 @@ namespace UnityEngine.UI
 {
     public class Dropdown : Selectable, ISubmitHandler
     {
-        protected Dropdown()
-        {
-        }
-
         public virtual void OnSubmit(BaseEventData eventData)
         {
         }

@@ -32,10 +32,6 @@ namespace UnityEngine.UI
 
         public SliderEvent onValueChanged = new SliderEvent();
 
-        protected Slider()
-        {
-        }
-
         public Direction direction
         {
             get { return m_Direction; }

@@ -17,10 +17,6 @@ namespace UnityEngine.UI
 
         public ToggleEvent onValueChanged = new ToggleEvent();
 
-        protected Toggle()
-        {
-        }
-
         public bool isOn
         {
             get { return m_IsOn; }
