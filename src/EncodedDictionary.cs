@@ -1,3 +1,4 @@
+using Galnovo;
 using System.Collections.Generic;
 
 /// <summary>

@@ -1,22 +1,25 @@
 using System;
 
-/// <summary>
-/// A key and a value that serializers can write field by field (unlike KeyValuePair, whose
-/// members are read-only). Global, like its users EncodedDictionary and GameSave.
-/// </summary>
-[Serializable]
-public class SerializablePair<K, V>
+namespace Galnovo
 {
-    public K Key { get; set; }
-    public V Value { get; set; }
-
-    public SerializablePair()
+    /// <summary>
+    /// A key and a value that serializers can write field by field (unlike KeyValuePair, whose
+    /// members are read-only).
+    /// </summary>
+    [Serializable]
+    public class SerializablePair<K, V>
     {
-    }
+        public K Key { get; set; }
+        public V Value { get; set; }
 
-    public SerializablePair(K key, V value)
-    {
-        Key = key;
-        Value = value;
+        public SerializablePair()
+        {
+        }
+
+        public SerializablePair(K key, V value)
+        {
+            Key = key;
+            Value = value;
+        }
     }
 }
