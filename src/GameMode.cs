@@ -195,9 +195,13 @@ public class GameMode : MonoBehaviour
         cameraObject.AddComponent<CameraShaker>();
         kart.AttachedCamera = cameraObject;
 
-        string pseudo = isAi ? character.ToString() : Singleton<GameConfigurator>.Instance.GetPlayerConfig(localHumanId).PlayerHandle.GetOnlineId();
-        driverObject.AddComponent<PlayerBuilder>().Build((int)character, (int)kartCharacter, custom, hat, nbStars, driverId, localHumanId, locked, isAi, true, aiLevel, pseudo, Vector3.one, pseudo);
-        OnCreatePlayer(driver, new PlayerData(driverId, character, kartCharacter, custom, hat, nbStars, pseudo, Color.white));
+        PlayerHandle handle = isAi ? null : Singleton<GameConfigurator>.Instance.GetPlayerConfig(localHumanId).PlayerHandle;
+        string pseudo = isAi ? character.ToString() : handle.Nickname;
+        string onlineId = isAi ? "" : handle.GetOnlineId();
+        driverObject.AddComponent<PlayerBuilder>().Build((int)character, (int)kartCharacter, custom, hat, nbStars, driverId, localHumanId, locked, isAi, true, aiLevel, pseudo, Vector3.one, onlineId);
+        PlayerData playerData = new PlayerData(driverId, character, kartCharacter, custom, hat, nbStars, pseudo, Color.white);
+        playerData.PlayerOnlineId = onlineId;
+        OnCreatePlayer(driver, playerData);
         return driver;
     }
 

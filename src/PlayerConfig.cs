@@ -14,6 +14,7 @@ public class PlayerConfig
     {
         PlayerId = playerId;
         PlayerHandle = new PlayerHandle(playerId);
+        PlayerHandle.Init();
     }
 
     public BasePlayerHandle.PlayerId PlayerId { get; private set; }

@@ -178,11 +178,12 @@ namespace Steamworks
             return true;
         }
 
-        public static bool ResetAllStats(bool achievementsToo)
+        internal static void Reset()
         {
-            if (achievementsToo)
-                s_achieved.Clear();
-            return true;
+            s_achieved.Clear();
+            s_leaderboardIds.Clear();
+            s_leaderboards.Clear();
+            s_downloads.Clear();
         }
     }
 }

@@ -89,7 +89,7 @@ namespace UnityEngine
 
         // Clears the world (every object is destroyed now, with OnDisable/OnDestroy), the clocks, the scenes,
         // the sceneLoaded handlers, the PlayerPrefs cache, QuitRequested and the input given to the Rewired
-        // players, and seeds Random with 0. Settings above are kept.
+        // players and Steam's stats, and seeds Random with 0. Settings above are kept.
         public static void Reset()
         {
             for (int pass = 0; pass < 10 && GameObjects.Exists(g => !g.m_destroyed); pass++)
@@ -113,6 +113,7 @@ namespace UnityEngine
             PlayerPrefs.Reset();
             Random.InitState(0);
             Rewired.ReInput.players.ResetInput();
+            Steamworks.SteamUserStats.Reset();
             QuitRequested = false;
         }
 

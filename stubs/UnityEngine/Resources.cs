@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine's Resources: no assets exist here, except text files shipped under data/ (found as TextAssets).
 using System;
-using System.Collections.Generic;
 using System.IO;
 
 namespace UnityEngine
@@ -23,10 +22,10 @@ namespace UnityEngine
         {
         }
 
-        // data/<path>.<ext> beside the program, or in the current folder or one above it.
+        // data/<path>.<ext> beside the program (the build copies data/ there).
         internal static TextAsset LoadText(string path)
         {
-            string file = FindDataFile(path);
+            string file = FindIn(AppContext.BaseDirectory, path);
             if (file == null)
             {
                 return null;
@@ -36,41 +35,10 @@ namespace UnityEngine
             return asset;
         }
 
-        private static string FindDataFile(string path)
-        {
-            foreach (string root in DataRoots())
-            {
-                string found = FindIn(root, path);
-                if (found != null)
-                {
-                    return found;
-                }
-            }
-            return null;
-        }
-
         internal static string FindDataFolder(string path)
         {
-            foreach (string root in DataRoots())
-            {
-                string folder = Path.Combine(root, "data", path);
-                if (Directory.Exists(folder))
-                {
-                    return folder;
-                }
-            }
-            return null;
-        }
-
-        private static IEnumerable<string> DataRoots()
-        {
-            foreach (string start in new[] { AppContext.BaseDirectory, Directory.GetCurrentDirectory() })
-            {
-                for (DirectoryInfo folder = new DirectoryInfo(start); folder != null; folder = folder.Parent)
-                {
-                    yield return folder.FullName;
-                }
-            }
+            string folder = Path.Combine(AppContext.BaseDirectory, "data", path);
+            return Directory.Exists(folder) ? folder : null;
         }
 
         private static string FindIn(string folder, string path)

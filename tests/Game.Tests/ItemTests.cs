@@ -41,15 +41,9 @@ public class ItemTests : EngineTest
         managers.AddComponent<GkNetMgr>();
         managers.AddComponent<BonusMgr>();
         managers.AddComponent<SaveManagerSteam>();
-        // The save loaded by an earlier test stays in memory when this test's folder has none.
-        typeof(GameSave).GetField("m_gameSaveInstance", BindingFlags.Static | BindingFlags.NonPublic).SetValue(null, null);
         managers.AddComponent<GameSaveManager>().Load(save => { });
         managers.AddComponent<RewardManager>();
-        object achievements = typeof(GkAchievementChecker).GetField("m_achievements", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(managers.AddComponent<GkAchievementChecker>());
-        for (int i = 0; i < Enum.GetValues(typeof(AllAchievements)).Length; i++)
-        {
-            achievements.GetType().GetProperty("Item", new[] { typeof(int) }).SetValue(achievements, new Achievement(), new object[] { i });
-        }
+        Set(managers.AddComponent<GkAchievementChecker>(), "m_achievements", Program.Achievements());
         GameObject resources = new GameObject("GKResources");
         resources.SetActive(false);
         Set(resources.AddComponent<GKResourcesManager>(), "m_resources", pools);

@@ -26,13 +26,7 @@ public class ProgressTests : EngineTest
         GameObject steam = new GameObject("Steam");
         steam.AddComponent<SteamManager>();
         steam.AddComponent<AchievementManagerSteam>();
-        GkAchievementChecker checker = new GameObject("GkAchievementChecker").AddComponent<GkAchievementChecker>();
-        object achievements = typeof(GkAchievementChecker).GetField("m_achievements", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(checker);
-        Array slots = (Array)achievements.GetType().GetProperty("RawArray").GetValue(achievements);
-        for (int i = 0; i < slots.Length; i++)
-        {
-            slots.SetValue(new Achievement(), i);
-        }
+        Set(new GameObject("GkAchievementChecker").AddComponent<GkAchievementChecker>(), "m_achievements", Program.Achievements());
         Engine.RunFrames(3);
     }
 
@@ -168,7 +162,6 @@ public class ProgressTests : EngineTest
     [Fact]
     public void CheckerUnlocksTheAchievementOnceInTheSaveAndOnSteam()
     {
-        SteamUserStats.ResetAllStats(true);
         Boot();
 
         Assert.True(GkAchievementChecker.Instance.CheckUnlock(AllAchievements.ACHIEVEMENT14));

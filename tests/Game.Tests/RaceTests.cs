@@ -8,20 +8,9 @@ using Xunit;
 public class RaceTests : EngineTest
 {
 
-    private static SceneField Scene(string name)
-    {
-        SceneField scene = new SceneField();
-        object pointer = typeof(SceneField).GetField("m_asset", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(scene);
-        Set(pointer, "m_path", "Assets/Scenes/" + name + ".unity");
-        return scene;
-    }
-
     internal static EntryPoint AddEntryPoint(GameObject managers)
     {
-        EntryPoint entryPoint = managers.AddComponent<EntryPoint>();
-        entryPoint.LevelsConfig.Scenes.Add(Scene("LoadingScreen"));
-        entryPoint.LevelsConfig.Scenes.Add(Scene("MenuRoot"));
-        return entryPoint;
+        return Set(managers.AddComponent<EntryPoint>(), "m_levelsConfig", Program.Levels("LoadingScreen", "MenuRoot"));
     }
 
     private static void SetPlacement(HumanPlayersPlacement placement)
@@ -45,12 +34,7 @@ public class RaceTests : EngineTest
         managers.AddComponent<RewardManager>();
         managers.AddComponent<LocalizationManager>();
         managers.AddComponent<InputManager>();
-        // The inspector's achievement list, one entry per achievement.
-        object achievements = typeof(GkAchievementChecker).GetField("m_achievements", BindingFlags.Instance | BindingFlags.NonPublic).GetValue(managers.AddComponent<GkAchievementChecker>());
-        for (int i = 0; i < System.Enum.GetValues(typeof(AllAchievements)).Length; i++)
-        {
-            achievements.GetType().GetProperty("Item", new[] { typeof(int) }).SetValue(achievements, new Achievement(), new object[] { i });
-        }
+        Set(managers.AddComponent<GkAchievementChecker>(), "m_achievements", Program.Achievements());
 
         // The HUD and the pages of a race; the HUD of the players is chosen as StartFirstRace does.
         new GameObject("HUD").AddComponent<HUDInGameHD>();

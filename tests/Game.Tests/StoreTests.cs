@@ -16,7 +16,6 @@ public class StoreTests : EngineTest
     [Fact]
     public void WithoutThePremiumPackALockedButtonOpensThePaywall()
     {
-        typeof(GameSave).GetField("m_gameSaveInstance", BindingFlags.NonPublic | BindingFlags.Static).SetValue(null, null);
         new GameObject("SaveManager").AddComponent<Galnovo.SaveManagerSteam>();
         new GameObject("GameConfigurator").AddComponent<GameConfigurator>();
         new GameObject("GameSaveManager").AddComponent<GameSaveManager>();
