@@ -76,8 +76,12 @@ public class HudTests : EngineTest
     // The menu colours, and the menu sprites each one named after its slot (e.g. "m_playersRanks2").
     internal static void Sprites()
     {
-        UISprites sprites = new GameObject("Sprites").AddComponent<UISprites>();
-        sprites.gameObject.AddComponent<UIColors>();
+        UISprites sprites = UISprites.Instance;
+        if (sprites == null)
+        {
+            sprites = new GameObject("Sprites").AddComponent<UISprites>();
+            sprites.gameObject.AddComponent<UIColors>();
+        }
         foreach (FieldInfo field in typeof(UISprites).GetFields(BindingFlags.Instance | BindingFlags.NonPublic))
         {
             PropertyInfo raw = field.FieldType.GetProperty("RawArray");
@@ -317,7 +321,6 @@ public class HudTests : EngineTest
     public void PauseStopsTimeResumeRestartsItAndRestartAndQuitGoWhereTheButtonsSay(int button, string level)
     {
         SingleRaceGameMode mode = RaceTests.BuildTrack<SingleRaceGameMode>(1, SinglePage<MenuHDPause>(PAGE.PAUSE));
-        RaceTests.AddEntryPoint(new GameObject("EntryPoint"));
         Engine.RunFrames(1);
         mode.SetGameState(E_GameState.Start);
 

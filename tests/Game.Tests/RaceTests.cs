@@ -7,34 +7,17 @@ using Xunit;
 
 public class RaceTests : EngineTest
 {
-
-    internal static EntryPoint AddEntryPoint(GameObject managers)
-    {
-        return Set(managers.AddComponent<EntryPoint>(), "m_levelsConfig", Program.Levels("LoadingScreen", "MenuRoot"));
-    }
-
     private static void SetPlacement(HumanPlayersPlacement placement)
     {
         Set(GamePreferences.PlayersPlacementOnStartLine, "m_value", placement);
     }
 
-    // The persistent managers, the HUD, and a track: "Start" with its eight slots, "Race", and
+    // The start's persistent managers, the HUD, and a track: "Start" with its eight slots, "Race", and
     // the game mode with its states.
     internal static T BuildTrack<T>(int nbLocalPlayers = 1, params MenuHDContainer[] pages) where T : GameMode
     {
-        GameObject managers = new GameObject("Managers");
-        managers.AddComponent<SoundManager>();
-        managers.AddComponent<GameManager>();
-        managers.AddComponent<GameSettings>();
-        managers.AddComponent<GameConfigurator>().NbLocalPlayers = nbLocalPlayers;
-        managers.AddComponent<RandomManager>();
-        managers.AddComponent<GkNetMgr>();
-        managers.AddComponent<SaveManagerSteam>();
-        managers.AddComponent<GameSaveManager>().Load(save => { });
-        managers.AddComponent<RewardManager>();
-        managers.AddComponent<LocalizationManager>();
-        managers.AddComponent<InputManager>();
-        Set(managers.AddComponent<GkAchievementChecker>(), "m_achievements", Program.Achievements());
+        Program.CreateManagers();
+        Singleton<GameConfigurator>.Instance.NbLocalPlayers = nbLocalPlayers;
 
         // The HUD and the pages of a race; the HUD of the players is chosen as StartFirstRace does.
         new GameObject("HUD").AddComponent<HUDInGameHD>();
@@ -227,7 +210,6 @@ public class RaceTests : EngineTest
         ranking.RestartRace();
         Assert.Equal(16, ((ChampionShipScoreData)ranking.GetScoreData(drivers[0].Id)).ChampionshipScore);
 
-        AddEntryPoint(new GameObject("EntryPoint"));
         GameManager.StartNextChampionshipRace();
         Assert.Equal(1, configurator.CurrentTrackIndex);
         Assert.Equal("Track2", configurator.StartScene);
@@ -246,5 +228,7 @@ public class RaceTests : EngineTest
         Engine.RunFrames(1);
         Assert.Equal("MenuRoot", SceneManager.GetActiveScene().name);
         Assert.True(splash == null);
+        // The texts of the start's language.
+        Assert.Equal("Play", Localization.instance.Get("MENU_MAIN_PLAY"));
     }
 }
