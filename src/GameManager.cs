@@ -39,7 +39,7 @@ public class GameManager : Singleton<GameManager>
     }
 
     /// <summary>
-    /// Called before a level loads: the game mode of the old level goes with it.
+    /// Called before a level loads: the game mode of the old level and its items go with it.
     /// </summary>
     public void Reset()
     {
@@ -48,6 +48,7 @@ public class GameManager : Singleton<GameManager>
             GameMode.Dispose();
         }
         GameMode = null;
+        Singleton<BonusMgr>.Instance.Reset();
         if (m_soundManager != null)
         {
             m_soundManager.StopMusic();

@@ -166,39 +166,18 @@ public class GameMode : MonoBehaviour
     }
 
     /// <summary>
-    /// Builds a driver and its kart as the player prefab holds them, then makes of it a local
-    /// human (camera, input, HUD of its player index) or an AI (virtual controller).
+    /// Makes a driver of the player object, then builds it as a local human (camera, input, HUD of
+    /// its player index) or an AI (virtual controller); online, the other clients are told.
     /// </summary>
     public Driver CreatePlayer(ECharacter character, ECharacter kartCharacter, string custom, string hat, int nbStars, int driverId, int localHumanId, bool locked, bool isAi, E_AILevel aiLevel)
     {
-        GameObject driverObject = new GameObject("Driver" + driverId);
-        driverObject.layer = LayerMask.NameToLayer("Vehicle");
-        Driver driver = driverObject.AddComponent<Driver>();
-        driverObject.AddComponent<KartHumanController>();
-        driverObject.AddComponent<GkVirtualController>();
-
-        GameObject kartObject = new GameObject("Kart");
-        kartObject.transform.SetParent(driverObject.transform);
-        kartObject.AddComponent<Rigidbody>();
-        kartObject.AddComponent<RcKinematicPhysic>();
-        kartObject.AddComponent<KartSound>();
-        kartObject.AddComponent<KartSoundEmitter>();
-        kartObject.AddComponent<KartFxMgr>();
-        kartObject.AddComponent<KartAnim>();
-        kartObject.AddComponent<KartBonusMgr>();
-        kartObject.AddComponent<BonusEffectMgr>();
-        Kart kart = kartObject.AddComponent<Kart>();
-
-        GameObject cameraObject = new GameObject("Camera");
-        cameraObject.transform.SetParent(driverObject.transform);
-        cameraObject.AddComponent<CameraBase>();
-        cameraObject.AddComponent<CameraShaker>();
-        kart.AttachedCamera = cameraObject;
+        Driver driver = GkNetMgr.Instance.InstantiateDriver(driverId, Vector3.zero, Quaternion.identity);
+        AddDriver(driver);
 
         PlayerHandle handle = isAi ? null : Singleton<GameConfigurator>.Instance.GetPlayerConfig(localHumanId).PlayerHandle;
         string pseudo = isAi ? character.ToString() : handle.Nickname;
         string onlineId = isAi ? "" : handle.GetOnlineId();
-        driverObject.AddComponent<PlayerBuilder>().Build((int)character, (int)kartCharacter, custom, hat, nbStars, driverId, localHumanId, locked, isAi, true, aiLevel, pseudo, Vector3.one, onlineId);
+        GkNetMgr.Instance.BuildDriver((int)character, (int)kartCharacter, custom, hat, nbStars, driverId, localHumanId, locked, isAi, true, aiLevel, pseudo, Vector3.one, onlineId);
         PlayerData playerData = new PlayerData(driverId, character, kartCharacter, custom, hat, nbStars, pseudo, Color.white);
         playerData.PlayerOnlineId = onlineId;
         OnCreatePlayer(driver, playerData);
@@ -207,7 +186,6 @@ public class GameMode : MonoBehaviour
 
     protected virtual void OnCreatePlayer(Driver driver, PlayerData playerData)
     {
-        AddDriver(driver);
     }
 
     public virtual void AddDriver(Driver driver)

@@ -469,14 +469,14 @@ public class GkNetMgr : MonoBehaviour
         InitNetSyncMethod(newPlayer);
         Driver driver = newPlayer.GetComponent<Driver>();
         driver.Id = driverId;
-        m_subNetMgr.SendInstantiateDriver(driver, position, rotation);
+        m_subNetMgr?.SendInstantiateDriver(driver, position, rotation);
         return driver;
     }
 
     public void BuildDriver(int characterIndex, int kartIndex, string customName, string hatName, int nbStars, int driverId, int localHumanId, bool lockk, bool isAi, bool isLocal, E_AILevel aiLevel, string nickname, Vector3 color, string playerOnlineId) {
         PlayerBuilder builder = Singleton<GameManager>.Instance.GameMode.Drivers[driverId].GetComponent<PlayerBuilder>();
         builder.Build(characterIndex, kartIndex, customName, hatName, nbStars, driverId, localHumanId, lockk, isAi, true, aiLevel, nickname, color, playerOnlineId);
-        m_subNetMgr.SendBuildDriver(characterIndex, kartIndex, customName, hatName, nbStars, driverId, -2, lockk, isAi, false, aiLevel, nickname, color, playerOnlineId);
+        m_subNetMgr?.SendBuildDriver(characterIndex, kartIndex, customName, hatName, nbStars, driverId, -2, lockk, isAi, false, aiLevel, nickname, color, playerOnlineId);
     }
 
     public void RespawnKart(int driverId) {

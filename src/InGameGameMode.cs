@@ -106,6 +106,7 @@ public class InGameGameMode : GameMode
     /// </summary>
     public override void StartScene()
     {
+        Singleton<BonusMgr>.Instance.StartScene();
         Singleton<GameConfigurator>.Instance.RankingManager.StartRace();
         ChooseVehiclesRankForStartLine();
         ComputeVehiclesPositionsOnStartLineBasedOnRank();

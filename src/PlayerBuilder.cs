@@ -65,6 +65,7 @@ public class PlayerBuilder : MonoBehaviour
         kart.SetVehicleId(driverId);
         kart.SetLocked(lockk);
         kart.SetControlType(!isLocal ? RcVehicle.ControlType.Net : isAi ? RcVehicle.ControlType.AI : RcVehicle.ControlType.Human);
+        kart.AttachedCamera = GetComponentInChildren<CameraBase>(true).gameObject;
         driver.Kart = kart;
         if (!isLocal)
         {

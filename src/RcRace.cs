@@ -45,6 +45,7 @@ public class RcRace : MonoBehaviour
         foreach (RcVehicle vehicle in m_vehicles)
         {
             vehicle.RaceStats.StartRace();
+            vehicle.EndLap(m_nbLaps);
             vehicle.SetRespawnPoint(vehicle.transform.position, vehicle.transform.rotation);
         }
         m_nbFinished = 0;

@@ -108,7 +108,7 @@ public class RcVehicle : MonoBehaviour
 
     public RcVehiclePhysic GetVehiclePhysic()
     {
-        return GetComponent<RcVehiclePhysic>();
+        return GetComponentInParent<RcVehiclePhysic>();
     }
 
     /// <summary>
@@ -143,7 +143,8 @@ public class RcVehicle : MonoBehaviour
     }
 
     /// <summary>
-    /// RcRace tells it a lap was completed with laps left to run.
+    /// RcRace tells it a lap begins: the first at the race's start, then each one completed with
+    /// laps left to run.
     /// </summary>
     public void EndLap(int nbLaps)
     {

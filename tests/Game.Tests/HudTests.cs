@@ -297,6 +297,7 @@ public class HudTests : EngineTest
         Driver human = mode.GetLocalHumanDriver(0);
         Image rank = Get<Image>(human.Hud.Position, "m_rank");
         TMPro.TextMeshProUGUI laps = Get<TMPro.TextMeshProUGUI>(human.Hud.Position, "m_labelLap");
+        Assert.EndsWith(": 1 / " + race.NbLaps, laps.text);
 
         race.CrossStartLine(human.Kart);
         Engine.Frame();

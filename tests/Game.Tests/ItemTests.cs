@@ -48,6 +48,7 @@ public class ItemTests : EngineTest
         resources.SetActive(false);
         Set(resources.AddComponent<GKResourcesManager>(), "m_resources", pools);
         resources.SetActive(true);
+        LoadGameData();
 
         GameMode mode = new GameObject("GameMode").AddComponent<GameMode>();
         new GameObject("Race").AddComponent<RcRace>();
@@ -94,6 +95,21 @@ public class ItemTests : EngineTest
         Engine.RunFrames(3);
         Assert.False(upsideDown.Activated);
         Assert.True(leader.Driver.IsControlActive);
+    }
+
+    [Fact]
+    public void LoadingTheMenuAfterARaceLeavesNoItemOfItActive()
+    {
+        GameMode mode = BuildTrack(Prefab(GKResourcesManager.GKResources.DIAMOND, typeof(DiamondBonusEntity)));
+        KartBonusMgr items = mode.GetLocalHumanDriver(0).Kart.GetBonusMgr();
+        items.SetItem(BonusCategory.DIAMOND, 1, 0, false);
+        Assert.True(items.LaunchItem(true));
+        BonusEntity diamond = Singleton<BonusMgr>.Instance.DiamondEntities[0];
+        Assert.True(diamond.gameObject.activeSelf);
+
+        LoadingManager.LoadLevel("MenuRoot");
+        Assert.Empty(Singleton<BonusMgr>.Instance.DiamondEntities);
+        Assert.False(diamond.gameObject.activeSelf);
     }
 
     [Fact]

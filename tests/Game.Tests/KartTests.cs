@@ -16,6 +16,7 @@ public class KartTests : EngineTest
         managers.AddComponent<GameManager>();
         managers.AddComponent<GameConfigurator>();
         managers.AddComponent<GkNetMgr>();
+        LoadGameData();
         GameObject modeObject = new GameObject("GameMode");
         modeObject.SetActive(false);
         m_mode = modeObject.AddComponent<GameMode>();
@@ -97,7 +98,7 @@ public class KartTests : EngineTest
             race.CrossStartLine(first);
         }
 
-        Assert.Equal(new[] { 2 }, laps);
+        Assert.Equal(new[] { 1, 2 }, laps);
         Assert.True(ended);
         Assert.True(first.RaceStats.IsRaceEnded());
         Assert.Equal(0, first.RaceStats.GetRank());
@@ -203,6 +204,7 @@ public class KartTests : EngineTest
         GameConfigurator configurator = managers.AddComponent<GameConfigurator>();
         configurator.NbLocalPlayers = 2;
         configurator.Difficulty = Difficulty.HARD;
+        LoadGameData();
         SingleRaceGameMode mode = new GameObject("GameMode").AddComponent<SingleRaceGameMode>();
         Engine.RunFrames(1);
 

@@ -17,6 +17,7 @@ public class RaceTests : EngineTest
     internal static T BuildTrack<T>(int nbLocalPlayers = 1, params MenuHDContainer[] pages) where T : GameMode
     {
         Program.CreateManagers();
+        LoadGameData();
         Singleton<GameConfigurator>.Instance.NbLocalPlayers = nbLocalPlayers;
 
         // The HUD and the pages of a race; the HUD of the players is chosen as StartFirstRace does.
@@ -107,6 +108,14 @@ public class RaceTests : EngineTest
         Assert.False(mode.GetComponent<StartGameState>().enabled);
         Assert.True(mode.GetComponent<RaceGameState>().enabled);
 
+        // Lap 1 is announced at the start, and the radar shows a kart placed 10 m behind the player.
+        Driver human = mode.GetLocalHumanDriver(0);
+        Assert.EndsWith(": 1 / " + race.NbLaps, HudTests.Get<TMPro.TextMeshProUGUI>(human.Hud.Position, "m_labelLap").text);
+        Driver behind = mode.Drivers[0] == human ? mode.Drivers[1] : mode.Drivers[0];
+        ((RcKinematicPhysic)behind.Kart.GetVehiclePhysic()).Teleport(human.transform.position - new Vector3(0f, 0f, 10f), Quaternion.identity);
+        RadarItem[] radar = HudTests.Get<RadarItem[]>(human.Hud.GetComponentInChildren<HUDRadarHD>(), "m_characters");
+        Assert.True(Engine.RunUntil(() => radar[mode.GetLocalDriverIndexFromDriverId(behind.Id)].gameObject.activeSelf, 10));
+
         foreach (Driver driver in mode.Drivers.Values)
         {
             if (driver.IsAi)
@@ -115,7 +124,6 @@ public class RaceTests : EngineTest
             }
         }
         Assert.Equal(E_GameState.Race, mode.GameState);
-        Driver human = mode.GetLocalHumanDriver(0);
         EndRace(race, human.Kart);
         Assert.Equal(E_GameState.End, mode.GameState);
 
