@@ -202,12 +202,26 @@ public class RewardManager : Singleton<RewardManager>
         {
             reward.sprite = UISprites.PuzzlePieceIcon;
         }
+        else if (next.Type == ERewardType.CHARACTER)
+        {
+            reward.sprite = PlayerGameEntities.CharacterList.Find(carac => carac.Owner.ToString() == next.Item).SpriteIcon;
+        }
+        else if (next.Type == ERewardType.KART)
+        {
+            reward.sprite = PlayerGameEntities.KartList.Find(carac => carac.Owner.ToString() == next.Item).SpriteIcon;
+        }
+        else if (next.Type == ERewardType.CHAMPIONSHIP)
+        {
+            reward.sprite = PlayerGameEntities.ChampionShipDataList.Find(data => data.name == next.Item).Sprites[0];
+        }
         else if (next.Type == ERewardType.HAT)
         {
+            reward.sprite = UISprites.HatIcons[next.Item];
             reward.raritySprite = UISprites.HatRarityIcons[(int)next.Rarity];
         }
         else if (next.Type == ERewardType.CUSTOM)
         {
+            reward.sprite = UISprites.KartCustomIcons[next.Item];
             reward.raritySprite = UISprites.CustomRarityIcons[(int)next.Rarity];
         }
         return true;

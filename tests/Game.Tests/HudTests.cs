@@ -518,12 +518,14 @@ public class HudTests : EngineTest
         condition.Track = "Track1";
         condition.Medal = E_TimeTrialMedal.Gold;
         typeof(PlayerGameEntities).GetProperty("RewardList").SetValue(null, new List<RewardBase> { hat });
+        UISprites.HatIcons["Hat_Gold"] = new Sprite { name = "Hat_Gold" };
         Drive(mode);
 
         RaceTests.Press();
         Assert.Equal(PAGE.REWARDS, MenuManager.CurrentPage);
         MenuHDRewards rewards = UnityEngine.Object.FindObjectOfType<MenuHDRewards>();
         Assert.Equal("Hat_Gold", Get<TMPro.TextMeshProUGUI>(rewards, "m_rewardNameLabel").text);
+        Assert.Equal("Hat_Gold", Get<Image>(rewards, "m_rewardImage").sprite.name);
         Image rarity = Get<Image>(rewards, "m_rewardRarityImage");
         Assert.True(rarity.gameObject.activeSelf);
         Assert.Equal("m_hatRarityIcons" + (int)ERarity.Rare, rarity.sprite.name);
