@@ -28,7 +28,7 @@ public class RewardManager : Singleton<RewardManager>
 
     private readonly List<RewardToShow> m_rewardsToShow = new List<RewardToShow>();
     private readonly List<string> m_shownChampionShips = new List<string>();
-    private readonly List<int> m_puzzlePieces = new List<int>();
+    private readonly List<string> m_puzzlePieces = new List<string>();
     private bool m_canUnlockPuzzlePieces;
     private bool m_rewardEarned;
 
@@ -63,9 +63,8 @@ public class RewardManager : Singleton<RewardManager>
 
         if (m_canUnlockPuzzlePieces)
         {
-            foreach (int piece in m_puzzlePieces)
+            foreach (string pieceId in m_puzzlePieces)
             {
-                string pieceId = track + "_" + piece;
                 if (!saveManager.IsPuzzlePieceUnlocked(pieceId))
                 {
                     saveManager.UnlockPuzzlePiece(pieceId, false);
@@ -179,7 +178,7 @@ public class RewardManager : Singleton<RewardManager>
     /// </summary>
     public void UnlockPuzzlePiece(int index)
     {
-        m_puzzlePieces.Add(index);
+        m_puzzlePieces.Add(Singleton<GameConfigurator>.Instance.StartScene + "_" + index);
         Queue(ERewardType.PUZZLE_PIECE, index.ToString(), ERarity.Common, true);
     }
 

@@ -10,7 +10,7 @@ public class SingleRaceGameMode : CommonRaceGameMode
         // Ranks are zero-based, so 0 means first place and selects the winning sound.
         int nRank = pVehicle.RaceStats.GetRank();
         // save if a reward was earned
-        if (Singleton<RewardManager>.Instance.EarnReward(Singleton<GameConfigurator>.Instance.StartScene, nRank, E_TimeTrialMedal.None, 0f, 0, 0))
+        if (!(this is ChampionShipGameMode) && Singleton<RewardManager>.Instance.EarnReward(Singleton<GameConfigurator>.Instance.StartScene, nRank, E_TimeTrialMedal.None, 0f, 0, 0))
         {
             Singleton<GameSaveManager>.Instance.Save();
         }

@@ -41,7 +41,7 @@ public class ProgressTests : EngineTest
         typeof(PlayerGameEntities).GetProperty("RewardList").SetValue(null, new List<RewardBase>(rewards));
     }
 
-    private static T Reward<T>(E_ConditionOperator op) where T : RewardBase
+    internal static T Reward<T>(E_ConditionOperator op) where T : RewardBase
     {
         GameObject gameObject = new GameObject(typeof(T).Name);
         T reward = gameObject.AddComponent<T>();
@@ -49,7 +49,7 @@ public class ProgressTests : EngineTest
         return reward;
     }
 
-    private static RewardConditionChampionShip ChampionShipCondition(RewardBase reward, string championShip, int rank)
+    internal static RewardConditionChampionShip ChampionShipCondition(RewardBase reward, string championShip, int rank)
     {
         RewardConditionChampionShip condition = reward.gameObject.AddComponent<RewardConditionChampionShip>();
         condition.ChampionShip = championShip;

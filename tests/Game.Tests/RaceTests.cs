@@ -234,6 +234,42 @@ public class RaceTests : EngineTest
         Assert.Equal("Track2", LoadingManager.LevelToLoad);
     }
 
+    [Fact]
+    public void AChampionshipFinishedSecondAfterWinningItsLastRaceEarnsThePodiumRewardNotTheWinners()
+    {
+        ChampionShipGameMode mode = BuildTrack<ChampionShipGameMode>();
+        GameConfigurator configurator = Singleton<GameConfigurator>.Instance;
+        configurator.GameModeType = E_GameModeType.CHAMPIONSHIP;
+        configurator.ChampionShipData = new GameObject("Championship").AddComponent<ChampionShipData>();
+        configurator.ChampionShipData.Tracks = new[] { "Track1", "Track2", "Track3", "Track4" };
+        configurator.ChampionShipData.TracksName = configurator.ChampionShipData.Tracks;
+        configurator.CurrentTrackIndex = 3;
+        RewardCharacter winner = ProgressTests.Reward<RewardCharacter>(E_ConditionOperator.AND);
+        winner.Character = ECharacter.JON;
+        ProgressTests.ChampionShipCondition(winner, "Championship", 0);
+        RewardKart podium = ProgressTests.Reward<RewardKart>(E_ConditionOperator.AND);
+        podium.Kart = ECharacter.JON;
+        ProgressTests.ChampionShipCondition(podium, "Championship", 2);
+        typeof(PlayerGameEntities).GetProperty("RewardList").SetValue(null, new List<RewardBase> { winner, podium });
+        Engine.RunFrames(1);
+        RcRace race = GameObject.Find("Race").GetComponent<RcRace>();
+        race.StartRace();
+
+        // An AI leads the cup by 30 points before its last race, which the human wins.
+        Driver human = mode.GetLocalHumanDriver(0);
+        List<Driver> ais = new List<Driver>(mode.Drivers.Values).FindAll(driver => driver.IsAi);
+        configurator.RankingManager.SetRaceScore(ais[0].Id, 30);
+        configurator.RankingManager.StartRace();
+        EndRace(race, human.Kart);
+        ais.ForEach(driver => EndRace(race, driver.Kart));
+        mode.SetGameState(E_GameState.Result);
+
+        GameSaveManager save = Singleton<GameSaveManager>.Instance;
+        Assert.Equal(1, save.GetRank("Championship", Difficulty.NORMAL));
+        Assert.Equal(UnlockableItemSate.NEWUNLOCKED, save.GetKartState(ECharacter.JON));
+        Assert.Equal(UnlockableItemSate.LOCKED, save.GetCharacterState(ECharacter.JON));
+    }
+
     // The start's own first scene: the persistent managers and the splash screen.
     [Fact]
     public void TheBootShowsTheLogosThenReachesMenuRootThroughTheLoadingScreen()
