@@ -18,7 +18,7 @@ public class TutorialControlsButton : TutorialAbstractButton
 
         // Takes the first TextMeshPro label found among the children, so the prefab should hold
         // only one.
-        Label = GetComponentInChildren<TextMeshProUGUI>();
+        Label = GetComponentInChildren<TextMeshProUGUI>(true);
     }
 
     protected override void OnSelect()

@@ -22,7 +22,7 @@ public class TutorialTests : EngineTest
         Set(target, field, array);
     }
 
-    private static T Widget<T>(string name, Transform parent = null) where T : Component
+    private static T Widget<T>(string name, Transform parent) where T : Component
     {
         GameObject go = new GameObject(name);
         go.transform.SetParent(parent);
@@ -45,15 +45,16 @@ public class TutorialTests : EngineTest
     }
 
     // The tutorial page as its prefab holds it, with the items the tutorial bundle gives.
-    private static MenuHDTutorial BuildMenu()
+    private static MenuHDContainer BuildPage()
     {
         GameObject managers = new GameObject("Managers");
         managers.AddComponent<GameManager>();
+        managers.AddComponent<GameConfigurator>();
+        managers.AddComponent<InputManager>();
         managers.AddComponent<GkNetMgr>();
         managers.AddComponent<LocalizationManager>();
         managers.AddComponent<UIColors>();
         Set(managers.AddComponent<UISprites>(), "m_tutoBonusIcons", new UISprites.TutoBonusSprites());
-        managers.AddComponent<GkEventSystem>();
 
         int nbControls = Enum.GetValues(typeof(TutorialItem.CONTROLS_TYPE)).Length;
         int nbBonus = Enum.GetValues(typeof(TutorialItem.BONUS_TYPE)).Length;
@@ -66,24 +67,24 @@ public class TutorialTests : EngineTest
             PlayerGameEntities.TutoBonusItems[i] = Item(TutorialItem.TUTORIAL_TYPE.BONUS, i);
         }
 
-        GameObject page = new GameObject("Tutorial");
-        page.AddComponent<Canvas>();
-        MenuHDTutorial menu = page.AddComponent<MenuHDTutorial>();
-        SetArray(menu, "m_tabs", new[] { Widget<Toggle>("ControlsTab"), Widget<Toggle>("BonusTab") });
-        SetArray(menu, "m_tabsTexts", new[] { Widget<TextMeshProUGUI>("ControlsTabText"), Widget<TextMeshProUGUI>("BonusTabText") });
-        ScrollRect scrollRect = Widget<ScrollRect>("Scroll");
-        scrollRect.content = Widget<RectTransform>("Content");
-        scrollRect.viewport = Widget<RectTransform>("Viewport");
+        MenuHDContainer page = HudTests.Page<SingleMenuHDContainer>(PAGE.TUTORIAL);
+        Transform root = page.transform;
+        MenuHDTutorial menu = page.gameObject.AddComponent<MenuHDTutorial>();
+        SetArray(menu, "m_tabs", new[] { Widget<Toggle>("ControlsTab", root), Widget<Toggle>("BonusTab", root) });
+        SetArray(menu, "m_tabsTexts", new[] { Widget<TextMeshProUGUI>("ControlsTabText", root), Widget<TextMeshProUGUI>("BonusTabText", root) });
+        ScrollRect scrollRect = Widget<ScrollRect>("Scroll", root);
+        scrollRect.content = Widget<RectTransform>("Content", root);
+        scrollRect.viewport = Widget<RectTransform>("Viewport", root);
         Set(menu, "m_controlsScrollRect", scrollRect);
-        Set(menu, "m_controlsListCanvas", Widget<Canvas>("ControlsList"));
-        Set(menu, "m_bonusListCanvas", Widget<Canvas>("BonusList"));
+        Set(menu, "m_controlsListCanvas", Widget<Canvas>("ControlsList", root));
+        Set(menu, "m_bonusListCanvas", Widget<Canvas>("BonusList", root));
 
-        TutorialItemContainer container = Widget<TutorialItemContainer>("Detail");
+        TutorialItemContainer container = Widget<TutorialItemContainer>("Detail", root);
         container.gameObject.AddComponent<Animator>();
-        Set(container, "m_mainImage", Widget<Image>("Icon", new GameObject("IconFrame").transform));
+        Set(container, "m_mainImage", Widget<Image>("Icon", Widget<RectTransform>("IconFrame", root).transform));
         foreach (string label in new[] { "m_titleLabel", "m_mainSubTitleLabel", "m_mainDescriptionLabel", "m_secondarySubTitleLabel", "m_secondaryDescriptionLabel" })
         {
-            Set(container, label, Widget<TextMeshProUGUI>(label));
+            Set(container, label, Widget<TextMeshProUGUI>(label, root));
         }
         Set(container, "m_additionalImages", new Image[0]);
         Set(menu, "m_tutoContainer", container);
@@ -91,7 +92,7 @@ public class TutorialTests : EngineTest
         TutorialControlsButton[] controls = new TutorialControlsButton[nbControls];
         for (int i = 0; i < nbControls; i++)
         {
-            controls[i] = Widget<BetterButton>("Control" + i).gameObject.AddComponent<TutorialControlsButton>();
+            controls[i] = Widget<BetterButton>("Control" + i, root).gameObject.AddComponent<TutorialControlsButton>();
             controls[i].gameObject.AddComponent<RectTransform>();
             Widget<TextMeshProUGUI>("Label", controls[i].transform);
         }
@@ -99,29 +100,30 @@ public class TutorialTests : EngineTest
         TutorialBonusButton[] bonus = new TutorialBonusButton[nbBonus];
         for (int i = 0; i < nbBonus; i++)
         {
-            bonus[i] = Widget<BetterButton>("Bonus" + i).gameObject.AddComponent<TutorialBonusButton>();
+            bonus[i] = Widget<BetterButton>("Bonus" + i, root).gameObject.AddComponent<TutorialBonusButton>();
         }
         SetArray(menu, "m_bonusButtons", bonus);
 
-        Set(menu, "m_submitButton", new GameObject("Submit"));
-        InfoBox infoBox = Widget<InfoBox>("InfoBox");
-        Set(infoBox, "m_label", Widget<TextMeshProUGUI>("InfoText"));
+        Set(menu, "m_submitButton", Widget<RectTransform>("Submit", root).gameObject);
+        InfoBox infoBox = Widget<InfoBox>("InfoBox", root);
+        Set(infoBox, "m_label", Widget<TextMeshProUGUI>("InfoText", root));
         Set(menu, "m_infoBox", infoBox);
         Set(menu, "m_filters", new GameObject[0]);
-        return menu;
+        return page;
     }
 
     [Fact]
     public void TheTutorialMenuListsTheControlsAndPowerUpsAndOpensAnItemsDetailAndComesBack()
     {
-        MenuHDTutorial menu = BuildMenu();
+        // Entered as the main menu and the pause enter it, once the page manager has loaded it.
+        MenuTests.BuildMenus(HudTests.Page<EmptyMenuHDContainer>(PAGE.MAIN_MENU), BuildPage());
+        MenuManager.OrderNextMenu(PAGE.TUTORIAL);
+        Engine.RunFrames(1);
+        MenuHDTutorial menu = UnityEngine.Object.FindObjectOfType<MenuHDTutorial>();
         Canvas controlsList = GameObject.Find("ControlsList").GetComponent<Canvas>();
         Canvas bonusList = GameObject.Find("BonusList").GetComponent<Canvas>();
-        GameObject detail = GameObject.Find("Detail");
-        GameObject iconFrame = GameObject.Find("IconFrame");
-        menu.Init(0, null);
-        menu.Enter(false);
-        Engine.RunFrames(1);
+        GameObject detail = HudTests.Get<TutorialItemContainer>(menu, "m_tutoContainer").gameObject;
+        GameObject iconFrame = HudTests.Get<Image>(detail.GetComponent<TutorialItemContainer>(), "m_mainImage").transform.parent.gameObject;
 
         Assert.True(controlsList.enabled);
         Assert.False(bonusList.enabled);
@@ -152,10 +154,8 @@ public class TutorialTests : EngineTest
         Assert.False(detail.activeSelf);
         Assert.True(bonusList.enabled);
 
-        AbstractMenuHD leaving = null;
-        menu.AskPreviousMenu = askingMenu => leaving = askingMenu;
         menu.OnCancelAction();
-        Assert.Same(menu, leaving);
+        Assert.Equal(PAGE.MAIN_MENU, MenuManager.CurrentPage);
     }
 
     // A tutorial track with its local player, its AIs and the tutorial's step panels, each hidden
