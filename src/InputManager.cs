@@ -10,7 +10,7 @@ public class InputManager : Singleton<InputManager>
     private const int MaxPlayers = 4;
 
     private readonly bool[] m_inputsEnabled = { true, true, true, true };
-    private readonly Dictionary<EAction, float>[] m_actions = new Dictionary<EAction, float>[MaxPlayers];
+    private readonly Dictionary<EAction, InputData>[] m_actions = new Dictionary<EAction, InputData>[MaxPlayers];
 
     /// <summary>
     /// Back to the start: every player's input enabled and no action set.
@@ -29,6 +29,20 @@ public class InputManager : Singleton<InputManager>
         }
     }
 
+    /// <summary>
+    /// True without a manager: nothing turned the player's input off.
+    /// </summary>
+    public static bool IsPlayerInputsEnabled(int playerId)
+    {
+        return Instance == null || Instance.m_inputsEnabled[playerId];
+    }
+
+    public static float GetAction(int playerId, EAction action)
+    {
+        InputData data;
+        return Instance != null && Instance.m_actions[playerId] != null && Instance.m_actions[playerId].TryGetValue(action, out data) ? data.Value : 0f;
+    }
+
     public void SetPlayerInputsEnabled(int playerId, bool enabled)
     {
         m_inputsEnabled[playerId] = enabled;
@@ -38,8 +52,8 @@ public class InputManager : Singleton<InputManager>
     {
         if (m_actions[playerId] == null)
         {
-            m_actions[playerId] = new Dictionary<EAction, float>();
+            m_actions[playerId] = new Dictionary<EAction, InputData>(new EActionKeyComparer());
         }
-        m_actions[playerId][action] = value;
+        m_actions[playerId][action] = new InputData { Value = value };
     }
 }

@@ -40,6 +40,10 @@ public class RaceGameState : GameState
             var kart = driver.Kart;
             kart.SetLocked(false);
             kart.StartRace();
+            if (driver.IsAi && driver.IsLocal)
+            {
+                driver.GetComponentInChildren<RcVirtualController>().SetDrivingEnabled(true);
+            }
         }
 
         // Every kart is unlocked and started before the race itself is started.

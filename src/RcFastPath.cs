@@ -66,4 +66,20 @@ public class RcFastPath
         }
         return bestDistToEnd;
     }
+
+    /// <summary>
+    /// Where the path goes next from position: the first control point nearer to the end.
+    /// </summary>
+    public Vector3 GetNextPoint(Vector3 position)
+    {
+        float distToEnd = GetDistToEndOfPath(position);
+        foreach (PathControlPoint point in m_points)
+        {
+            if (point.m_DistToEndOfPath < distToEnd)
+            {
+                return point.m_Pos;
+            }
+        }
+        return m_points[0].m_Pos;
+    }
 }

@@ -49,4 +49,9 @@ public class RcMultiPath : MonoBehaviour
     {
         return FastPath.Path.GetDistToEndOfPath(position);
     }
+
+    public Vector3 GetNextPoint(Vector3 position)
+    {
+        return FastPath.Path.GetNextPoint(position);
+    }
 }

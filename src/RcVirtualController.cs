@@ -1,10 +1,14 @@
+using UnityEngine;
+
 /// <summary>
 /// An AI's driving, numbered in the race's AI manager: while driving is on, it steers its vehicle
-/// each frame by the steer it wants.
+/// each frame by the steer it wants, toward where the ideal line goes next.
 /// </summary>
 public class RcVirtualController : RcController
 {
     protected float m_fWantedSteer;
+
+    private RcMultiPath m_path;
 
     public int AIIndex { get; set; }
 
@@ -13,6 +17,7 @@ public class RcVirtualController : RcController
     public void SetDrivingEnabled(bool enabled)
     {
         IsDrivingEnabled = enabled;
+        m_path = RcMultiPath.GetIdealPath();
     }
 
     public virtual void Turn()
@@ -22,8 +27,12 @@ public class RcVirtualController : RcController
 
     private void Update()
     {
-        if (IsDrivingEnabled)
+        if (IsDrivingEnabled && m_path != null)
         {
+            Transform vehicle = GetVehicle().transform;
+            Vector3 next = vehicle.InverseTransformPoint(m_path.GetNextPoint(vehicle.position));
+            // Full steer from a quarter turn away.
+            m_fWantedSteer = Mathf.Clamp(Mathf.Atan2(next.x, next.z) * 2f / Mathf.PI, -1f, 1f);
             Turn();
         }
     }

@@ -1,5 +1,7 @@
-// Stand-in for Rewired's Player: one player's actions and devices. No device is attached: every button is up, every axis 0, and no input event is sent.
+// Stand-in for Rewired's Player: one player's actions and devices. No device is attached: every button is up and every axis 0.
 // SetButtonDown and SetAxis are not part of Rewired's API: they let a test or the host give the input a device would.
+// A press raises ButtonJustPressed on its frame and ButtonJustReleased on the next, before the frame's Update.
+// A vibration is kept for its duration; GetVibration, not part of Rewired's API, reads it.
 using System;
 using System.Collections.Generic;
 using UnityEngine;
@@ -11,6 +13,9 @@ namespace Rewired
         private readonly Dictionary<string, int> m_pressedFrames = new Dictionary<string, int>();
         private readonly Dictionary<string, int> m_negativePressedFrames = new Dictionary<string, int>();
         private readonly Dictionary<string, float> m_axes = new Dictionary<string, float>();
+        private readonly List<(Action<InputActionEventData> callback, InputActionEventType eventType, string actionName)> m_inputEvents = new List<(Action<InputActionEventData>, InputActionEventType, string)>();
+        private readonly float[] m_vibrationLevels = new float[2];
+        private readonly float[] m_vibrationEnds = new float[2];
 
         internal Player(int id)
         {
@@ -32,6 +37,12 @@ namespace Rewired
         {
             int frame;
             return m_negativePressedFrames.TryGetValue(actionName, out frame) && frame == Time.frameCount;
+        }
+
+        // An axis action is held as a button while its value is positive.
+        public bool GetButton(string actionName)
+        {
+            return GetButtonDown(actionName) || GetAxis(actionName) > 0f;
         }
 
         public Vector2 GetAxis2D(string xAxisActionName, string yAxisActionName)
@@ -65,9 +76,11 @@ namespace Rewired
             m_pressedFrames.Clear();
             m_negativePressedFrames.Clear();
             m_axes.Clear();
+            m_inputEvents.Clear();
+            StopVibration();
         }
 
-        private float GetAxis(string actionName)
+        public float GetAxis(string actionName)
         {
             float value;
             return m_axes.TryGetValue(actionName, out value) ? value : 0f;
@@ -75,6 +88,36 @@ namespace Rewired
 
         public void AddInputEventDelegate(Action<InputActionEventData> callback, UpdateLoopType updateLoop, InputActionEventType eventType, string actionName)
         {
+            m_inputEvents.Add((callback, eventType, actionName));
+        }
+
+        internal void RaiseInputEvents()
+        {
+            foreach ((Action<InputActionEventData> callback, InputActionEventType eventType, string actionName) in m_inputEvents.ToArray())
+            {
+                int frame;
+                if (m_pressedFrames.TryGetValue(actionName, out frame)
+                    && frame + (eventType == InputActionEventType.ButtonJustReleased ? 1 : 0) == Time.frameCount)
+                {
+                    callback(new InputActionEventData());
+                }
+            }
+        }
+
+        public void SetVibration(int motorIndex, float motorLevel, float duration)
+        {
+            m_vibrationLevels[motorIndex] = motorLevel;
+            m_vibrationEnds[motorIndex] = Time.unscaledTime + duration;
+        }
+
+        public void StopVibration()
+        {
+            Array.Clear(m_vibrationLevels);
+        }
+
+        public float GetVibration(int motorIndex)
+        {
+            return Time.unscaledTime < m_vibrationEnds[motorIndex] ? m_vibrationLevels[motorIndex] : 0f;
         }
 
         public sealed class ControllerHelper

@@ -40,6 +40,14 @@ namespace Rewired
                 }
             }
 
+            internal void RaiseInputEvents()
+            {
+                foreach (Player player in m_players.Values)
+                {
+                    player.RaiseInputEvents();
+                }
+            }
+
             public Player GetPlayer(int playerId)
             {
                 Player player;

@@ -34,8 +34,8 @@ namespace UnityEngine
         // Set by Application.Quit.
         public static bool QuitRequested { get; internal set; }
 
-        // One frame, in Unity's order: Start, FixedUpdate steps, Update, coroutines, LateUpdate, OnGUI,
-        // end-of-frame coroutines, then the due Destroys and the scene loads and unloads.
+        // One frame, in Unity's order: Start, FixedUpdate steps, Rewired's input events, Update, coroutines,
+        // LateUpdate, OnGUI, end-of-frame coroutines, then the due Destroys and the scene loads and unloads.
         public static void Frame()
         {
             Time.BeginFrame(FrameStep);
@@ -53,6 +53,7 @@ namespace UnityEngine
                 }
             }
             RunStarts();
+            Rewired.ReInput.players.RaiseInputEvents();
             Broadcast("Update");
             RunCoroutines(Phase.Update);
             Broadcast("LateUpdate");
@@ -88,8 +89,8 @@ namespace UnityEngine
         }
 
         // Clears the world (every object is destroyed now, with OnDisable/OnDestroy), the clocks, the scenes,
-        // the sceneLoaded handlers, the PlayerPrefs cache, QuitRequested and the input given to the Rewired
-        // players and Steam's stats, and seeds Random with 0. Settings above are kept.
+        // the sceneLoaded handlers, the PlayerPrefs cache, QuitRequested, the input, input event delegates and
+        // vibrations of the Rewired players and Steam's stats, and seeds Random with 0. Settings above are kept.
         public static void Reset()
         {
             for (int pass = 0; pass < 10 && GameObjects.Exists(g => !g.m_destroyed); pass++)
