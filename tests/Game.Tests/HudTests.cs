@@ -275,7 +275,7 @@ public class HudTests : EngineTest
         return (T[])array.GetType().GetProperty("RawArray").GetValue(array);
     }
 
-    private static SingleMenuHDContainer SinglePage<M>(PAGE page) where M : AbstractMenuHD
+    internal static SingleMenuHDContainer SinglePage<M>(PAGE page) where M : AbstractMenuHD
     {
         SingleMenuHDContainer container = Page<SingleMenuHDContainer>(page);
         Menu<M>(container);

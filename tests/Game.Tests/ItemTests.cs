@@ -97,6 +97,18 @@ public class ItemTests : EngineTest
     }
 
     [Fact]
+    public void TheItemButtonLaunchesTheHeldItem()
+    {
+        Kart player = BuildTrack().GetLocalHumanDriver(0).Kart;
+        player.GetBonusMgr().SetItem(BonusCategory.LASAGNA, 1, 0, false);
+
+        RaceTests.Press("UseBonus");
+
+        Assert.Equal(0, player.GetBonusMgr().ItemCount);
+        Assert.True(player.IsBoosting());
+    }
+
+    [Fact]
     public void ASecondUfoIsRefusedWhileOneHoldsTheLeaderAndTheConsoleGivesPerfumeInstead()
     {
         GameMode mode = BuildTrack(Prefab(GKResourcesManager.GKResources.UFO, typeof(UFOBonusEntity), "Saucer"));
