@@ -390,12 +390,7 @@ public class HudTests : EngineTest
         MenuHDContainer page = SinglePage<MenuHDGrandPrixCongrats>(PAGE.RACE_VICTORY_DETAILS);
         Set(page.GetComponentInChildren<MenuHDGrandPrixCongrats>(true), "m_podiumCameraAnim", new AnimationClip { length = 2f });
         ChampionShipGameMode mode = RaceTests.BuildTrack<ChampionShipGameMode>(1, page, SinglePage<MenuHDPause>(PAGE.PAUSE));
-        GameConfigurator configurator = Singleton<GameConfigurator>.Instance;
-        configurator.GameModeType = E_GameModeType.CHAMPIONSHIP;
-        configurator.ChampionShipData = new GameObject("Championship").AddComponent<ChampionShipData>();
-        configurator.ChampionShipData.Tracks = new[] { "Track1", "Track2", "Track3", "Track4" };
-        configurator.ChampionShipData.TracksName = configurator.ChampionShipData.Tracks;
-        configurator.CurrentTrackIndex = 3;
+        GameConfigurator configurator = RaceTests.Championship(3);
         PodiumSpots podium = new GameObject("Podium").AddComponent<PodiumSpots>();
         for (int i = 0; i < 3; i++)
         {

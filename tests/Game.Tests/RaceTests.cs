@@ -70,6 +70,18 @@ public class RaceTests : EngineTest
         Engine.Frame();
     }
 
+    // A championship of four tracks, on the race of that index, as the track selection sets it.
+    internal static GameConfigurator Championship(int currentTrack)
+    {
+        GameConfigurator configurator = Singleton<GameConfigurator>.Instance;
+        configurator.GameModeType = E_GameModeType.CHAMPIONSHIP;
+        configurator.ChampionShipData = new GameObject("Championship").AddComponent<ChampionShipData>();
+        configurator.ChampionShipData.Tracks = new[] { "Track1", "Track2", "Track3", "Track4" };
+        configurator.ChampionShipData.TracksName = configurator.ChampionShipData.Tracks;
+        configurator.CurrentTrackIndex = currentTrack;
+        return configurator;
+    }
+
     private static int Slot(GameMode mode, Driver driver)
     {
         return mode.StartPositions[driver.Id].GetSiblingIndex();
@@ -192,11 +204,7 @@ public class RaceTests : EngineTest
     public void TheChampionshipMovesToItsNextRaceAndRanksByTotalScore()
     {
         ChampionShipGameMode mode = BuildTrack<ChampionShipGameMode>();
-        GameConfigurator configurator = Singleton<GameConfigurator>.Instance;
-        configurator.GameModeType = E_GameModeType.CHAMPIONSHIP;
-        configurator.ChampionShipData = new GameObject("Championship").AddComponent<ChampionShipData>();
-        configurator.ChampionShipData.Tracks = new[] { "Track1", "Track2", "Track3", "Track4" };
-        configurator.ChampionShipData.TracksName = configurator.ChampionShipData.Tracks;
+        GameConfigurator configurator = Championship(0);
         Engine.RunFrames(1);
         RankingManager ranking = configurator.RankingManager;
         List<Driver> drivers = new List<Driver>(mode.Drivers.Values);
@@ -228,12 +236,7 @@ public class RaceTests : EngineTest
     public void AChampionshipFinishedSecondAfterWinningItsLastRaceEarnsThePodiumRewardNotTheWinners()
     {
         ChampionShipGameMode mode = BuildTrack<ChampionShipGameMode>();
-        GameConfigurator configurator = Singleton<GameConfigurator>.Instance;
-        configurator.GameModeType = E_GameModeType.CHAMPIONSHIP;
-        configurator.ChampionShipData = new GameObject("Championship").AddComponent<ChampionShipData>();
-        configurator.ChampionShipData.Tracks = new[] { "Track1", "Track2", "Track3", "Track4" };
-        configurator.ChampionShipData.TracksName = configurator.ChampionShipData.Tracks;
-        configurator.CurrentTrackIndex = 3;
+        GameConfigurator configurator = Championship(3);
         RewardCharacter winner = ProgressTests.Reward<RewardCharacter>(E_ConditionOperator.AND);
         winner.Character = ECharacter.JON;
         ProgressTests.ChampionShipCondition(winner, "Championship", 0);
