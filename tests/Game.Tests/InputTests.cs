@@ -40,14 +40,19 @@ public class InputTests : EngineTest
     [Fact]
     public void TheRearViewButtonShowsTheRearCameraWhileHeld()
     {
-        CameraBase camera = Race().GetLocalHumanDriver(0).Kart.AttachedCamera.GetComponent<CameraBase>();
+        Driver driver = Race().GetLocalHumanDriver(0);
+        CameraBase camera = driver.Kart.AttachedCamera.GetComponent<CameraBase>();
+        Cinemachine.CinemachineVirtualCamera rear = driver.GetComponentInChildren<Cinemachine.CinemachineVirtualCamera>(true);
 
         Pad.SetAxis("LookBack", 1f);
         Engine.Frame();
         Assert.Equal(ECamState.Rear, camera.CurrentState);
+        Assert.True(rear.gameObject.activeSelf);
+        Assert.Equal(driver.Kart.transform, rear.Follow.parent);
         Pad.SetAxis("LookBack", 0f);
         Engine.Frame();
         Assert.Equal(ECamState.Follow, camera.CurrentState);
+        Assert.False(rear.gameObject.activeSelf);
     }
 
     [Fact]
