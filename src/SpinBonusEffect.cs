@@ -11,8 +11,13 @@ public class SpinBonusEffect : BonusEffect
 
     public override void Start()
     {
-        m_iAnimParameter = Animator.StringToHash("Spin");
+        m_iAnimParameter = Animator.StringToHash(AnimParameter);
         base.Start();
+    }
+
+    protected virtual string AnimParameter
+    {
+        get { return "Spin"; }
     }
 
     public override void DoActivate()
@@ -21,9 +26,15 @@ public class SpinBonusEffect : BonusEffect
         Kart target = m_pBonusEffectMgr.Target;
         target.CancelDrift();
         target.Driver.SetControlActive(false);
+        Launched(target.Driver);
+    }
+
+    // The HUDs listen to each effect's own event.
+    protected virtual void Launched(Driver driver)
+    {
         if (OnLaunch != null)
         {
-            OnLaunch(target.Driver);
+            OnLaunch(driver);
         }
     }
 

@@ -1,37 +1,22 @@
 using System;
-using UnityEngine;
 
 /// <summary>
-/// A pie or a spell turned the kart upside down: its driver loses control until the effect ends, then
-/// blinks, invulnerable for a while. The HUDs are told when it starts.
+/// A pie or a spell turned the kart upside down: as a spin, with its own animation and event.
 /// </summary>
-public class UpsideDownBonusEffect : BonusEffect
+public class UpsideDownBonusEffect : SpinBonusEffect
 {
-    public static Action<Driver> OnLaunch;
+    public static new Action<Driver> OnLaunch;
 
-    public override void Start()
+    protected override string AnimParameter
     {
-        m_iAnimParameter = Animator.StringToHash("UpsideDown");
-        base.Start();
+        get { return "UpsideDown"; }
     }
 
-    public override void DoActivate()
+    protected override void Launched(Driver driver)
     {
-        base.DoActivate();
-        Kart target = m_pBonusEffectMgr.Target;
-        target.CancelDrift();
-        target.Driver.SetControlActive(false);
         if (OnLaunch != null)
         {
-            OnLaunch(target.Driver);
+            OnLaunch(driver);
         }
-    }
-
-    public override void Deactivate()
-    {
-        base.Deactivate();
-        Driver driver = m_pBonusEffectMgr.Target.Driver;
-        driver.SetControlActive(true);
-        driver.ActivateBlinkingInvulnerability();
     }
 }
