@@ -269,12 +269,17 @@ public class RaceTests : EngineTest
     {
         Program.CreateFirstScene();
         SplashScreen splash = Object.FindObjectOfType<SplashScreen>();
+        GkInputModule module = GkInputModule.Instance;
+        UnityEngine.EventSystems.EventSystem eventSystem = UnityEngine.EventSystems.EventSystem.current;
 
         Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("LoadingScreen").isLoaded, 600));
         Assert.True(Engine.RunUntil(() => SceneManager.GetSceneByName("MenuRoot").isLoaded, 600));
         Engine.RunFrames(1);
         Assert.Equal("MenuRoot", SceneManager.GetActiveScene().name);
         Assert.True(splash == null);
+        // The menus' input module and event system, kept from the first scene.
+        Assert.True(module != null && GkInputModule.Instance == module);
+        Assert.True(eventSystem != null && UnityEngine.EventSystems.EventSystem.current == eventSystem);
         // The texts of the start's language.
         Assert.Equal("Play", Localization.instance.Get("MENU_MAIN_PLAY"));
     }
