@@ -79,7 +79,7 @@ public class RcRace : MonoBehaviour
         }
         vehicle.RaceStats.CompleteLap();
         vehicle.SetRespawnPoint(vehicle.transform.position, vehicle.transform.rotation);
-        if (vehicle.RaceStats.GetNbLapCompleted() >= m_nbLaps)
+        if (vehicle.RaceStats.GetNbLapCompleted() > m_nbLaps)
         {
             vehicle.EndRace(m_nbFinished++);
         }
@@ -108,7 +108,7 @@ public class RcRace : MonoBehaviour
             foreach (RcVehicle vehicle in racing)
             {
                 float distToEndLine = m_idealPath.GetDistToEndLine(vehicle.transform.position);
-                int lapsLeft = m_nbLaps - vehicle.RaceStats.GetNbLapCompleted() - 1;
+                int lapsLeft = m_nbLaps - vehicle.RaceStats.GetNbLapCompleted();
                 vehicle.RaceStats.SetDistToEndLine(distToEndLine);
                 vehicle.RaceStats.SetDistToEndOfRace(distToEndLine + lapsLeft * m_idealPath.TotalLength);
             }

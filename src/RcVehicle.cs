@@ -148,7 +148,7 @@ public class RcVehicle : MonoBehaviour
     /// </summary>
     public void EndLap(int nbLaps)
     {
-        OnLapEnded?.Invoke(RaceStats.GetNbLapCompleted() + 1, nbLaps);
+        OnLapEnded?.Invoke(RaceStats.GetNbLapCompleted(), nbLaps);
     }
 
     /// <summary>

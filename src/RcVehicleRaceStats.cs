@@ -66,9 +66,12 @@ public class RcVehicleRaceStats
         m_distToEndLine = distance;
     }
 
+    /// <summary>
+    /// Crossings of the start line, the race's start included: the lap being run, from 1.
+    /// </summary>
     public int GetNbLapCompleted()
     {
-        return m_lapTimes.Count;
+        return m_lapTimes.Count + 1;
     }
 
     public int GetNextCheckPoint()

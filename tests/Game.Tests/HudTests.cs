@@ -302,6 +302,9 @@ public class HudTests : EngineTest
         race.CrossStartLine(human.Kart);
         Engine.Frame();
         Assert.EndsWith(": 2 / " + race.NbLaps, laps.text);
+        // The console's setlaps keeps the lap being run.
+        Assert.Empty(ConsoleTests.Type("setlaps 4"));
+        Assert.EndsWith(": 2 / 4", laps.text);
         Assert.Equal("m_playersRanks" + human.Kart.RaceStats.GetRank(), rank.sprite.name);
 
         // Near the end of the ideal line, the kart leads.

@@ -237,7 +237,7 @@ public class ItemTests : EngineTest
         Assert.Equal(BonusCategory.PIE, items.Item);
         Assert.Equal(2, items.ItemCount);
         Assert.Equal(5, GameObject.Find("Race").GetComponent<RcRace>().NbLaps);
-        Assert.EndsWith(" : 0 / 5", lapLabel.text);
+        Assert.EndsWith(" : 1 / 5", lapLabel.text);
 
         Assert.Equal(new[] { "Item not found" }, ConsoleTests.Type("giveitem sword"));
         Assert.Equal(BonusCategory.PIE, items.Item);

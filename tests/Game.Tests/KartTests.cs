@@ -91,7 +91,7 @@ public class KartTests : EngineTest
         Assert.Equal(1, first.RaceStats.GetRank());
 
         race.CrossStartLine(first);
-        Assert.Equal(0, first.RaceStats.GetNbLapCompleted());
+        Assert.Equal(1, first.RaceStats.GetNbLapCompleted());
         for (int lap = 0; lap < 2; lap++)
         {
             race.CrossCheckPoint(first, 0);
