@@ -22,6 +22,7 @@ public class CarPresentationGameState : GameState, IGkNetRpc
         GkInputModule gkInputModule = GkInputModule.Instance;
         gkInputModule.SubmitAction += OnSubmitAction;
         m_endingPresentation = false;
+        m_presentationTimer = 3.0f;
 
         ((InGameGameMode)Singleton<GameManager>.Instance.GameMode).SetupDriversAndPortalsForRaceStart();
         Singleton<GameManager>.Instance.SoundManager.StopMusic();
