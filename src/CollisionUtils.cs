@@ -72,7 +72,7 @@ public class CollisionUtils : MonoBehaviour
 
         // With identity rotation, bounds.extents is no longer enlarged by the box's tilt.
         c.transform.rotation = Quaternion.identity;
-        var extents = c.bounds.extents;
+        var extents = c.transform.InverseTransformVector(c.bounds.extents);
         vertices[0] = m.MultiplyPoint3x4(extents);
         vertices[1] = m.MultiplyPoint3x4(new Vector3(-extents.x, extents.y, extents.z));
         vertices[2] = m.MultiplyPoint3x4(new Vector3(extents.x, extents.y, -extents.z));

@@ -203,6 +203,12 @@ namespace UnityEngine
             return new Vector3(Divide(unrotated.x, m_localScale.x), Divide(unrotated.y, m_localScale.y), Divide(unrotated.z, m_localScale.z));
         }
 
+        public Vector3 InverseTransformVector(Vector3 vector)
+        {
+            Vector3 local = Quaternion.Inverse(m_localRotation) * (m_parent == null ? vector : m_parent.InverseTransformVector(vector));
+            return new Vector3(Divide(local.x, m_localScale.x), Divide(local.y, m_localScale.y), Divide(local.z, m_localScale.z));
+        }
+
         public void Rotate(Vector3 eulers)
         {
             m_localRotation = m_localRotation * Quaternion.Euler(eulers);
