@@ -39,7 +39,7 @@ public class CommonRaceGameMode : InGameGameMode
             // Drivers who have finished keep their rank. Only drivers still racing get a rank
             // assigned here.
             List<Tuple<int, Driver>> ranksToChange = new List<Tuple<int, Driver>>();
-            int highestRank = 0;
+            int highestRank = -1;
             foreach (Driver driver in m_drivers.Values)
             {
                 RcVehicleRaceStats pStats = driver.Kart.RaceStats;

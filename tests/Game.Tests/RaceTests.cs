@@ -182,6 +182,11 @@ public class RaceTests : EngineTest
         race.StartRace();
 
         List<Driver> drivers = new List<Driver>(mode.Drivers.Values);
+        RankingManager ranking = Singleton<GameConfigurator>.Instance.RankingManager;
+        // With no one finished, the whole grid is ranked from the first place.
+        mode.UpdateScores();
+        Assert.Contains(drivers, driver => ranking.GetScoreData(driver.Id).RaceScore == 16);
+
         EndRace(race, drivers[3].Kart);
         EndRace(race, drivers[5].Kart);
         for (int i = 0; i < drivers.Count; i++)
@@ -191,7 +196,6 @@ public class RaceTests : EngineTest
         mode.UpdateScores();
         mode.FillResults();
 
-        RankingManager ranking = Singleton<GameConfigurator>.Instance.RankingManager;
         int[] expectedOrder = { 3, 5, 7, 6, 4, 2, 1, 0 };
         for (int place = 0; place < 8; place++)
         {
