@@ -229,6 +229,11 @@ public class ControllerGlyph : Singleton<ControllerGlyph>
 
         ActionElementMap elementMap = GetActionElementMap(controller, player, action);
 
+        if (elementMap == null)
+        {
+            return "";
+        }
+
         // The entry type, not the controller, decides the output: joysticks give an inline
         // TextMesh Pro sprite tag, the keyboard gives a localized key name.
         if (m_lastControllerEntry[playerId] is JoystickEntry)
