@@ -733,10 +733,10 @@ namespace ElviTro.MassiveVegetation
                     mRender.shadowCastingMode = ShadowCastingMode.On;
                     mRender.sharedMaterial.DisableKeyword("FAKE_SHADOW_TEXTURE");
                     break;
-                // Turning shadows off leaves FAKE_SHADOW_TEXTURE in whatever state it was last set
-                // to on the material.
+                // Turning shadows off also clears FAKE_SHADOW_TEXTURE on the material.
                 case eCastShadows.Off:
                     mRender.shadowCastingMode = ShadowCastingMode.Off;
+                    mRender.sharedMaterial.DisableKeyword("FAKE_SHADOW_TEXTURE");
                     break;
             }
 
@@ -1405,8 +1405,12 @@ namespace ElviTro.MassiveVegetation
         /// <returns>the created billboard instance</returns>
         public BillBoardUnit AddUnitAtLocalPos(Vector3 pLocalPos)
         {
-            // With no sprite enabled this is -1, and mParts[-1] throws.
+            // With no sprite enabled this is -1, and no unit is made.
             int randIdx = GetRandomSpriteIdx();
+            if (randIdx < 0)
+            {
+                return null;
+            }
 
             BillBoardUnit n = new BillBoardUnit(pLocalPos, mParts[randIdx].DefaultWorldSize, randIdx);
             n.RandomizeSize(mParts[randIdx].DefaultWorldSize, mParts[randIdx].AllowedWorldSizeVariation, mParts[randIdx].Aspect, false, mParts[randIdx].AllowSpriteFlip);
@@ -1430,6 +1434,10 @@ namespace ElviTro.MassiveVegetation
             BillBoardUnit[] array = new BillBoardUnit[pLocalPos.Count];
 
             List<Int32> spriteIndices = GetListOfSpriteIndicesEnabled();
+            if (spriteIndices.Count == 0)
+            {
+                return;
+            }
 
             int idx = -1;
             foreach (Vector3 localPos in pLocalPos)
