@@ -66,7 +66,7 @@ namespace Galnovo
     private void PlayDelegateForBuiltInType(string eventType, AnimationEvent evt)
     {
       AnimEventDelegate delegateForType = null;
-      if (s_builtInEventTypes.TryGetValue(eventType, out delegateForType))
+      if (s_builtInEventTypes.TryGetValue(eventType, out delegateForType) && delegateForType != null)
       {
 #if DEBUG
         bool logEvent = GamePreferences.LogAnimEvent.Value;
