@@ -50,7 +50,8 @@ namespace Galnovo
           RegisterStateListener(true);
           // Reuses an AnimEventHandler already on the animator's GameObject and adds one only when
           // none is found.
-          AnimEventHandler = m_animator.GetComponent<AnimEventHandler>() ?? m_animator.gameObject.AddComponent<AnimEventHandler>();
+          var existingHandler = m_animator.GetComponent<AnimEventHandler>();
+          AnimEventHandler = existingHandler != null ? existingHandler : m_animator.gameObject.AddComponent<AnimEventHandler>();
         }
       }
     }
