@@ -42,8 +42,8 @@ public abstract class BasePlayerHandle
         }
 
         /// <summary>
-        /// == dereferences both sides, so comparing against a null PlayerId throws instead of
-        /// returning false.
+        /// == treats two null PlayerIds as equal and a null PlayerId as unequal to any
+        /// non-null one.
         /// </summary>
         public static bool operator !=(PlayerId first, PlayerId second)
         {
@@ -52,6 +52,14 @@ public abstract class BasePlayerHandle
 
         public static bool operator ==(PlayerId first, PlayerId second)
         {
+            if (ReferenceEquals(first, second))
+            {
+                return true;
+            }
+            if (ReferenceEquals(first, null) || ReferenceEquals(second, null))
+            {
+                return false;
+            }
             return first.Value == second.Value;
         }
 
