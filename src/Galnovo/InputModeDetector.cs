@@ -63,7 +63,16 @@ public class InputModeDetector : MonoBehaviour
 
     public void SetInputs(PlayerInput[] inputs)
     {
+        bool listening = isActiveAndEnabled;
+        if (listening)
+        {
+            RegisterButtonsPressed(false);
+        }
         m_inputs = inputs;
+        if (listening)
+        {
+            RegisterButtonsPressed(true);
+        }
         // Starts listening to the inputs.
         enabled = true;
     }
