@@ -289,7 +289,7 @@ namespace Galnovo
 					array3[num] = text2[0];
 					string[] array4 = LocalizationManager.ParseLine(new string(array3));
 					array2[0, i] = array4[0];
-					array2[1, i] = array4[1].Replace(text3, text2);
+					array2[1, i] = (array4.Length > 1) ? array4[1].Replace(text3, text2) : string.Empty;
 				}
 			}
 			return array2;

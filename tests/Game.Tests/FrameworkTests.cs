@@ -164,6 +164,26 @@ public class FrameworkTests : EngineTest
         LocalizationManager.LocalizationData data = new LocalizationManager.LocalizationData(lines, new AList<string>());
         Assert.Equal("Play\nnow", data.GetTranslationByKey(new LocalizationKey(" menu_play ")));
         Assert.Equal("menu_quit", data.GetTranslationByKey(new LocalizationKey("menu_quit")));
+
+        // A last line with a key, '=' and no text loads with the lines before it.
+        string folder = Path.Combine(AppContext.BaseDirectory, "data", "bundles", "loctest");
+        Directory.CreateDirectory(folder);
+        File.WriteAllText(Path.Combine(folder, "LANG_DB_FR.txt"), "MENU_PLAY=Jouer\nMENU_EMPTY=");
+        LocalizationManager.TextAssetBundle = "loctest";
+        new GameObject("resources").AddComponent<ResourceManager>();
+        try
+        {
+            LocalizationManager.LocalizationData french = null;
+            LocalizationManager.LoadDataAsync(LocalizationManager.Language.FR, loaded => french = loaded);
+            Assert.True(Engine.RunUntil(() => french != null, 100));
+            Assert.Equal("Jouer", french.GetTranslationByKey(new LocalizationKey("MENU_PLAY")));
+            Assert.Equal(new[] { "MENU_PLAY", "MENU_EMPTY" }, french.OrderedKeys);
+        }
+        finally
+        {
+            LocalizationManager.TextAssetBundle = "ui";
+            Directory.Delete(folder, true);
+        }
     }
 
     [Fact]
