@@ -13,6 +13,8 @@ namespace Galnovo
 
         private LoadDelegate m_listener;
 
+        private bool m_loading;
+
         [SerializeField]
         private GameObject m_prefab;
 
@@ -43,10 +45,14 @@ namespace Galnovo
             }
             else
             {
-                // When no instance exists yet, each call starts another Load job.
+                // When no instance exists yet, a Load job is started unless one is already running.
                 DelegateExtensions.Register(ref m_listener, method, true, true);
 
-                ResourceManager.Instance.StartJob(Load());
+                if (!m_loading)
+                {
+                    m_loading = true;
+                    ResourceManager.Instance.StartJob(Load());
+                }
             }
         }
 
@@ -56,6 +62,7 @@ namespace Galnovo
             // and this check stops it loading there.
             if (Application.isPlaying && enabled && m_instance == null && ResourceManager.IsInstanced)
             {
+                m_loading = true;
                 ResourceManager.Instance.StartJob(Load());
             }
         }
@@ -77,6 +84,7 @@ namespace Galnovo
 
             // The component disables itself even when m_prefab is null, so listeners are always
             // told.
+            m_loading = false;
             enabled = false;
 
             m_listener?.Invoke(this);
