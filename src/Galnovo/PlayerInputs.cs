@@ -141,8 +141,8 @@ public class PlayerInputs<INPUT_ENUM> where INPUT_ENUM : struct, IConvertible
         foreach (GroupInputs<INPUT_ENUM> gi in m_groupInput)
         {
             bool forEachIsOk = false;
-            // A group matches if all of its inputs appear in the list; the list may hold more, so
-            // the first matching subset group gets the delegate.
+            // A group matches if all of its inputs appear in the list and both hold the same
+            // number of inputs.
             foreach (INPUT_ENUM enum_ele1 in gi.getInputTypeList())
             {
                 forEachIsOk = false;
@@ -157,7 +157,7 @@ public class PlayerInputs<INPUT_ENUM> where INPUT_ENUM : struct, IConvertible
                 if (!forEachIsOk)
                     break;
             }
-            if( forEachIsOk )
+            if( forEachIsOk && gi.getInputTypeList().Count == list.Count )
             {
                 gi.RegisterGroup(method, register);
                 groupFound = true;
