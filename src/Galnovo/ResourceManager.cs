@@ -265,9 +265,9 @@ namespace Galnovo
         public T AcquireInstance<T>(GameObject prefab, Transform parent, Vector3 position, Quaternion rotation, bool create = true, bool activate = true)
             where T : Component
         {
-            // This passes activate straight through, so the instance may already be active before
-            // the position is set. That differs from the GameObject overload above.
-            T behaviour = AcquireInstance<T>(prefab, parent, create, activate);
+            // The instance is acquired inactive so position and rotation are set before it wakes,
+            // as in the GameObject overload above.
+            T behaviour = AcquireInstance<T>(prefab, parent, create, false);
 
             if (behaviour != null)
             {
@@ -976,9 +976,9 @@ namespace Galnovo
             /// <returns>The created instance</returns>
             private GameObject CreateInstance()
             {
-                // New instances start under the shared inactive root, not under the container for
-                // this prefab.
-                GameObject instance = UnityEngine.Object.Instantiate(m_prefab, Instance.m_containers.transform);
+                // New instances start under the inactive container for this prefab.
+                CreateContainer();
+                GameObject instance = UnityEngine.Object.Instantiate(m_prefab, m_container);
                 instance.SetActive(false);
 
                 m_pool.Add(instance);
