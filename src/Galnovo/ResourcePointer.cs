@@ -285,7 +285,7 @@ namespace Galnovo
                         // Resource is stored in the project's resource directory so
                         // use Unity's resource load management
                         //
-                        var request = Resources.LoadAsync(path);
+                        var request = Resources.LoadAsync(path, loadType);
 
                         yield return request;
 

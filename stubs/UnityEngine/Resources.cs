@@ -13,6 +13,12 @@ namespace UnityEngine
             return new ResourceRequest(LoadText(path));
         }
 
+        public static ResourceRequest LoadAsync(string path, Type type)
+        {
+            TextAsset asset = LoadText(path);
+            return new ResourceRequest(type.IsInstanceOfType(asset) ? asset : null);
+        }
+
         public static AsyncOperation UnloadUnusedAssets()
         {
             return new AsyncOperation(null);
