@@ -55,8 +55,9 @@ namespace Galnovo
 
         public void OnAfterDeserialize()
         {
-            // Does nothing unless OnBeforeSerialize has run since the last rebuild.
-            if(m_serializing)
+            // Does nothing unless OnBeforeSerialize has run since the last rebuild or m_keys holds
+            // loaded keys.
+            if(m_serializing || m_keys.Count > 0)
             {
                 m_hashSet.Clear();
                 for (var i = 0; i < m_keys.Count; i++)
