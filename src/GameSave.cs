@@ -64,6 +64,11 @@ public class GameSave
     public static void Load(string gameSaveName, Action<SaveManager.BaseResponse.ReturnCodeEnum, GameSave> loadCallback)
     {
 
+        if (m_gameSaveInstance != null && m_gameSaveInstance.FilePath != GetFilePath(gameSaveName))
+        {
+            m_gameSaveInstance = null;
+        }
+
         //migration
         string  filePath_Old    = GetFilePath_Old(gameSaveName);
         if (File.Exists(filePath_Old))
@@ -71,9 +76,8 @@ public class GameSave
             try
             {
                 m_gameSaveInstance = Deserialize(filePath_Old);
-                // The old file is deleted only after it was read, so a migration that fails to
-                // write still leaves the data in m_gameSaveInstance for this session.
-                File.Delete(filePath_Old);
+                // The old file is deleted only after the new file was written, so a migration that fails to
+                // write keeps the old file and still leaves the data in m_gameSaveInstance for this session.
             }
             catch (Exception)
             {
@@ -84,7 +88,15 @@ public class GameSave
             if (m_gameSaveInstance != null)
             {
                 string newFile = GetFilePath(gameSaveName);
-                m_gameSaveInstance.Serialize(newFile, null);
+                try
+                {
+                    m_gameSaveInstance.Serialize(newFile, null);
+                    File.Delete(filePath_Old);
+                }
+                catch (Exception)
+                {
+                    Log.Error("Game Save migration failed");
+                }
             }
         }
         
@@ -92,7 +104,7 @@ public class GameSave
         string  filePath    = GetFilePath(gameSaveName);
 
         // If this read fails, the file is deleted and any instance already held, from migration or
-        // an earlier load, is kept.
+        // an earlier load of this save, is kept.
         if (File.Exists(filePath))
         {
             try
