@@ -73,6 +73,8 @@ public class GkNetTransformSync : MonoBehaviour, IPunObservable, IGkNetRpc
     private Vector3 m_previousPosition = Vector3.negativeInfinity;
     // Last stored velocity of the object to reocmpute velocity
     private Vector3 m_velocity = Vector3.zero;
+    // Unscaled time at which m_previousPosition was stored
+    private float m_previousPositionTime = 0;
     // Maximum number of stored states.
     private const int MAX_STORED_STATES = 10;
     // Cache of the transform component
@@ -136,7 +138,7 @@ public class GkNetTransformSync : MonoBehaviour, IPunObservable, IGkNetRpc
         else
         {
             // The transform path derives velocity from the position change since the previous
-            // send, so its units are per-send interval, not per second.
+            // send, divided by the elapsed time, so its units are per second.
             UpdatePreviousPositionAndVelocityFromTransform();
             stream.SendNext(m_transform.position);
             stream.SendNext(m_velocity);
@@ -432,17 +434,19 @@ public class GkNetTransformSync : MonoBehaviour, IPunObservable, IGkNetRpc
     private void UpdatePreviousPositionAndVelocityFromTransform()
     {
         Vector3 currentPos = m_transform.position;
+        float currentTime = Time.unscaledTime;
         // negativeInfinity marks "no previous sample", so the first call after a reset reports
         // zero velocity instead of an infinite jump.
-        if (m_previousPosition.x == float.NegativeInfinity)
+        if (m_previousPosition.x == float.NegativeInfinity || currentTime <= m_previousPositionTime)
         {
             m_velocity = Vector3.zero;
         }
         else
         {
-            m_velocity = currentPos - m_previousPosition;
+            m_velocity = (currentPos - m_previousPosition) / (currentTime - m_previousPositionTime);
         }
         m_previousPosition = currentPos;
+        m_previousPositionTime = currentTime;
     }
 
     //Each state is stored with its time, and sorted in the list in order to make code faster (and don't have to search for min/max)
