@@ -159,16 +159,15 @@ public class GkNetView : MonoBehaviour
 
                 //A MonoBehaviour has been removed from the View.
                 //To cope with that, we react by re-alllocating the cache
-                if (monoBehaviour == null && !isInRetry)
+                if (monoBehaviour == null)
                 {
-                    // A destroyed component makes the cached array stale; refresh and go over it
-                    // again.
-                    requestCacheRefresh = true;
-                    break;
+                    // A destroyed component makes the cached array stale; skip it and refresh the
+                    // cache after this pass.
+                    requestCacheRefresh |= !isInRetry;
+                    continue;
                 }
 
-                // On retry the null check is skipped, so a null entry still in the refreshed array
-                // would reach this line.
+                // Null entries are skipped above, so only live components reach this line.
                 if (monoBehaviour.isActiveAndEnabled == false)
                 {
                     continue;
@@ -191,6 +190,7 @@ public class GkNetView : MonoBehaviour
             {
                 RefreshComponentsCache();
                 isInRetry = true;
+                requestCacheRefresh = !atLeastOneOnRpcReturnedIsTrue;
             }
         }
         //Mainly there to recover from RefreshCache broken by component removal.
