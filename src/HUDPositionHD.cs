@@ -225,7 +225,8 @@ public class HUDPositionHD : MonoBehaviour
 		{
 			if (timeTrialMode)
 			{
-				m_RaceTimeMs = stats.GetRaceTime();
+				if (!m_stopTimer)
+					m_RaceTimeMs = stats.GetRaceTime();
 				System.TimeSpan time = System.TimeSpan.FromMilliseconds(m_RaceTimeMs);
 				m_raceTimeLabel.text = "<mspace=" + m_timerMonospacing.ToString(CultureInfo.InvariantCulture) + "em>" + time.FormatRaceTime();
 
