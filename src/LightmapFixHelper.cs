@@ -23,6 +23,7 @@ public class LightmapFixHelper : MonoBehaviour
     private bool[] m_StartReceiveShadow;
     private Renderer[] m_StartRenderers;
     private bool m_StartStatic;
+    private bool[] m_StartStaticPerObject;
     /// <summary>
     /// The shadow mode we'll use when not on edition
     /// </summary>
@@ -42,8 +43,11 @@ public class LightmapFixHelper : MonoBehaviour
 #if UNITY_EDITOR
         for (int i = 0; i < m_CopyObject.Length; i++)
         {
+            if (m_CopyObject[i] == null)
+                continue;
+
             m_CopyObject[i].SetActive(true);
-            m_CopyObject[i].isStatic = m_StartStatic;
+            m_CopyObject[i].isStatic = m_StartStaticPerObject[i];
             Renderer[] Renderers = m_CopyObject[i].GetComponentsInChildren<Renderer>(true);
             foreach (Renderer renderer in Renderers)
             {
@@ -77,6 +81,7 @@ public class LightmapFixHelper : MonoBehaviour
         m_CopiedObject = new GameObject[m_CopyObject.Length];
         m_StartCastShadowMode = new ShadowCastingMode[m_CopyObject.Length];
         m_StartReceiveShadow = new bool[m_CopyObject.Length];
+        m_StartStaticPerObject = new bool[m_CopyObject.Length];
 
         for (int i = 0; i < m_CopyObject.Length; i++)
         {
@@ -84,6 +89,7 @@ public class LightmapFixHelper : MonoBehaviour
                 continue;
 
             m_StartStatic = m_CopyObject[i].isStatic;
+            m_StartStaticPerObject[i] = m_StartStatic;
 
             m_CopiedObject[i] = Instantiate(m_CopyObject[i]);
             m_CopiedObject[i].hideFlags = HideFlags.HideAndDontSave;
