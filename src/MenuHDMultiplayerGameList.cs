@@ -239,8 +239,7 @@ public class MenuHDMultiplayerGameList : AbstractMenuHD
             }
 
             m_roomItems.Add(item);
-            // Index is set before sorting, so after Sort it is the position in the unsorted room
-            // order, not in m_roomItems.
+            // Index is set here and reassigned after sorting, so it is the position in m_roomItems.
             item.Index = m_roomItems.Count - 1;
             item.Show(rooms[i]);
         }
@@ -257,6 +256,7 @@ public class MenuHDMultiplayerGameList : AbstractMenuHD
         for (int i = 0; i < m_roomItems.Count; i++)
         {
             m_roomItems[i].transform.SetSiblingIndex(i);
+            m_roomItems[i].Index = i;
 
             MultiplayerGameListItem prevItem = (i > 0) ? m_roomItems[i - 1] : null;
             MultiplayerGameListItem nextItem = (i < m_roomItems.Count - 1) ? m_roomItems[i + 1] : null;
