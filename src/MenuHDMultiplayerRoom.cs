@@ -59,6 +59,7 @@ public class MenuHDMultiplayerRoom : AbstractMenuHD
     public override void Exit()
     {
         GkNetMgr.Instance.RegisterRoomPlayersListener(OnRoomEvent, false);
+        m_needToInitializePlayers = true;
         gameObject.SetActive(false);
     }
 
