@@ -285,6 +285,7 @@ public class MenuHDPause : AbstractMenuHD
 		TimeManager.Pause();
 		m_pauseLabel.transform.parent.gameObject.SetActive(true);
 
+		if (Singleton<GameManager>.Instance.GameMode != null)
 		foreach (Driver driver in Singleton<GameManager>.Instance.GameMode.Drivers.Values)
 		{
 			Kart kart = driver.Kart;
@@ -305,7 +306,7 @@ public class MenuHDPause : AbstractMenuHD
 		E_GameState gameState = Singleton<GameManager>.Instance.GameMode != null ? Singleton<GameManager>.Instance.GameMode.GameState : E_GameState.Race;
 
 		// Kart sounds stay paused on the podium, where the karts are no longer racing.
-		if (gameState != E_GameState.Podium)
+		if (gameState != E_GameState.Podium && Singleton<GameManager>.Instance.GameMode != null)
 		{
 			// Resume KartSound except if podium state is active
 			foreach (Driver driver in Singleton<GameManager>.Instance.GameMode.Drivers.Values)
