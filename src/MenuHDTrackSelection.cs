@@ -914,7 +914,7 @@ public class MenuHDTrackSelection : AbstractMenuHD
         // This fills the slot with the formatted zero time before the request goes out, so a later
         // selection of the same track shows a placeholder and does not queue a second request. The
         // request key added next blocks duplicates while the call is still pending.
-        m_worldRecords[m_awaitingBoard] = defaultTime.FormatRaceTime();
+        m_worldRecords[GkLeaderboardManager.GetBoard(grandPrixId, trackId)] = defaultTime.FormatRaceTime();
         m_listCurrentLeaderboard.Add(GetcurrentRequest(grandPrixId, trackId));
         GkLeaderboardManager.GetWorldRecord(grandPrixId, trackId, GetOnlineWorldRecordCallback);
         m_delayGetWorldRecordCo = null;
