@@ -268,7 +268,7 @@ public static class PlayerGameEntities
     {
         AssetBundleLoadAllAssetOperation request = AssetBundles.AssetBundleManager.LoadAllAssetAsync(bundle, typeof(T));
         yield return request;
-        UnityEngine.Object[] unityCaracObjs = request != null ? request.GetAssets() : null;
+        UnityEngine.Object[] unityCaracObjs = request != null ? request.GetAssets() : new UnityEngine.Object[0];
         List<T> list = new List<T>();
         foreach (UnityEngine.Object uObj in unityCaracObjs)
         {
@@ -295,7 +295,7 @@ public static class PlayerGameEntities
     {
         AssetBundleLoadAllAssetOperation request = AssetBundles.AssetBundleManager.LoadAllAssetAsync(bundle, typeof(T));
         yield return request;
-        UnityEngine.Object[] unityObjs = request != null ? request.GetAssets() : null;
+        UnityEngine.Object[] unityObjs = request != null ? request.GetAssets() : new UnityEngine.Object[0];
         List<T> list = new List<T>();
         foreach (UnityEngine.Object uObj in unityObjs)
         {
@@ -310,7 +310,7 @@ public static class PlayerGameEntities
     {
         AssetBundleLoadAllAssetOperation request = AssetBundles.AssetBundleManager.LoadAllAssetAsync(TUTORIAL_BUNDLE, typeof (TutorialItem));
         yield return request;
-        UnityEngine.Object[] unityObjs = request != null ? request.GetAssets() : null;
+        UnityEngine.Object[] unityObjs = request != null ? request.GetAssets() : new UnityEngine.Object[0];
         foreach (UnityEngine.Object uObj in unityObjs)
         {
             TutorialItem toto = uObj as TutorialItem;
