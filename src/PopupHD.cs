@@ -75,6 +75,7 @@ public class PopupHD : MonoBehaviour, IComparable<PopupHD>
     private Action<PopupHD> m_managerCloseCallback;
     private bool m_animInFinished = false;
     private float m_timer = 0;
+    private bool m_closed = false;
 
     /// <summary>
     /// additionalData is used only by TIMER, as the countdown in seconds.
@@ -82,6 +83,7 @@ public class PopupHD : MonoBehaviour, IComparable<PopupHD>
     public void Open(string content, POPUP_TYPE type, Relay closeEvent, Action<CLOSE_REASON> closeCallback, float additionalData)
     {
         m_animInFinished = false;
+        m_closed = false;
 
         ApplyPopupType(type, content, additionalData);
 
@@ -156,7 +158,7 @@ public class PopupHD : MonoBehaviour, IComparable<PopupHD>
     {
         // Counts down and shows the time left with two decimals, e.g. 2.5 shows "2.50", and closes
         // once it reaches zero.
-        if(m_type == POPUP_TYPE.TIMER)
+        if(m_type == POPUP_TYPE.TIMER && !m_closed)
         {
             m_timer -= Time.deltaTime;
             if (m_timer <= 0)
@@ -181,6 +183,7 @@ public class PopupHD : MonoBehaviour, IComparable<PopupHD>
     /// </summary>
     private void Close(CLOSE_REASON reason)
     {
+        m_closed = true;
         if (m_animInFinished)
         {
             m_popupAnim.PlayOutAnim();
