@@ -73,7 +73,7 @@ public class RcWheel : MonoBehaviour
 
     public void SetLinearVelocity(float speed_ms)
     {
-        float angularVelocity = speed_ms / (GetRadius() * 2 * Mathf.PI);
+        float angularVelocity = speed_ms / GetRadius();
         SetAngularVelocityRad(angularVelocity);
     }
 
