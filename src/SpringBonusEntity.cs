@@ -122,7 +122,7 @@ public class SpringBonusEntity : BonusEffectEntity {
 
             Quaternion rot = new Quaternion();
             rot = Quaternion.FromToRotation(m_transform.rotation * Vector3.up, hit.normal);
-            m_transform.rotation = rot;
+            m_transform.rotation = rot * m_transform.rotation;
             m_rigidbody.isKinematic = true;
             m_hasHitRoad = true;
         }
