@@ -15,11 +15,19 @@ public static class StreamExtensions
         }
         return result;
     }
+    static byte[] ReadToEnd(Stream source)
+    {
+        byte[] input = new byte[source.Length - source.Position];
+        int offset = 0, read;
+        while (offset < input.Length && (read = source.Read(input, offset, input.Length - offset)) > 0)
+            offset += read;
+        if (offset < input.Length)
+            System.Array.Resize(ref input, offset);
+        return input;
+    }
     public static void CompressTo(this Stream source, Stream destination)
     {
-        byte[] input = new byte[source.Length];
-        source.Read(input, 0, input.Length);
-        input = Compress(input);
+        byte[] input = Compress(ReadToEnd(source));
         destination.Write(input, 0, input.Length);
     }
     public static void CopyTo(this Stream source, Stream destination)
@@ -69,9 +77,7 @@ public static class StreamExtensions
     }
     public static void DecompressTo(this Stream source, Stream destination)
     {
-        byte[] input = new byte[source.Length];
-        source.Read(input, 0, input.Length);
-        input = Decompress(input);
+        byte[] input = Decompress(ReadToEnd(source));
         destination.Write(input, 0, input.Length);
     }
 }
