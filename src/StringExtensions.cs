@@ -20,6 +20,8 @@ public static class StringExtensions
                 break;
         }
 
+        if (index == names.Length)
+            return default(T);
         return (T)Enum.GetValues(typeof(T)).GetValue(index);
     }
 
