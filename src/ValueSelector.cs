@@ -55,8 +55,7 @@ public class ValueSelector : Selectable
     {
         m_playerId = playerId;
         m_valueTexts = valueTexts;
-        if (Value >= valueTexts.Count)
-            Value = 0;
+        Value = Value >= valueTexts.Count ? 0 : Value;
     }
 
     public void Enter()
