@@ -128,10 +128,10 @@ namespace Galnovo
 			ResourcePointerGeneric<AudioClip> resPointer = new ResourcePointerGeneric<AudioClip>(LocalizationManager.ms_voiceAssetBundle, key.Value);
 			resPointer.LoadAsync(delegate(ResourcePointer load)
 			{
-				AudioClip obj = null;
+				AudioClip audioClip = null;
 				if (resPointer.Resource != null)
 				{
-					obj = resPointer.Resource;
+					audioClip = resPointer.Resource;
 				}
 				else
 				{
@@ -139,7 +139,7 @@ namespace Galnovo
 				}
 				if (callback != null)
 				{
-					callback(obj);
+					callback(audioClip);
 				}
 			});
 		}
@@ -223,12 +223,12 @@ namespace Galnovo
 			{
 				if (!string.IsNullOrEmpty(textGrid[0, i]))
 				{
-					string text = textGrid[0, i].Trim();
-					string text2 = textGrid[1, i].Trim();
+					string key = textGrid[0, i].Trim();
+					string value = textGrid[1, i].Trim();
 					// When a key is repeated, the first line wins.
-					if (!dic.ContainsKey(text))
+					if (!dic.ContainsKey(key))
 					{
-						dic.Add(text, text2);
+						dic.Add(key, value);
 					}
 				}
 				i++;
@@ -243,8 +243,8 @@ namespace Galnovo
 			{
 				if (!string.IsNullOrEmpty(textGrid[0, i]))
 				{
-					string text = textGrid[0, i].Trim();
-					orderedKeys.Add(text);
+					string key = textGrid[0, i].Trim();
+					orderedKeys.Add(key);
 				}
 				i++;
 			}
@@ -254,14 +254,13 @@ namespace Galnovo
 		{
 			// Splits CSV fields; quoted fields may hold doubled quotes, and empty fields are kept
 			// as empty matches.
-			MatchCollection matchCollection = Regex.Matches(line, "(((?<x>(?=[,\\r\\n]+))|\"(?<x>([^\"]|\"\")+)\"|(?<x>[^,\\r\\n]+)),?)", RegexOptions.ExplicitCapture);
-			List<string> list = new List<string>();
-			foreach (object obj in matchCollection)
+			MatchCollection matches = Regex.Matches(line, "(((?<x>(?=[,\\r\\n]+))|\"(?<x>([^\"]|\"\")+)\"|(?<x>[^,\\r\\n]+)),?)", RegexOptions.ExplicitCapture);
+			List<string> fields = new List<string>();
+			foreach (Match match in matches)
 			{
-				Match match = (Match)obj;
-				list.Add(match.Groups[1].Value);
+				fields.Add(match.Groups[1].Value);
 			}
-			return list.ToArray();
+			return fields.ToArray();
 		}
 
 		/// <summary>
@@ -271,28 +270,28 @@ namespace Galnovo
 		/// </summary>
 		private static string[,] ParseText(string text)
 		{
-			string text2 = ",";
-			string text3 = "***";
-			string text4 = "=";
-			text = text.Replace(text2, text3);
-			string[] array = text.Split(new char[]
+			string comma = ",";
+			string commaMarker = "***";
+			string separator = "=";
+			text = text.Replace(comma, commaMarker);
+			string[] lines = text.Split(new char[]
 			{
 				"\n"[0]
 			});
-			string[,] array2 = new string[2, array.Length];
-			for (int i = 0; i < array.Length; i++)
+			string[,] grid = new string[2, lines.Length];
+			for (int i = 0; i < lines.Length; i++)
 			{
-				int num = array[i].IndexOf(text4[0]);
-				if (num >= 0)
+				int separatorIndex = lines[i].IndexOf(separator[0]);
+				if (separatorIndex >= 0)
 				{
-					char[] array3 = array[i].ToCharArray();
-					array3[num] = text2[0];
-					string[] array4 = LocalizationManager.ParseLine(new string(array3));
-					array2[0, i] = array4[0];
-					array2[1, i] = (array4.Length > 1) ? array4[1].Replace(text3, text2) : string.Empty;
+					char[] chars = lines[i].ToCharArray();
+					chars[separatorIndex] = comma[0];
+					string[] fields = LocalizationManager.ParseLine(new string(chars));
+					grid[0, i] = fields[0];
+					grid[1, i] = (fields.Length > 1) ? fields[1].Replace(commaMarker, comma) : string.Empty;
 				}
 			}
-			return array2;
+			return grid;
 		}
 
 		private void UpdateTextCultureInfo()
@@ -371,17 +370,17 @@ namespace Galnovo
 
 			public string GetTranslationByKey(LocalizationKey key)
 			{
-				string text;
-				if (!this.m_persistentLines.TryGetValue(key.Value, out text))
+				string translation;
+				if (!this.m_persistentLines.TryGetValue(key.Value, out translation))
 				{
 					Log.Warning("Could not find a translation for '" + key.Value + "'", LogTag.Localization, null);
 				}
-				if (!string.IsNullOrEmpty(text) && text.Contains("\\n"))
+				if (!string.IsNullOrEmpty(translation) && translation.Contains("\\n"))
 				{
 					// Turns escaped "\n" sequences from the file into real line breaks.
-					text = text.Replace("\\n", "\n");
+					translation = translation.Replace("\\n", "\n");
 				}
-				return (!string.IsNullOrEmpty(text)) ? text : key.RawKey;
+				return (!string.IsNullOrEmpty(translation)) ? translation : key.RawKey;
 			}
 
 			/// <summary>
@@ -391,20 +390,20 @@ namespace Galnovo
 			public void GetTranslationBetweenKeys(ref List<string> result, LocalizationKey keyBegin, LocalizationKey keyEnd)
 			{
 				result.Clear();
-				bool flag = false;
-				foreach (string text in this.m_orderedKeys)
+				bool inRange = false;
+				foreach (string key in this.m_orderedKeys)
 				{
-					if (keyBegin.Value.ToUpper() == text)
+					if (keyBegin.Value.ToUpper() == key)
 					{
-						flag = true;
+						inRange = true;
 					}
-					if (flag)
+					if (inRange)
 					{
-						result.Add(text);
+						result.Add(key);
 					}
-					if (keyEnd.Value.ToUpper() == text)
+					if (keyEnd.Value.ToUpper() == key)
 					{
-						flag = false;
+						inRange = false;
 					}
 				}
 			}
