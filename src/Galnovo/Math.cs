@@ -18,36 +18,36 @@ namespace Galnovo
 
 		public static int GenerateHashCode(object object1)
 		{
-			int num = Math.GENERATE_HASH_CODE_PRIME_NUMBER;
-			Math.AddObjectToHashCode(ref num, object1);
-			return num;
+			int hash = Math.GENERATE_HASH_CODE_PRIME_NUMBER;
+			Math.AddObjectToHashCode(ref hash, object1);
+			return hash;
 		}
 
 		public static int GenerateHashCode(object object1, object object2)
 		{
-			int num = Math.GENERATE_HASH_CODE_PRIME_NUMBER;
-			Math.AddObjectToHashCode(ref num, object1);
-			Math.AddObjectToHashCode(ref num, object2);
-			return num;
+			int hash = Math.GENERATE_HASH_CODE_PRIME_NUMBER;
+			Math.AddObjectToHashCode(ref hash, object1);
+			Math.AddObjectToHashCode(ref hash, object2);
+			return hash;
 		}
 
 		public static int GenerateHashCode(object object1, object object2, object object3)
 		{
-			int num = Math.GENERATE_HASH_CODE_PRIME_NUMBER;
-			Math.AddObjectToHashCode(ref num, object1);
-			Math.AddObjectToHashCode(ref num, object2);
-			Math.AddObjectToHashCode(ref num, object3);
-			return num;
+			int hash = Math.GENERATE_HASH_CODE_PRIME_NUMBER;
+			Math.AddObjectToHashCode(ref hash, object1);
+			Math.AddObjectToHashCode(ref hash, object2);
+			Math.AddObjectToHashCode(ref hash, object3);
+			return hash;
 		}
 
 		public static int GenerateHashCode(object object1, object object2, object object3, object object4)
 		{
-			int num = Math.GENERATE_HASH_CODE_PRIME_NUMBER;
-			Math.AddObjectToHashCode(ref num, object1);
-			Math.AddObjectToHashCode(ref num, object2);
-			Math.AddObjectToHashCode(ref num, object3);
-			Math.AddObjectToHashCode(ref num, object4);
-			return num;
+			int hash = Math.GENERATE_HASH_CODE_PRIME_NUMBER;
+			Math.AddObjectToHashCode(ref hash, object1);
+			Math.AddObjectToHashCode(ref hash, object2);
+			Math.AddObjectToHashCode(ref hash, object3);
+			Math.AddObjectToHashCode(ref hash, object4);
+			return hash;
 		}
 
 		public static bool IsClamped(float value, float min, float max)
@@ -61,8 +61,7 @@ namespace Galnovo
 		/// </summary>
 		public static float NormalizeAngle(float angle, float shift = 0f)
 		{
-			float num = shift - angle;
-			return angle + Mathf.Ceil(num / 360f) * 360f;
+			return angle + Mathf.Ceil((shift - angle) / 360f) * 360f;
 		}
 
 		public static float Sqr(float value)
@@ -133,28 +132,28 @@ namespace Galnovo
 		/// </summary>
 		public static bool LineIntersectionWithBounds(Vector3 lineStart, Vector3 lineDelta, Bounds bounds, out float lambdaMin, out float lambdaMax)
 		{
-			float num;
-			float num2;
+			float axisMin;
+			float axisMax;
 			bool result;
 			if (!Math.LineIntersectionWithBounds_Component(lineStart.x, lineDelta.x, bounds.min.x, bounds.max.x, out lambdaMin, out lambdaMax))
 			{
 				result = false;
 			}
-			else if (!Math.LineIntersectionWithBounds_Component(lineStart.y, lineDelta.y, bounds.min.y, bounds.max.y, out num, out num2))
+			else if (!Math.LineIntersectionWithBounds_Component(lineStart.y, lineDelta.y, bounds.min.y, bounds.max.y, out axisMin, out axisMax))
 			{
 				result = false;
 			}
-			else if (!Math.IntersectIntervals(lambdaMin, lambdaMax, num, num2, out lambdaMin, out lambdaMax))
+			else if (!Math.IntersectIntervals(lambdaMin, lambdaMax, axisMin, axisMax, out lambdaMin, out lambdaMax))
 			{
 				result = false;
 			}
-			else if (!Math.LineIntersectionWithBounds_Component(lineStart.z, lineDelta.z, bounds.min.z, bounds.max.z, out num, out num2))
+			else if (!Math.LineIntersectionWithBounds_Component(lineStart.z, lineDelta.z, bounds.min.z, bounds.max.z, out axisMin, out axisMax))
 			{
 				result = false;
 			}
 			else
 			{
-				result = Math.IntersectIntervals(lambdaMin, lambdaMax, num, num2, out lambdaMin, out lambdaMax);
+				result = Math.IntersectIntervals(lambdaMin, lambdaMax, axisMin, axisMax, out lambdaMin, out lambdaMax);
 			}
 			return result;
 		}
@@ -163,13 +162,13 @@ namespace Galnovo
 		{
 			boundsMin -= lineStart;
 			boundsMax -= lineStart;
-			float num = 1E-06f;
+			float epsilon = 1E-06f;
 			bool result;
 			// A line parallel to this axis hits for every parameter if it lies inside the slab,
 			// within 1e-6, and for none otherwise.
-			if (Mathf.Abs(lineDelta) < num)
+			if (Mathf.Abs(lineDelta) < epsilon)
 			{
-				if (num >= boundsMin && -num <= boundsMax)
+				if (epsilon >= boundsMin && -epsilon <= boundsMax)
 				{
 					lambdaMin = float.NegativeInfinity;
 					lambdaMax = float.PositiveInfinity;
@@ -184,17 +183,17 @@ namespace Galnovo
 			}
 			else
 			{
-				float num2 = 1f / lineDelta;
+				float inverseDelta = 1f / lineDelta;
 				if (lineDelta > 0f)
 				{
-					lambdaMin = boundsMin * num2;
-					lambdaMax = boundsMax * num2;
+					lambdaMin = boundsMin * inverseDelta;
+					lambdaMax = boundsMax * inverseDelta;
 				}
 				else
 				{
 					// A negative direction reaches the max side first, so the ends swap.
-					lambdaMax = boundsMin * num2;
-					lambdaMin = boundsMax * num2;
+					lambdaMax = boundsMin * inverseDelta;
+					lambdaMin = boundsMax * inverseDelta;
 				}
 				result = true;
 			}
@@ -209,25 +208,25 @@ namespace Galnovo
 		{
 			percentageFromP1 = -1f;
 			intersection = Vector2.zero;
-			float num = p2.x - p1.x;
-			float num2 = p2.y - p1.y;
-			float num3 = p4.x - p3.x;
-			float num4 = p4.y - p3.y;
-			float num5 = num2 * num3 - num * num4;
-			if (num5 == 0f)
+			float segment1X = p2.x - p1.x;
+			float segment1Y = p2.y - p1.y;
+			float segment2X = p4.x - p3.x;
+			float segment2Y = p4.y - p3.y;
+			float cross = segment1Y * segment2X - segment1X * segment2Y;
+			if (cross == 0f)
 			{
 				return false;
 			}
-			float num6 = ((p1.x - p3.x) * num4 + (p3.y - p1.y) * num3) / num5;
-			float num7 = ((p3.x - p1.x) * num2 + (p1.y - p3.y) * num) / -num5;
+			float along1 = ((p1.x - p3.x) * segment2Y + (p3.y - p1.y) * segment2X) / cross;
+			float along2 = ((p3.x - p1.x) * segment1Y + (p1.y - p3.y) * segment1X) / -cross;
 			intersection = new Vector2
 			{
-				x = p1.x + num * num6,
-				y = p1.y + num2 * num6
+				x = p1.x + segment1X * along1,
+				y = p1.y + segment1Y * along1
 			};
-			percentageFromP1 = num6;
-			// num6 is the position along p1-p2 and num7 along p3-p4; both must lie within [0,1].
-			return num6 >= 0f && num6 <= 1f && num7 >= 0f && num7 <= 1f;
+			percentageFromP1 = along1;
+			// along1 is the position along p1-p2 and along2 along p3-p4; both must lie within [0,1].
+			return along1 >= 0f && along1 <= 1f && along2 >= 0f && along2 <= 1f;
 		}
 
 		private static int GENERATE_HASH_CODE_PRIME_NUMBER = 17;
