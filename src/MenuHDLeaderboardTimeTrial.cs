@@ -287,11 +287,11 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 	{
 		uint board = GkLeaderboardManager.GetBoard(selectedGrandPrix, selectedTrackIndex);
 		// A non-zero filter means FRIENDS.
-		List<LeaderboardManager.LeaderboardRow>[] array = ((filter != 0) ? m_savedFriendLeaderboardRows : m_savedWorldLeaderboardRows);
+		List<LeaderboardManager.LeaderboardRow>[] savedRows = ((filter != 0) ? m_savedFriendLeaderboardRows : m_savedWorldLeaderboardRows);
 		// A cached board is shown at once and does not use the call budget.
-		if (array[board] != null)
+		if (savedRows[board] != null)
 		{
-			OnGettingLeaderboardRows(m_savedPlayerLeaderboardRows[board], array[board]);
+			OnGettingLeaderboardRows(m_savedPlayerLeaderboardRows[board], savedRows[board]);
 			return;
 		}
 		// Restarts the wait, so fast tab or track changes only produce one request, for the last
@@ -306,10 +306,10 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 	private void UpdateLeaderboardRows(int selectedGrandPrix, int selectedTrackIndex, RANKING_FILTER filter)
 	{
 		// A world fetch counts as 2 calls and a friends fetch as 1.
-		int num = ((filter == RANKING_FILTER.WORLD) ? 2 : 1);
+		int callCount = ((filter == RANKING_FILTER.WORLD) ? 2 : 1);
 		// The request must fit within 20 calls per minute: world needs at most 18 entries already
 		// used, friends at most 19.
-		if (m_callsDelayRemaining.Count < 20 - (num - 1))
+		if (m_callsDelayRemaining.Count < 20 - (callCount - 1))
 		{
 			if (filter == RANKING_FILTER.WORLD)
 			{
@@ -325,9 +325,9 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 		}
 		else
 		{
-			// Otherwise waits until the num-th oldest call expires, plus 0.5 s, then retries
+			// Otherwise waits until the callCount-th oldest call expires, plus 0.5 s, then retries
 			// through OnCloseTimerPopup.
-			PopupManager.OpenPopup(Localization.instance.Get("NETWORK_WAITING_SERVER"), PopupHD.POPUP_TYPE.TIMER, PopupHD.POPUP_PRIORITY.NETWORK, null, OnCloseTimerPopup, m_callsDelayRemaining[num - 1] + 0.5f);
+			PopupManager.OpenPopup(Localization.instance.Get("NETWORK_WAITING_SERVER"), PopupHD.POPUP_TYPE.TIMER, PopupHD.POPUP_PRIORITY.NETWORK, null, OnCloseTimerPopup, m_callsDelayRemaining[callCount - 1] + 0.5f);
 		}
 	}
 
@@ -369,8 +369,8 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 		m_loadingAnim.SetActive(false);
 		// Starts from the first row's 1-based rank while info.rank is 0-based, so the first row
 		// always differs by exactly 1 and never counts as a gap.
-		int num = ((rows.Count > 0) ? ((int)rows[0].rank) : 0);
-		bool flag = true;
+		int previousRank = ((rows.Count > 0) ? ((int)rows[0].rank) : 0);
+		bool beforeFirstGap = true;
 		LeaderboardTimeTrialInfo info = default(LeaderboardTimeTrialInfo);
 		for (int i = 0; i < rows.Count; i++)
 		{
@@ -383,29 +383,29 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 			info.isPlayer = rows[i].rank == playerRow.rank && rows[i].player == playerRow.player;
 			// A jump of more than one rank between neighbouring rows is a gap in the standings.
 			// The first gap closes the top block and a later gap opens the bottom block.
-			if (Mathf.Abs(num - info.rank) > 1)
+			if (Mathf.Abs(previousRank - info.rank) > 1)
 			{
-				if (flag)
+				if (beforeFirstGap)
 				{
 					m_maskTopPlayers.gameObject.SetActive(true);
 					// The mask covers rows 0 to i-1. Example: ranks 1, 2, 3, then 40 at i = 3 give
 					// a height of itemHeight × 3 + 1.
-					m_maskTopPlayers.sizeDelta = new Vector2(m_maskTopPlayers.sizeDelta.x, m_itemHeight * (float)i + 1f);
+					m_maskTopPlayers.sizeDelta = new Vector2(m_maskTopPlayers.sizeDelta.x, m_itemHeight * i + 1f);
 					m_separatorTop.gameObject.SetActive(true);
 					m_separatorTop.SetSiblingIndex(m_items[i].transform.GetSiblingIndex());
-					flag = false;
+					beforeFirstGap = false;
 				}
 				else
 				{
 					// The bottom mask covers the rows from i to the end of the fixed item list.
-					float num2 = (float)(m_items.Length - i);
+					float rowsBelow = m_items.Length - i;
 					m_maskLastPlayers.gameObject.SetActive(true);
-					m_maskLastPlayers.sizeDelta = new Vector2(m_maskLastPlayers.sizeDelta.x, m_itemHeight * num2 + 1f);
+					m_maskLastPlayers.sizeDelta = new Vector2(m_maskLastPlayers.sizeDelta.x, m_itemHeight * rowsBelow + 1f);
 					m_separatorLast.gameObject.SetActive(true);
 					m_separatorLast.SetSiblingIndex(m_items[i].transform.GetSiblingIndex());
 				}
 			}
-			num = info.rank;
+			previousRank = info.rank;
 			m_items[i].UpdateInfo(info);
 		}
 	}
