@@ -43,14 +43,14 @@ public class LevitateBonusEffect : BonusEffect
 			return;
 		}
 		Kart target = m_pBonusEffectMgr.Target;
-		RcKinematicPhysic val = (RcKinematicPhysic)(object)target.GetVehiclePhysic();
-		Rigidbody vehicleBody = val.GetVehicleBody();
+		RcKinematicPhysic physic = (RcKinematicPhysic)target.GetVehiclePhysic();
+		Rigidbody vehicleBody = physic.GetVehicleBody();
 		// The push fires once, when the bonus lands. Only the local driver moves its kart.
 		if (m_owner.Parent.GetState() == BonusEntity.BONUS_STATE.BONUS_ONGROUND && !m_stopLevitate)
 		{
 			if (target.Driver.IsLocal)
 			{
-				val.SetLinearVelocity(new Vector3(0f, 11f, 0f));
+				physic.SetLinearVelocity(new Vector3(0f, 11f, 0f));
 			}
 			m_finalStateLevitate = true;
 			m_stopLevitate = true;
@@ -87,7 +87,7 @@ public class LevitateBonusEffect : BonusEffect
 		m_finalStateLevitate = false;
 		m_timer = 0f;
 		Kart target = m_pBonusEffectMgr.Target;
-		((RcKinematicPhysic)(object)target.GetVehiclePhysic()).SetLinearVelocity(new Vector3(0f, 0f, 0f));
+		((RcKinematicPhysic)target.GetVehiclePhysic()).SetLinearVelocity(new Vector3(0f, 0f, 0f));
 		base.DoActivate();
 		m_stopLevitate = false;
 		target.CancelDrift();

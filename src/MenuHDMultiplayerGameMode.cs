@@ -263,13 +263,13 @@ public class MenuHDMultiplayerGameMode : AbstractMenuHD
         // Example with rooms of 2 and 3 players (total 5): index r; subtracting 2 goes negative
         // for r below 2, picking the first room, otherwise the second.
         int index = Singleton<RandomManager>.Instance.Next(availablePlayer - 1);
-        for (int i2 = 0; i2 < m_availableRooms.Count; i2++)
+        for (int roomIndex = 0; roomIndex < m_availableRooms.Count; roomIndex++)
         {
-            index -= m_availableRooms[i2].NbPlayers;
+            index -= m_availableRooms[roomIndex].NbPlayers;
 
             if (index < 0)
             {
-                GkNetMgr.Instance.JoinRoom(m_availableRooms[i2]);
+                GkNetMgr.Instance.JoinRoom(m_availableRooms[roomIndex]);
                 break;
             }
         }

@@ -313,16 +313,16 @@ public static class PlayerGameEntities
         UnityEngine.Object[] unityObjs = request != null ? request.GetAssets() : new UnityEngine.Object[0];
         foreach (UnityEngine.Object uObj in unityObjs)
         {
-            TutorialItem toto = uObj as TutorialItem;
-            if(toto.tutoType == TutorialItem.TUTORIAL_TYPE.CONTROLS)
+            TutorialItem item = uObj as TutorialItem;
+            if(item.tutoType == TutorialItem.TUTORIAL_TYPE.CONTROLS)
             {
                 // Slot is the enum value cast to int; a later item of the same type replaces an
                 // earlier one.
-                TutoControlsItems[(int)toto.controlsType] = toto;
+                TutoControlsItems[(int)item.controlsType] = item;
             }
-            else if (toto.tutoType == TutorialItem.TUTORIAL_TYPE.BONUS)
+            else if (item.tutoType == TutorialItem.TUTORIAL_TYPE.BONUS)
             {
-                TutoBonusItems[(int)toto.bonusType] = toto;
+                TutoBonusItems[(int)item.bonusType] = item;
             }
         }
     }

@@ -44,8 +44,7 @@ public static class ResizeArray
         for (int i = 0; i < tmpLightmapLightmapDataList.Count; i++)
         {
             // Entries that are not LightmapData become null slots.
-            LightmapData obj1 = tmpLightmapLightmapDataList[i] as LightmapData;
-            lightmapDataArrayResized[i] = obj1;
+            lightmapDataArrayResized[i] = tmpLightmapLightmapDataList[i] as LightmapData;
         }
 
         // The whole array is assigned back, because changing an element of the returned array does

@@ -40,12 +40,12 @@ namespace Galnovo
 		/// </summary>
 		public bool RegisterOnStateEvent(T eventToListen, Action<T> callback, bool register)
 		{
-			int num = this.ConvertToEnumIndex(eventToListen);
+			int eventIndex = this.ConvertToEnumIndex(eventToListen);
 			bool result;
 			if (register)
 			{
 				// Comparing indices makes "later" mean a higher enum value.
-				if (this.m_currentIndex >= num)
+				if (this.m_currentIndex >= eventIndex)
 				{
 					if (callback != null)
 					{
@@ -55,13 +55,13 @@ namespace Galnovo
 				}
 				else
 				{
-					this.m_relays[num].AddOnce(callback, false);
+					this.m_relays[eventIndex].AddOnce(callback, false);
 					result = true;
 				}
 			}
 			else
 			{
-				this.m_relays[num].RemoveOnce(callback);
+				this.m_relays[eventIndex].RemoveOnce(callback);
 				result = true;
 			}
 			return result;

@@ -17,10 +17,10 @@ namespace Galnovo
 			{
 				// Falls back to the engine value until the manager's own request exists.
 				float result = Time.timeScale;
-				int num = this.FindRequestIndex(this);
-				if (num >= 0)
+				int requestIndex = this.FindRequestIndex(this);
+				if (requestIndex >= 0)
 				{
-					result = this.m_requests[num].TimeScale;
+					result = this.m_requests[requestIndex].TimeScale;
 				}
 				return result;
 			}
@@ -71,13 +71,13 @@ namespace Galnovo
 			// When fixed delta time is scaled, physics steps keep pace with game time; for example
 			// 0.02 at scale 0.5 gives 0.01.
 			TimeManager.Request item = new TimeManager.Request(owner, timeScale, this.m_defaultFixedDeltaTime * ((!scaleFixedDeltaTime) ? 1f : timeScale));
-			int num = this.FindRequestIndex(owner);
-			if (num >= 0)
+			int requestIndex = this.FindRequestIndex(owner);
+			if (requestIndex >= 0)
 			{
-				this.m_requests[num] = item;
+				this.m_requests[requestIndex] = item;
 				// Replacing a request that is not on top changes nothing until the ones above it
 				// are removed.
-				if (num >= this.m_requests.Count - 1)
+				if (requestIndex >= this.m_requests.Count - 1)
 				{
 					this.UpdateTimeScale();
 				}
@@ -91,13 +91,13 @@ namespace Galnovo
 
 		public void RestoreTimeScale(object owner)
 		{
-			int num = this.FindRequestIndex(owner);
-			if (num >= 0)
+			int requestIndex = this.FindRequestIndex(owner);
+			if (requestIndex >= 0)
 			{
-				this.m_requests.RemoveAt(num);
-				// After removal, num equals Count only when the top was removed, so lower removals
+				this.m_requests.RemoveAt(requestIndex);
+				// After removal, requestIndex equals Count only when the top was removed, so lower removals
 				// leave the active scale as it is.
-				if (num >= this.m_requests.Count)
+				if (requestIndex >= this.m_requests.Count)
 				{
 					this.UpdateTimeScale();
 				}

@@ -88,13 +88,13 @@ public class UIPageBase : MonoBehaviour
 
 	protected void SetPageState(PageState state, bool force = false)
 	{
-		bool flag = state != m_pageState;
-		if (flag || force)
+		bool stateChanged = state != m_pageState;
+		if (stateChanged || force)
 		{
 			m_pageState = state;
 			base.gameObject.SetActive(m_pageState != PageState.HIDDEN);
 			// Listeners hear only real changes, never a forced repeat.
-			if (m_stateListener != null && flag)
+			if (m_stateListener != null && stateChanged)
 			{
 				m_stateListener(this);
 			}
