@@ -102,7 +102,7 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 	/// One entry per server call made in the last minute, oldest first. 999 marks a call still
 	/// waiting for its reply. Once the reply arrives it becomes a 60-second countdown.
 	/// </summary>
-	private List<float> m_callsDelayRemaining = new List<float>(20);
+	private List<float> m_callsDelayRemaining = new List<float>(MAX_CALL_PER_MINUTE);
 
 	public override void Init(int playerId, Camera cam)
 	{
@@ -171,7 +171,7 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 		int endIndexOfRemoveRange = -1;
 		for (int i = 0; i < m_callsDelayRemaining.Count; i++)
 		{
-			if (m_callsDelayRemaining[i] == 999f)
+			if (m_callsDelayRemaining[i] == FIXED_DELAY)
 			{
 				break;
 			}
@@ -278,7 +278,7 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 		}
 		else if (axisEventData.moveDir == MoveDirection.Right)
 		{
-			m_selectedTrackIndex = (m_selectedTrackIndex + 1) % 4;
+			m_selectedTrackIndex = (m_selectedTrackIndex + 1) % NB_TRACK_PER_CUP;
 			UpdateLeaderboardDisplay();
 		}
 	}
@@ -309,17 +309,17 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 		int callCount = ((filter == RANKING_FILTER.WORLD) ? 2 : 1);
 		// The request must fit within 20 calls per minute: world needs at most 18 entries already
 		// used, friends at most 19.
-		if (m_callsDelayRemaining.Count < 20 - (callCount - 1))
+		if (m_callsDelayRemaining.Count < MAX_CALL_PER_MINUTE - (callCount - 1))
 		{
 			if (filter == RANKING_FILTER.WORLD)
 			{
-				m_callsDelayRemaining.Add(999f);
-				m_callsDelayRemaining.Add(999f);
+				m_callsDelayRemaining.Add(FIXED_DELAY);
+				m_callsDelayRemaining.Add(FIXED_DELAY);
 				GkLeaderboardManager.GetWorldLeaderboardRows(selectedGrandPrix, selectedTrackIndex, OnGettingWorldLeaderboardRows);
 			}
 			else
 			{
-				m_callsDelayRemaining.Add(999f);
+				m_callsDelayRemaining.Add(FIXED_DELAY);
 				GkLeaderboardManager.GetFriendLeaderboardRows(selectedGrandPrix, selectedTrackIndex, OnGettingFriendLeaderboardRows);
 			}
 		}
@@ -327,7 +327,7 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 		{
 			// Otherwise waits until the callCount-th oldest call expires, plus 0.5 s, then retries
 			// through OnCloseTimerPopup.
-			PopupManager.OpenPopup(Localization.instance.Get("NETWORK_WAITING_SERVER"), PopupHD.POPUP_TYPE.TIMER, PopupHD.POPUP_PRIORITY.NETWORK, null, OnCloseTimerPopup, m_callsDelayRemaining[callCount - 1] + 0.5f);
+			PopupManager.OpenPopup(Localization.instance.Get("NETWORK_WAITING_SERVER"), PopupHD.POPUP_TYPE.TIMER, PopupHD.POPUP_PRIORITY.NETWORK, null, OnCloseTimerPopup, m_callsDelayRemaining[callCount - 1] + SMALL_DELAY);
 		}
 	}
 
@@ -390,7 +390,7 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 					m_maskTopPlayers.gameObject.SetActive(true);
 					// The mask covers rows 0 to i-1. Example: ranks 1, 2, 3, then 40 at i = 3 give
 					// a height of itemHeight × 3 + 1.
-					m_maskTopPlayers.sizeDelta = new Vector2(m_maskTopPlayers.sizeDelta.x, m_itemHeight * i + 1f);
+					m_maskTopPlayers.sizeDelta = new Vector2(m_maskTopPlayers.sizeDelta.x, m_itemHeight * i + BONUS_SIZE_MASK);
 					m_separatorTop.gameObject.SetActive(true);
 					m_separatorTop.SetSiblingIndex(m_items[i].transform.GetSiblingIndex());
 					beforeFirstGap = false;
@@ -400,7 +400,7 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 					// The bottom mask covers the rows from i to the end of the fixed item list.
 					float rowsBelow = m_items.Length - i;
 					m_maskLastPlayers.gameObject.SetActive(true);
-					m_maskLastPlayers.sizeDelta = new Vector2(m_maskLastPlayers.sizeDelta.x, m_itemHeight * rowsBelow + 1f);
+					m_maskLastPlayers.sizeDelta = new Vector2(m_maskLastPlayers.sizeDelta.x, m_itemHeight * rowsBelow + BONUS_SIZE_MASK);
 					m_separatorLast.gameObject.SetActive(true);
 					m_separatorLast.SetSiblingIndex(m_items[i].transform.GetSiblingIndex());
 				}
@@ -418,9 +418,9 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 	{
 		for (int i = 0; i < m_callsDelayRemaining.Count && nbDelayToStartUpdating > 0; i++)
 		{
-			if (m_callsDelayRemaining[i] == 999f)
+			if (m_callsDelayRemaining[i] == FIXED_DELAY)
 			{
-				m_callsDelayRemaining[i] = 60f;
+				m_callsDelayRemaining[i] = DELAY_SECONDS;
 				nbDelayToStartUpdating--;
 			}
 		}
@@ -463,7 +463,7 @@ public class MenuHDLeaderboardTimeTrial : AbstractMenuHD
 	{
 		m_loadingAnim.SetActive(true);
 		// Shows the loading animation during a 0.75 s delay before the server request.
-		yield return new WaitForSeconds(0.75f);
+		yield return new WaitForSeconds(DELAY_BEFORE_CALLING_LEADERBOARD);
 		UpdateLeaderboardRows(selectedGrandPrix, selectedTrackIndex, rankFilter);
 		m_waitBeforeUpdatingLeaderboardRows = null;
 	}
