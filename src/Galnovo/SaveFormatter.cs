@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using System.Reflection;
 using System.Runtime.Serialization;
 using System.Runtime.Serialization.Formatters.Binary;
@@ -40,6 +41,7 @@ namespace Galnovo
 		{
 			Stream = stream;
 			m_formatter = formatter;
+			m_formatter.Binder = new SaveBinder();
 			var surrogates = GetSurrogates();
 			if (surrogates != null)
 			{
@@ -76,6 +78,31 @@ namespace Galnovo
 				}
 			}
 			return ms_surrogates;
+		}
+
+		//A save holds the game's own types, the values its surrogates write, and system values and generic collections of these: a file naming any other type is refused before it is built
+		private class SaveBinder : SerializationBinder
+		{
+			public override Type BindToType(string assemblyName, string typeName)
+			{
+				var type = Type.GetType(string.Format("{0}, {1}", typeName, assemblyName));
+				if (type == null || !IsSaveType(type))
+				{ throw new SerializationException(string.Format("{0}: type '{1}' is not a save type", typeof(SaveFormatter).Name, typeName)); }
+				return type;
+			}
+
+			private static bool IsSaveType(Type type)
+			{
+				if (type.IsArray)
+				{ return IsSaveType(type.GetElementType()); }
+				if (type.IsGenericType && !type.GetGenericArguments().All(IsSaveType))
+				{ return false; }
+				if (type.Namespace == "System.Collections.Generic")
+				{ return true; }
+				if (type.Assembly == typeof(object).Assembly)
+				{ return type.IsValueType || type == typeof(string) || type == typeof(object); }
+				return type.Assembly == typeof(SaveFormatter).Assembly || GetSurrogates().ContainsKey(type);
+			}
 		}
 	}
 }

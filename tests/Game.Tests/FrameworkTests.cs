@@ -2,6 +2,9 @@ using System;
 using System.Collections;
 using System.Collections.Generic;
 using System.IO;
+using System.Runtime.Serialization;
+using System.Runtime.Serialization.Formatters.Binary;
+using System.Text;
 using Galnovo;
 using Steamworks;
 using UnityEngine;
@@ -117,6 +120,13 @@ public class FrameworkTests : EngineTest
         TestSave missing = new TestSave();
         Run(system.Load(missing, path, SaveContainer.LoadOption.ALL));
         Assert.Equal(Vector3.zero, missing.Position);
+
+        // A file holding a type that no save writes is refused before that type is built.
+        using (FileStream stream = File.Create(path.Value))
+        {
+            new BinaryFormatter().Serialize(stream, new StringBuilder("slot"));
+        }
+        Assert.Throws<SerializationException>(() => Run(system.Load(missing, path, SaveContainer.LoadOption.ALL)));
     }
 
     [Fact]
